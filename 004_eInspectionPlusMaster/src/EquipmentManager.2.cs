@@ -1,0 +1,190 @@
+using eInspectionPlus.Common;
+using eInspectionPlus.Data.Common;
+using eInspectionPlus.Data.ERP;
+using eInspectionPlus.Data.Local;
+using eInspectionPlus.Data.Local.Models;
+using eInspectionPlus.DocumentManagement;
+using eInspectionPlus.Model.Application;
+using eInspectionPlus.Model.Common;
+using eInspectionPlus.Model.IDM;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+
+namespace eInspectionPlus.Master
+{
+    public partial class EquipmentManager
+    {
+		public EquipmentListForSearch findUnitByBarcode(Dictionary<string, string> valuePairs)
+        {
+            try
+            {
+				List<string> unitNos = new List<string>();
+                LocalizationMgr objLocalizationMgr = new LocalizationMgr();
+                
+                MstUser objMstUser = null;
+                LocalRepository objLocalRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
+                List<MstApplicationConfiguration> lstAppConfigs = objLocalRepository.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
+				string searchStoragePath = lstAppConfigs.SingleOrDefault(x => x.Name == "UnitImageStoragePath").Value;
+                string searchPath = lstAppConfigs.SingleOrDefault(x => x.Name == "EquipmentSearchPath").Value + @"\EquipmentImages\Thumbnail\";
+                string virtualPath = lstAppConfigs.SingleOrDefault(x => x.Name == "EquipmentSearchVirtualPath").Value;
+                string defaultThumbnail = searchPath + "default.png";
+                unitNos = new List<string>();
+                string[] files = null;
+                string[] fileNames = null;
+
+                if (searchStoragePath.Trim().ToLower() == "local")
+                {
+                    files = Directory.GetFiles(searchPath);
+                    fileNames = files.Select(Path.GetFileName).ToArray();
+                }
+
+                string rootPath = "";
+                string itemPath = "";
+                bool enableIndexSearch = false;
+                if (searchStoragePath.Trim().ToLower() == "idm")
+                {
+                    rootPath = lstAppConfigs.SingleOrDefault(x => x.Name == "IDMMSearchRootPath").Value;
+                    itemPath = lstAppConfigs.SingleOrDefault(x => x.Name == "IDMMSearchItemPath").Value;
+                    enableIndexSearch = Convert.ToBoolean(lstAppConfigs.SingleOrDefault(x => x.Name == "IDMSEnableIndexSearch").Value);
+                }
+
+                string username = "";
+                string passwd = "";
+                string decryptedPasswd = "";
+                string sharePath = "";
+                
+                if (searchStoragePath.Trim().ToLower() == "bhl")
+                {
+                    GeneratePassword objGeneratePassword = new GeneratePassword();
+                    username = lstAppConfigs.SingleOrDefault(x => x.Name == "BHLUsername").Value;
+                    passwd = lstAppConfigs.SingleOrDefault(x => x.Name == "BHLPassword").Value;
+                    decryptedPasswd = objGeneratePassword.Decrypt(lstAppConfigs.SingleOrDefault(x => x.Name == "BHLPassword").Value);
+                    string filehost = "eInspectionPlus_Search_" + valuePairs["Company"];
+                    sharePath = objLocalRepository.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", filehost);
+                    
+                    if (string.IsNullOrEmpty(sharePath))
+                    {
+                        filehost = "eInspectionPlus_Search";
+                        sharePath = objLocalRepository.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", filehost);
+                    }
+                }
+
+                tenantHelper = new TenantHelper();
+                EquipmentListForSearch equipmentList = new EquipmentListForSearch();
+                equipmentList.EquipmentsList = new List<Equipment>();
+
+                DBHelper dbHelper = new DBHelper(tenantHelper.GetTenantData(valuePairs["TenantCode"]), DBHelper.DatabaseType.EInspStretchApp);
+                var parameters = new List<DbParameter>
+                {
+                    dbHelper.GetParameter(DBParameter.SerialNo, valuePairs["BarcodeNo"]),
+                    dbHelper.GetParameter(DBParameter.CompanyName, valuePairs["Company"]),
+                    dbHelper.GetParameter(DBParameter.PageSize, lstAppConfigs.SingleOrDefault(x=>x.Name == "EquipmentPageSize").Value),
+                    dbHelper.GetParameter(DBParameter.ShowExpired, lstAppConfigs.SingleOrDefault(x=>x.Name== "ShowExpired").Value)
+                };
+
+                using (DbDataReader reader = dbHelper.GetDataReader(DBProperty.FindBarcodeNumber, parameters, CommandType.StoredProcedure))
+                {
+                    if (reader != null)
+                    {
+                        if (reader.HasRows)
+                        {
+                            objMstUser = objLocalRepository.GetUserByEmployeeCode(valuePairs["EmployeeCode"], valuePairs["TenantCode"]);
+                            List<Localization> lstlocWithCulture = new List<Localization>();
+                            if (objMstUser != null && !string.IsNullOrEmpty(objMstUser.Culture))
+                            {
+                                lstlocWithCulture = objLocalizationMgr.GetLocalization(objMstUser.Culture, valuePairs["TenantCode"]);
+                            }
+                            while (reader.Read())
+                            {
+                                string unitNo = reader["UNITNO"].ToString().Trim();
+                                var equipment = new Equipment
+                                {
+                                    UnitNo = reader["UNITNO"].ToString().Trim(),
+                                    SerialNo = reader["SERIALNO"].ToString().Trim(),
+                                    BarcodeNo = reader["BARCODENO"].ToString().Trim(),
+                                    PhysicalStatus = !string.IsNullOrEmpty(reader["PHYSICALSTATUS"].ToString().Trim()) ? lstlocWithCulture.Where(x => x.Code == reader["PHYSICALSTATUS"].ToString().Trim() && x.Category == "EquipmentPhysicalStatus" && x.Reference == "EquipmentPhysicalStatus").Select(s => s.Value).FirstOrDefault() ?? reader["PHYSICALSTATUS"].ToString().Trim() : ""
+                                    ,
+                                    Status = !string.IsNullOrEmpty(reader["STATUS"].ToString().Trim()) ? lstlocWithCulture.Where(x => x.Code == reader["STATUS"].ToString().Trim() && x.Category == "EquipmentStatus" && x.Reference == "Status").Select(s => s.Value).FirstOrDefault() ?? reader["STATUS"].ToString().Trim() : ""
+                                    ,
+                                    Manufacturer = reader["MANUFACTURER"].ToString().Trim(),
+                                    ManufacturerDesc = reader["MANUFACTURERDESC"].ToString().Trim(),
+                                    ModelCode = reader["MODELCODE"].ToString().Trim(),
+                                    ModelDesc = reader["MODELDESC"].ToString().Trim()
+                                };
+
+                                if (searchStoragePath.Trim().ToLower() == "local")
+                                {
+                                    equipment.Thumbnail = getThumbAPI(fileNames, files, unitNo, virtualPath, searchStoragePath);
+                                }
+                                else if(searchStoragePath.Trim().ToLower() == "none")
+                                {
+                                    equipment.Thumbnail = "";
+                                }
+                                else
+                                {
+                                    unitNos.Add(unitNo);
+                                }
+
+                                equipmentList.EquipmentsList.Add(equipment);
+                            }
+                        }
+                    }
+                }
+
+                equipmentList.TotalCount = equipmentList.EquipmentsList.Count;
+
+                if (equipmentList.TotalCount > 0)
+                {
+                    if (searchStoragePath.Trim().ToLower() == "idm")
+                    {
+                        DocumentManager objDocumentManager = new DocumentManager();
+                        List<DownloadUrl> lstdlUrl = null;
+                        if (enableIndexSearch)
+                        {
+                            lstdlUrl = objDocumentManager.GetThumbUrls(unitNos, itemPath, rootPath, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+                        }
+                        if (lstdlUrl != null && lstdlUrl.Count > 0)
+                        {
+                            for (int i = 0; i < unitNos.Count; i++)
+                            {
+                                DownloadUrl downloadUrl = lstdlUrl.FirstOrDefault(x => x.filepath == unitNos[i]);
+                                if (downloadUrl == null)
+                                {
+                                    equipmentList.EquipmentsList[i].Thumbnail = virtualPath + "api/Equipment/GetThumbnailByLink?filePath=" + defaultThumbnail;
+                                }
+                                else
+                                {
+                                    equipmentList.EquipmentsList[i].Thumbnail = downloadUrl.fileurl;
+                                }
+                            }
+                        }
+                        else
+                        {
+                            for (int i = 0; i < unitNos.Count; i++)
+                            {
+                                equipmentList.EquipmentsList[i].Thumbnail = virtualPath + "api/Equipment/GetThumbnailByLink?filePath=" + defaultThumbnail;
+                            }
+                        }
+                    }
+                    else if (searchStoragePath.Trim().ToLower() == "bhl")
+                    {
+                        var imgUrlList = getBHLShare(sharePath, valuePairs["Company"], unitNos, username, passwd, decryptedPasswd, virtualPath, defaultThumbnail, valuePairs["TenantCode"]);
+                        for (int i = 0; i < unitNos.Count; i++)
+                        {
+                            equipmentList.EquipmentsList[i].Thumbnail = imgUrlList[i];
+                        }
+                    }
+                }
+                return equipmentList;
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+    }
+}

@@ -1,0 +1,275 @@
+#region ThirdParty Namespaces
+using eInspectionPlus.Common;
+using eInspectionPlus.Data.Common;
+using eInspectionPlus.Data.ERP;
+using eInspectionPlus.Data.Local;
+using eInspectionPlus.Data.Local.Models;
+using eInspectionPlus.DocumentManagement;
+using eInspectionPlus.Model.Application;
+using eInspectionPlus.Model.Common;
+using eInspectionPlus.Model.IDM;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+using System.Web;
+
+#endregion
+
+namespace eInspectionPlus.Master
+{
+    public partial class EquipmentManager
+    {
+        public CustomerListForSearch findCustomerNumbers(Dictionary<string, string> valuePairs)
+        {
+            try
+            {
+                LocalRepository _localRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
+                List<MstApplicationConfiguration> lstConfigs = _localRepository.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
+
+                string thumbPath = lstConfigs.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "\\CustomerImages\\Thumbnail\\";
+                string defaultThumbPath = thumbPath + "default.png";
+                string[] thumbFileNames = System.IO.Directory.GetFiles(thumbPath);
+                string[] thumbNames = thumbFileNames.Select(filename => Path.GetFileNameWithoutExtension(filename)).ToArray();
+                string webApiBase = lstConfigs.SingleOrDefault(x => x.Key.Trim() == "WebAPIBase").Value;
+                string thumbSource = lstConfigs.SingleOrDefault(x => x.Key.Trim() == "ThumbSource").Value;
+				thumbSource = thumbSource == "none" ? thumbSource : "local"; 
+
+                tenantHelper = new TenantHelper();
+                CustomerListForSearch customerList = new CustomerListForSearch();
+                customerList.CustomersList = new List<Customer>();
+                DBHelper _dbHelper = new DBHelper(tenantHelper.GetTenantData(valuePairs["TenantCode"]), DBHelper.DatabaseType.MSSQL);
+                List<DbParameter> parameters = new List<DbParameter>()
+                {
+                    _dbHelper.GetParameter(DBParameter.CustomerCode, valuePairs["CustomerNo"]),
+                    _dbHelper.GetParameter(DBParameter.CompanyName, valuePairs["Company"]),
+                    _dbHelper.GetParameter(DBParameter.PageSize, lstConfigs.SingleOrDefault(
+                    x => x.Key.Trim() == "FetchRecordsCount").Value)
+                };
+
+                using (DbDataReader dataReader = _dbHelper.GetDataReader(DBProperty.FindCustomerNumber, parameters, CommandType.StoredProcedure))
+                {
+                    if (dataReader != null && dataReader.HasRows)
+                    {
+                        while (dataReader.Read())
+                        {
+                            var customerId = dataReader["CUSTOMERID"].ToString().Trim();
+
+                            Customer Customer = new Customer
+                            {
+                                CustomerId = customerId,
+                                CustomerName = dataReader["CUSTOMERNAME"].ToString().Trim(),
+                                AddressCode = dataReader["AddressCode"].ToString().Trim(),
+                                Address1 = dataReader["Address1"].ToString().Trim(),
+                                City = dataReader["City"].ToString().Trim(),     
+                                Zipcode = dataReader["Zipcode"].ToString().Trim(),
+                                State = dataReader["State"].ToString().Trim(),
+                                Thumbnail = getThumbAPI(thumbNames, thumbFileNames, customerId, webApiBase, thumbSource),
+                            };
+
+                            if (thumbSource.Trim().ToLower() == "local")
+                            {
+                                Customer.Thumbnail = getThumbAPI(thumbNames, thumbFileNames, customerId, webApiBase, thumbSource);
+                            }
+                            else if (thumbSource.Trim().ToLower() == "none")
+                            {
+                                Customer.Thumbnail = "";
+                            }
+
+                            customerList.CustomersList.Add(Customer);
+                        }
+                    }
+                }
+
+                customerList.TotalCount = customerList.CustomersList.Count;
+
+                return customerList;
+            }
+            catch (System.Exception)
+            {
+                throw;
+            }
+        }
+
+        public EquipmentListForSearch findSerialNumbersNew(Dictionary<string, string> valuePairs)
+        {
+            try
+            {
+                List<string> unitNos = new List<string>();
+                LocalizationMgr localizationMgr = new LocalizationMgr();
+                LocalRepository _localRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
+
+                MstUser userPreferences = null;
+
+                List<MstApplicationConfiguration> appConfigs = _localRepository.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
+                string thumbSource = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.ThumbSource).Value;
+                string thumbPath = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.ThumbLocalUrl).Value + "\\EquipmentImages\\Thumbnail\\";
+                string webApiBase = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.WebAPIBase).Value;
+                string defaultThumbPath = thumbPath + "default.png";
+                string[] thumbFileNames = null;
+                string[] thumbNames = null;
+                
+                //check for Thumb Source
+
+                if(thumbSource.Trim().ToLower() == "local")
+                {
+                    thumbFileNames = Directory.GetFiles(thumbPath);
+                    thumbNames = thumbFileNames.Select(filename => Path.GetFileNameWithoutExtension(filename)).ToArray();                 
+                }
+
+                //get IDM Parameters
+                string idmURL = "", paramValue="";
+				bool isActive = false;
+                if (thumbSource.Trim().ToLower() == "idm")
+                {
+                    idmURL = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.IDM_URL).Value;
+					paramValue = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.IDM_PARAM_VALUE).Value;
+					isActive = Convert.ToBoolean(appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BUSISNESSDOCUMENT_FETCH).Value);
+                }
+
+                //get BHL Parameters
+                string userName = "", password = "", token = "", bhlPath = "";
+
+                if (thumbSource.Trim().ToLower() == "bhl")
+                {
+                    GeneratePassword generatePassword = new GeneratePassword();
+                    userName = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BHL_USERNAME).Value;
+                    token = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BHL_TOKEN).Value;
+                    password = generatePassword.Decrypt(appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BHL_PASSWORD).Value);
+
+                    string BHLInstance = "eInspectionPlus_Search_" + valuePairs["Company"];                   
+                    bhlPath = _localRepository.getBHLPathByComp(valuePairs["Company"],Convert.ToInt16(AppEnums.Module.Serial).ToString(), "0", BHLInstance);
+
+                    if (string.IsNullOrEmpty(bhlPath))
+                    {
+                        BHLInstance = "eInspectionPlus_Search";
+                        bhlPath = _localRepository.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Serial).ToString(), "0", BHLInstance);
+                    }
+                }
+
+                tenantHelper = new TenantHelper();
+                EquipmentListForSearch equipmentList = new EquipmentListForSearch();
+                equipmentList.EquipmentsList = new List<Equipment>();
+                DBHelper _dbHelper = new DBHelper(tenantHelper.GetTenantData(valuePairs["TenantCode"]), DBHelper.DatabaseType.MSSQL);
+                List<DbParameter> parameters = new List<DbParameter>()
+                {
+                    _dbHelper.GetParameter(DBParameter.SerialNo, valuePairs["SerialNo"]),
+                    _dbHelper.GetParameter(DBParameter.CompanyName, valuePairs["Company"]),
+                    _dbHelper.GetParameter(DBParameter.PageSize, appConfigs.SingleOrDefault(
+                    x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.FetchRecordsCount).Value),
+                    _dbHelper.GetParameter(DBParameter.PageIndex, valuePairs["PageIndex"]),
+                     _dbHelper.GetParameter(DBParameter.ShowExpired, appConfigs.SingleOrDefault(
+                     x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.ShowExpiredUnits).Value),
+                };
+
+                using (DbDataReader dataReader = _dbHelper.GetDataReader(DBProperty.FindSerialNumberNew, parameters, CommandType.StoredProcedure))
+                {
+                    if (dataReader != null && dataReader.HasRows)
+                    {
+                        userPreferences = _localRepository.GetUserByEmployeeCode(valuePairs["EmployeeCode"], valuePairs["TenantCode"]);
+                        //localization
+                        List<Localization> _localizations = new List<Localization>();
+                        if (userPreferences != null && !string.IsNullOrEmpty(userPreferences.Culture))
+                        {
+                            _localizations = localizationMgr.GetLocalization(userPreferences.Culture, valuePairs["TenantCode"]);
+                        }
+
+                        while (dataReader.Read())
+                        {
+                            var unitNo = dataReader["UNITNO"].ToString().Trim();
+
+                            Equipment equipment = new Equipment
+                            {
+                                UnitNo = dataReader["UNITNO"].ToString().Trim(),
+                                SerialNo = dataReader["SERIALNO"].ToString().Trim(),
+                                BarcodeNo = dataReader["BARCODENO"].ToString().Trim(),      
+                                PhysicalStatus = !string.IsNullOrEmpty(dataReader["PHYSICALSTATUS"].ToString().Trim()) ?
+                                (_localizations.Where(x => x.Label.Trim().ToLower() == dataReader["PHYSICALSTATUS"].ToString().Trim().ToLower())
+                                .Select(x => x.Value).FirstOrDefault()) ??dataReader["PHYSICALSTATUS"].ToString().Trim() : "",
+                                Status = !string.IsNullOrEmpty(dataReader["STATUS"].ToString().Trim()) ?
+                                (_localizations.Where(x => x.Label.Trim().ToLower() == dataReader["STATUS"].ToString().Trim().ToLower())
+                                .Select(x => x.Value).FirstOrDefault()) ??dataReader["STATUS"].ToString().Trim() : "",
+                                Manufacturer = dataReader["MANUFACTURER"].ToString().Trim(),
+                                ManufacturerDesc = dataReader["MANUFACTURERDESC"].ToString().Trim(),
+                                ModelCode = dataReader["MODELCODE"].ToString().Trim(),
+                                ModelDesc = dataReader["MODELDESC"].ToString().Trim(),
+                            };
+
+                            //for local
+                            if (thumbSource.Trim().ToLower() == "local") 
+                            {                               
+                                equipment.Thumbnail = getThumbAPI(thumbNames, thumbFileNames, unitNo, webApiBase, thumbSource);                                
+                            }
+                            else if (thumbSource.Trim().ToLower() == "none")
+                            {
+                                equipment.Thumbnail = "";
+                            }
+                            else
+                            {
+                                unitNos.Add(unitNo);
+                            }                         
+                           
+                            equipmentList.EquipmentsList.Add(equipment);
+                        }
+                    }
+                }
+               
+                equipmentList.TotalCount = equipmentList.EquipmentsList.Count;
+
+                //for IDM
+                if (equipmentList.TotalCount > 0)
+                {
+                    if (thumbSource.Trim().ToLower() == "idm")
+                    {
+                        DocumentManager documentManager = new DocumentManager();
+                        List<DownloadUrl> getIDMUrls = null;
+						if (isActive)
+						{
+							getIDMUrls = documentManager.GetThumbUrls(unitNos, paramValue, idmURL, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+                        }						
+                        if (getIDMUrls != null && getIDMUrls.Count > 0)
+                        {
+                            for (int i = 0; i < unitNos.Count; i++)
+                            {
+                                DownloadUrl validFile = getIDMUrls.FirstOrDefault(x => x.parameters == unitNos[i]);
+                                if (validFile == null)
+                                {
+                                    equipmentList.EquipmentsList[i].Thumbnail = webApiBase + "api/Equipment/GetThumbnailByLink?filePath=" + defaultThumbPath;
+                                }
+                                else
+                                {
+                                    equipmentList.EquipmentsList[i].Thumbnail = validFile.fileurl;
+                                }
+                            }
+                        }
+                        else
+                        {
+                            for (int i = 0; i < unitNos.Count; i++)
+                            {
+                                equipmentList.EquipmentsList[i].Thumbnail = webApiBase + "api/Equipment/GetThumbnailByLink?filePath=" + defaultThumbPath;
+                            }
+                        }
+                    }
+
+                    //for BHL
+                    else if (thumbSource.Trim().ToLower() == "bhl")
+                    {
+                        List<String> getBHLUrls = getBHLShare(bhlPath, valuePairs["Company"], unitNos, userName, password, token, webApiBase, defaultThumbPath, valuePairs["TenantCode"]);
+
+                        for (int i = 0; i < unitNos.Count; i++)
+                        {
+                            equipmentList.EquipmentsList[i].Thumbnail = getBHLUrls[i];
+                        }
+                    }
+                }     
+               return equipmentList;
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }       
+    }
+}

@@ -1,0 +1,204 @@
+using eInspectionPlus.Common;
+using eInspectionPlus.Data.Common;
+using eInspectionPlus.Data.ERP;
+using eInspectionPlus.Data.IMS;
+using eInspectionPlus.Data.Local;
+using eInspectionPlus.Data.Local.Models;
+using eInspectionPlus.DocumentManagement;
+using eInspectionPlus.Equipment;
+using eInspectionPlus.Master.Logics.Rentals.Utilizations;
+using eInspectionPlus.Model.Application;
+using eInspectionPlus.Model.Common;
+using eInspectionPlus.Model.Filter;
+using eInspectionPlus.Model.IDM;
+using eInspectionPlus.Model.IMSServices;
+using eInspectionPlus.Model.Response;
+using eInspectionPlus.Notification.WebAPIHelper;
+using eInspectionPlus.Rental;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+
+namespace eInspectionPlus.Master
+{
+    public partial class EquipmentManager
+    {
+        private TenantHelper tenantHelper;
+        private ConnectionSetting cs;
+        public EquipmentListForSearch findSerialNumbers(Dictionary<string, string> valuePairs)
+        {
+            try
+            {
+                #region "Local Variables"
+                List<string> unitNos;
+                LocalizationMgr localizationMgr = new LocalizationMgr();
+                LocalRepository objPr = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
+                MstUser mstUser = null;
+                List<MstApplicationConfiguration> myAppConfigDetailList;
+                string bhlDownload;
+                myAppConfigDetailList = objPr.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
+                bhlDownload = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "BHL_DOWNLOAD").Value;
+                string localURL = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "EQUIPMENT_IMAGE_LOCAL").Value + "\\EquipmentImages\\Thumbnail\\";
+                string localThumbDefaultPath = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "EQUIPMENT_IMAGE_LOCAL").Value;
+                string localDefaultImage = localURL + "default.png";
+                unitNos = new List<string>();
+                string[] localFilePaths = null;
+                string[] localFileName = null;
+                if (bhlDownload.Trim().ToLower() == "local")
+                {
+                    localFilePaths = Directory.GetFiles(localURL);
+                    localFileName = localFilePaths.Select(s => Path.GetFileNameWithoutExtension(s)).ToArray();
+                }
+                string idmURLTenant = "";
+                string idmURLDevice = "";
+                bool deviceToken = false;
+                if (bhlDownload.Trim().ToLower() == "idm")
+                {
+                    idmURLTenant = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "IDM_URL_TENENT").Value;
+                    idmURLDevice = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "IDM_URL_DEVICE").Value;
+                    deviceToken = Convert.ToBoolean(myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "IDM_DEVICE_TOKEN").Value);
+                }
+                string BHLUrl = "";
+                string BHLPassword = "";
+                string BHLAuthentication = "";
+                string BHLEquipmentPath = "";
+                if (bhlDownload.Trim().ToLower() == "bhl")
+                {
+                    GeneratePassword _gp = new GeneratePassword();
+                    BHLUrl = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "BHL_SERVER_URL").Value;
+                    BHLPassword = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "BHL_USER_PSWD").Value;
+                    BHLAuthentication = _gp.Decrypt(myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "BHL_AUTHENTICATION").Value);
+                    string kioskID = "eInspectionPlus_Search_" + valuePairs["Company"];
+                    BHLEquipmentPath = objPr.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.MasterEquipment).ToString(), "0", kioskID);
+                    if (string.IsNullOrEmpty(BHLEquipmentPath))
+                    {
+                        kioskID = "eInspectionPlus_Search";
+                        BHLEquipmentPath = objPr.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.MasterEquipment).ToString(), "0", kioskID);
+                    }
+                }
+                #endregion
+                tenantHelper = new TenantHelper();
+                // create instance
+                EquipmentListForSearch obj = new EquipmentListForSearch();
+                obj.EquipmentsList = new List<eInspectionPlus.Model.Application.Equipment>();
+                // SP call
+                DBHelper helper = new DBHelper(tenantHelper.GetTenantData(valuePairs["TenantCode"]));
+                List<DbParameter> parameters = new List<DbParameter>
+                    {
+                    helper.GetParameter(DBParameter.SerialNo, valuePairs["SerialNo"]),
+                    helper.GetParameter(DBParameter.CompanyName, valuePairs["Company"]),
+                     // For search query done by the user
+                    helper.GetParameter(DBParameter.PageSize, myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "SEARCH_RESULT_PAGE_SIZE").Value),
+                    helper.GetParameter(DBParameter.ShowExpired, myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "SHOW_EXPIRED_MASTER_EQU").Value),
+                    };
+                // Get the equipment and set the objects
+                using (IDataReader reader = helper.GetDataReader(DBProperty.FindSerialNumber,
+                   parameters, CommandType.StoredProcedure))
+                {
+                    if (reader != null && reader.HasRows)
+                    {
+                        mstUser = objPr.GetUserByEmployeeCode(valuePairs["EmployeeCode"], valuePairs["TenantCode"]);
+                        List<Localization> localization = new List<Localization>();
+                        if (mstUser != null && !string.IsNullOrEmpty(mstUser.Culture))
+                            localization = localizationMgr.GetLocalization(mstUser.Culture, valuePairs["TenantCode"]);
+                        while (reader.Read())
+                        {
+                            var unitNo = reader["UNITNO"].ToString().Trim();
+                            // set equipment
+                            eInspectionPlus.Model.Application.Equipment equipment = new eInspectionPlus.Model.Application.Equipment()
+                            {
+                                UnitNo = reader["UNITNO"].ToString().Trim(),
+                                SerialNo = reader["SERIALNO"].ToString().Trim(),
+                                BarcodeNo = reader["BARCODENO"].ToString().Trim(),
+                                PhysicalStatus = !string.IsNullOrEmpty(reader["PHYSICALSTATUS"].ToString().Trim())
+                                    ? (localization.Where(c => c.StatusCode == reader["PHYSICALSTATUS"].ToString().Trim()).Select(x => x.DataValue).FirstOrDefault())
+                                    ?? reader["PHYSICALSTATUS"].ToString().Trim()
+                                    : "",
+                                Status = !string.IsNullOrEmpty(reader["STATUS"].ToString().Trim())
+                                    ? (localization.Where(c => c.StatusCode == reader["STATUS"].ToString().Trim()).Select(x => x.DataValue).FirstOrDefault())
+                                    ?? reader["STATUS"].ToString().Trim()
+                                    : "",
+                                Manufacturer = reader["MANUFACTURER"].ToString().Trim(),
+                                ManufacturerDesc = reader["MANUFACTURERDESC"].ToString().Trim(),
+                                ModelCode = reader["MODELCODE"].ToString().Trim(),
+                                ModelDesc = reader["MODELDESC"].ToString().Trim(),
+                            };
+                            // function to get thumbnail path
+                            if (bhlDownload.Trim().ToLower() == "local")
+                            {
+                                equipment.Thumbnail = getThumbAPI(localFileName, localFilePaths, unitNo, localThumbDefaultPath, bhlDownload);
+                            }
+                            else if (bhlDownload.Trim().ToLower() == "none")
+                            {
+                                equipment.Thumbnail = "";
+                            }
+                            else
+                            {
+                                unitNos.Add(unitNo);
+                            }
+
+                            obj.EquipmentsList.Add(equipment);
+                        }
+                    }
+                }
+                // total count of equipment
+                obj.TotalCount = obj.EquipmentsList.Count;
+                if (obj.TotalCount > 0)
+                {
+                    if (bhlDownload.Trim().ToLower() == "idm")
+                    {
+                        // call IDM API
+                        DocumentManager documentManager = new DocumentManager();
+                        List<DownloadUrl> getThumbURL = null;
+                        if (deviceToken == true)
+                        {
+                            getThumbURL = documentManager.GetThumbUrls(unitNos, idmURLDevice, idmURLTenant, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+                        }
+                        // set thumbnails
+                        if (getThumbURL != null && getThumbURL.Count > 0)
+                        {
+                            for (int i = 0; i < unitNos.Count; i++)
+                            {
+                                DownloadUrl thumb = getThumbURL.FirstOrDefault(x => x.keyID == unitNos[i]);
+                                if (thumb == null)
+                                {
+                                    obj.EquipmentsList[i].Thumbnail = localThumbDefaultPath + "api/Equipment/GetThumbnailByLink?filePath=" + localDefaultImage;
+                                }
+                                else
+                                {
+                                    obj.EquipmentsList[i].Thumbnail = thumb.fileurl;
+                                }
+                            }
+                        }
+                        else
+                        {
+                            // set default image
+                            for (int z = 0; z < unitNos.Count; z++)
+                            {
+                                obj.EquipmentsList[z].Thumbnail = localThumbDefaultPath + "api/Equipment/GetThumbnailByLink?filePath=" + localDefaultImage;
+                            }
+                        }
+                    }
+                    else if (bhlDownload.Trim().ToLower() == "bhl")
+                    {
+                        List<string> getEquFileName = getBHLShare(BHLEquipmentPath, valuePairs["Company"], unitNos, BHLUrl, BHLPassword, BHLAuthentication, localThumbDefaultPath, localDefaultImage, valuePairs["TenantCode"]);
+                        for (int i = 0; i < unitNos.Count; i++)
+                        {
+                            obj.EquipmentsList[i].Thumbnail = getEquFileName[i];
+                        }
+                    }
+                }
+
+                // return values
+                return obj;
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+    }
+}

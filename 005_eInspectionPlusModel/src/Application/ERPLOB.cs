@@ -1,0 +1,10 @@
+namespace eInspectionPlus.Model.Application
+{
+    public class ERPLOB
+    {
+        public string LOBCode { get; set; }
+
+        public string LOBDescription { get; set; }
+
+    }
+}

@@ -1,0 +1,61 @@
+namespace eInspectionPlus.Model.Application
+{
+    public class EquipmentConfiguration
+    {
+        public string ConfigurationCode { get; set; }
+
+        public string UnitNo { get; set; }
+
+        public string ModelCode { get; set; }
+
+        public string ModelDesc { get; set; }
+
+        public string SerialNo { get; set; }
+
+        public string EquipmentType { get; set; }
+
+        public string Description { get; set; }
+
+        public string ProductCategory { get; set; }
+
+        public string ProductCategoryDesc { get; set; }
+
+        public string Manufacturer { get; set; }
+
+        public string ManufacturerDesc { get; set; }
+
+        public string PhysicalStatus { get; set; }
+
+        public string Status { get; set; }
+
+        public string ParentUnit { get; set; }
+
+        public string Company { get; set; }
+
+        public string FleetStatus { get; set; }
+
+        public string CustomerCode { get; set; }
+
+        public string CustomerName { get; set; }
+
+        public string CustomerAddress { get; set; }
+
+        public string CustomerPhone { get; set; }
+
+        public string IsTradeUnit { get; set; }
+
+        public string OldUnitNo { get; set; }
+
+        public string RentReady { get; set; }
+
+        public string ProductLine { get; set; }
+
+        public string ProductLineDesc { get; set; }
+
+        public string BarcodeNo { get; set; }
+
+        public string LOBCODE { get; set; }
+
+        public string LOBDESC { get; set; }
+    }
+}

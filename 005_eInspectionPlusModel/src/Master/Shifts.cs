@@ -1,0 +1,8 @@
+namespace eInspectionPlus.Model.Master
+{
+    public class Shifts
+    {        
+        public string ServiceCenter { get; set; }
+        public int? ShiftID { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace eInspectionPlus.Model.Service
+{
+    public class CreateServiceOrderResponse
+    {
+        public ServiceOrderDetail? ServiceOrderDetail { get; set; }
+    }
+}
