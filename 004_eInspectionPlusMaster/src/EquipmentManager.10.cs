@@ -14,7 +14,6 @@ namespace eInspectionPlus.Master
 {
     public partial class EquipmentManager
     {
-        ConnectionSetting cs = new ConnectionSetting();
 
         public UpdateMeterResponse UpdateMeter(UpdateMeterRequest updateRequest)
         {

@@ -21,7 +21,6 @@ namespace eInspectionPlus.Master
 {
     public partial class EquipmentManager
     {
-        private TenantHelper tenantHelper;
         ConnectionSetting cs = new ConnectionSetting();
 
        public PartDetailList getPartDetailsByPart(Dictionary<string, string> valuePairs)

@@ -27,7 +27,6 @@ namespace eInspectionPlus.Master
     public partial class EquipmentManager
     {
         private TenantHelper tenantHelper;
-        private ConnectionSetting cs;
         public EquipmentListForSearch findSerialNumbers(Dictionary<string, string> valuePairs)
         {
             try

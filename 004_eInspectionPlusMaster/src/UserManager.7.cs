@@ -14,9 +14,8 @@ using System.Linq;
 
 namespace eInspectionPlus.Master
 {
-    public class UserManager
+    public partial class UserManager
     {
-        ConnectionSetting cs;
 
         public List<AzureADUsers> GetAzureADUserList(Dictionary<string, string> reqDictionary)
         {

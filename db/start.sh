@@ -1,0 +1,50 @@
+#!/usr/bin/env bash
+# Starts MariaDB for eInspectionPlus on 127.0.0.1 (port EIP_DB_PORT, default 3306) with a data folder of its own
+# (EIP_DB_DIR, default .db/ in the repo), then loads the schema files fresh: db/*.sql for the local eInspectionPlus
+# database, then stubs/erp/*.sql for the ERP stand-in database. "@DB_PORT@" in a schema file becomes the port.
+set -euo pipefail
+ROOT="$(cd "$(dirname "$0")/.." && pwd)"
+PORT="${EIP_DB_PORT:-3306}"
+DATA="${EIP_DB_DIR:-$ROOT/.db}"
+SOCK="$DATA/mysqld.sock"
+
+if ! command -v mariadbd >/dev/null 2>&1; then
+    export DEBIAN_FRONTEND=noninteractive
+    apt-get update -qq && apt-get install -y -qq mariadb-server >/dev/null
+fi
+
+sql() { mariadb --protocol=socket -S "$SOCK" -uroot "$@"; }
+
+if ! mariadb-admin --protocol=socket -S "$SOCK" -uroot ping >/dev/null 2>&1; then
+    if [ ! -d "$DATA/mysql" ]; then
+        mkdir -p "$DATA"
+        mariadb-install-db --user=root --datadir="$DATA" --auth-root-authentication-method=socket >/dev/null
+    fi
+    nohup mariadbd --user=root --datadir="$DATA" --socket="$SOCK" --pid-file="$DATA/mariadbd.pid" \
+        --port="$PORT" --bind-address=127.0.0.1 --skip-name-resolve --log-error="$DATA/error.log" \
+        >/dev/null 2>&1 &
+    for _ in $(seq 1 60); do
+        mariadb-admin --protocol=socket -S "$SOCK" -uroot ping >/dev/null 2>&1 && break
+        sleep 0.5
+    done
+fi
+
+sql <<SQL
+DROP DATABASE IF EXISTS eInspectionPlus;
+DROP DATABASE IF EXISTS eXtend;
+CREATE DATABASE eInspectionPlus CHARACTER SET utf8mb4;
+CREATE DATABASE eXtend CHARACTER SET utf8mb4;
+CREATE USER IF NOT EXISTS 'einspection'@'127.0.0.1' IDENTIFIED BY 'einspection';
+CREATE USER IF NOT EXISTS 'einspection'@'localhost' IDENTIFIED BY 'einspection';
+GRANT ALL PRIVILEGES ON *.* TO 'einspection'@'127.0.0.1';
+GRANT ALL PRIVILEGES ON *.* TO 'einspection'@'localhost';
+SQL
+
+for f in "$ROOT"/db/*.sql; do
+    [ -e "$f" ] && sed "s/@DB_PORT@/$PORT/g" "$f" | sql eInspectionPlus
+done
+for f in "$ROOT"/stubs/erp/*.sql; do
+    [ -e "$f" ] && sed "s/@DB_PORT@/$PORT/g" "$f" | sql eXtend
+done
+if [ -x "$ROOT/stubs/start.sh" ]; then "$ROOT/stubs/start.sh"; fi
+echo "MariaDB ready on 127.0.0.1:$PORT"

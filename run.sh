@@ -1,0 +1,10 @@
+#!/usr/bin/env bash
+# Starts MariaDB and the stand-ins (db/start.sh), then the program on http://127.0.0.1:${EIP_PORT:-5000}.
+set -euo pipefail
+ROOT="$(cd "$(dirname "$0")" && pwd)"
+"$ROOT/db/start.sh"
+cd "$ROOT"
+exec dotnet run --project eInspectionPlus.csproj -- \
+    --contentRoot "$ROOT/010_eInspectionPlus/src/eInspectionPlus/Web" \
+    --urls "http://127.0.0.1:${EIP_PORT:-5000}" \
+    --DefaultSetting:DefaultConnectionString "Server=127.0.0.1;Port=${EIP_DB_PORT:-3306};Database=eInspectionPlus;User ID=einspection;Password=einspection;"
