@@ -38,7 +38,7 @@ namespace eInspectionPlus.Data.Local
                 string connectionString = TenantHelper.Instance.GetTenantData(tenantCode).eInspectionPlusConnString;
 
                 DbContextOptionsBuilder<LocalDbContext> options = new DbContextOptionsBuilder<LocalDbContext>();
-                options.UseSqlServer(connectionString);
+                options.UseMySql(connectionString, ConnectionSetting.MariaDb);
                 LocalDbContext localContext = new LocalDbContext(options.Options);
                 _context = localContext;
             }

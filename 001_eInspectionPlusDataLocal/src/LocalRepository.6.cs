@@ -54,7 +54,7 @@ namespace eInspectionPlus.Data.Local
 
                 if (sortExpressions != null && pageNumber != 0 && pageSize != 0)
                 {
-                    if (sortExpressions.SortDirection == SortDirection.Ascending)
+                    if (sortExpressions.SortDirection == System.ComponentModel.ListSortDirection.Ascending)
                         itemsQueryDAL = itemsQueryDAL.OrderBy(sortExpressions.SortBy);
                     else
                         itemsQueryDAL = itemsQueryDAL.OrderByDescending(sortExpressions.SortBy);

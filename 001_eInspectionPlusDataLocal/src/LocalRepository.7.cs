@@ -74,7 +74,7 @@ namespace eInspectionPlus.Data.Local
                 totalCount = templateNotifResult.Count();
                 if (sortExpressions != null && pageNumber != 0 && pageSize != 0)
                 {
-                    var resultSortExp = sortExpressions.SortDirection == eInspectionPlus.Model.Common.SortDirection.Ascending ? templateNotifResult.OrderBy(sortExpressions.SortBy) : templateNotifResult.OrderByDescending(sortExpressions.SortBy);
+                    var resultSortExp = sortExpressions.SortDirection == System.ComponentModel.ListSortDirection.Ascending ? templateNotifResult.OrderBy(sortExpressions.SortBy) : templateNotifResult.OrderByDescending(sortExpressions.SortBy);
                     if (pageNumber.HasValue)
                         templateNotifResult = resultSortExp.ToList().Skip((pageNumber.Value - 1) * pageSize.Value).AsQueryable();
                     else

@@ -35,7 +35,7 @@ namespace eInspectionPlus.Data.Local
 
                 string connString = tenantConfig.eInspectionPlusConnString;
                 DbContextOptionsBuilder<LocalDbContext> options = new DbContextOptionsBuilder<LocalDbContext>();
-                options.UseSqlServer(connString);
+                options.UseMySql(connString, ConnectionSetting.MariaDb);
                 LocalDbContext obj = new LocalDbContext(options.Options);
                 _context = obj;
             }

@@ -1,10 +1,15 @@
 using System.Diagnostics;
+using System.IdentityModel.Tokens.Jwt;
 using System.Net.Http.Headers;
+using System.Security.Claims;
 using System.Text;
 using eInspectionPlus.Web;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.IdentityModel.Tokens;
+using MySqlConnector;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace eInspectionPlus.Tests
@@ -16,6 +21,9 @@ namespace eInspectionPlus.Tests
         public static readonly string DbPort = Environment.GetEnvironmentVariable("EIP_DB_PORT") ?? "3306";
         public const string Tenant = "DEMO";
 
+        public static readonly string ConnectionString =
+            $"Server=127.0.0.1;Port={DbPort};Database=eInspectionPlus;User ID=einspection;Password=einspection;";
+
         public AppFixture()
         {
             var start = Process.Start(new ProcessStartInfo("bash", Path.Combine(Root, "db", "start.sh")) { UseShellExecute = false });
@@ -26,8 +34,7 @@ namespace eInspectionPlus.Tests
         protected override void ConfigureWebHost(IWebHostBuilder builder)
         {
             builder.UseContentRoot(Path.Combine(Root, "010_eInspectionPlus", "src", "eInspectionPlus", "Web"));
-            builder.UseSetting("DefaultSetting:DefaultConnectionString",
-                $"Server=127.0.0.1;Port={DbPort};Database=eInspectionPlus;User ID=einspection;Password=einspection;");
+            builder.UseSetting("DefaultSetting:DefaultConnectionString", ConnectionString);
         }
 
         static string FindRoot()
@@ -35,6 +42,24 @@ namespace eInspectionPlus.Tests
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
             while (!File.Exists(Path.Combine(dir.FullName, "eInspectionPlus.csproj"))) dir = dir.Parent;
             return dir.FullName;
+        }
+
+        /// <summary>A token signed the way UserManager.GenerateJwtToken signs it, with the JwtKey of appsettings.json.</summary>
+        public static string Token(string kid = Tenant, int expireHours = 1, string signingTenant = null)
+        {
+            var setting = JObject.Parse(File.ReadAllText(Path.Combine(Root, "010_eInspectionPlus", "src", "eInspectionPlus", "Web", "appsettings.json")))["DefaultSetting"];
+            var key = new SymmetricSecurityKey(Encoding.UTF8.GetBytes((signingTenant ?? kid) + setting["JwtKey"]));
+            var jwt = new JwtSecurityToken((string)setting["JwtIssuer"], (string)setting["JwtIssuer"], new[] { new Claim(ClaimTypes.NameIdentifier, "admin") },
+                DateTime.Now.AddHours(expireHours - 2), DateTime.Now.AddHours(expireHours), new SigningCredentials(key, SecurityAlgorithms.HmacSha256));
+            jwt.Header.Add("kid", kid);
+            return new JwtSecurityTokenHandler().WriteToken(jwt);
+        }
+
+        public static object Scalar(string sql, string database = "eInspectionPlus")
+        {
+            using var connection = new MySqlConnection(ConnectionString.Replace("Database=eInspectionPlus", "Database=" + database));
+            connection.Open();
+            return new MySqlCommand(sql, connection).ExecuteScalar();
         }
 
         public async Task<string> Post(string url, object body, string token = null)

@@ -1,12 +1,19 @@
 using System;
 using System.Text;
+using eInspectionPlus.Common;
+using eInspectionPlus.Data.Common;
+using eInspectionPlus.Data.Local;
+using eInspectionPlus.ErrorHandling;
+using eInspectionPlus.Master;
 using eInspectionPlus.Model.Common;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
 using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json.Serialization;
 
@@ -51,12 +58,18 @@ namespace eInspectionPlus.Web
                 };
             });
 
+            services.AddDbContext<LocalDbContext>(options => options.UseMySql(defaultSetting.DefaultConnectionString, ConnectionSetting.MariaDb));
+            services.AddScoped(typeof(GenericRepository<>));
+            services.AddScoped<TenantManager>();
+            services.AddScoped<ErrorLogManager>();
+
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
                 options.SerializerSettings.ContractResolver = new DefaultContractResolver());
         }
 
-        public void Configure(IApplicationBuilder app, IWebHostEnvironment env)
+        public void Configure(IApplicationBuilder app, IWebHostEnvironment env, IOptions<DefaultSetting> defaultSetting)
         {
+            new DefaultConfig(defaultSetting);
             app.UseStaticFiles();
             app.UseRouting();
             app.UseSession();

@@ -1,0 +1,17 @@
+using System;
+
+namespace eInspectionPlus.Data.Local.Models
+{
+    public class MstAppVersions
+    {
+        public int AppVersionId { get; set; }
+        public string AppPlatform { get; set; }
+        public string VersionId { get; set; }
+        public string BuildNo { get; set; }
+        public string AppDownloadURL { get; set; }
+        public bool UpdateMandatory { get; set; }
+        public bool UpdateWarning { get; set; }
+        public DateTime UpdateDate { get; set; }
+        public bool IsActive { get; set; }
+    }
+}
