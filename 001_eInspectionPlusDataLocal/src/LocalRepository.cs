@@ -146,7 +146,7 @@ namespace eInspectionPlus.Data.Local
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public MstApplicationConfiguration GetAppConfigDetails(string key, string tenantCode, string currentUser)
+        public MstApplicationConfiguration GetAppConfigDetails(string key, string tenantCode, string currentUser = "")
         {
             try
             {

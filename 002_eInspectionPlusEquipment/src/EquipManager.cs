@@ -1,3 +1,4 @@
+using eInspectionPlus.Master;
 using eInspectionPlus.Common;
 using eInspectionPlus.Data.Common;
 using eInspectionPlus.Data.ERP;
@@ -28,7 +29,7 @@ namespace eInspectionPlus.Equipment
                 string enableRR_Act = "";
                 string disableRR_Act = "";
                 MstUser userData = null;
-                LocalizationMgr colLoc = new LocalizationMgr();
+                LocalizationManager colLoc = new LocalizationManager();
                 tenantHelper = new TenantHelper();
                 var equipConfigObject = new EquipmentConfigurationList();
                 var dbHelper = new DBHelper(tenantHelper.GetTenantData(tenantCode), DBHelper.DatabaseType.SQLSERVER);
@@ -191,7 +192,7 @@ namespace eInspectionPlus.Equipment
             try
             {
                 var ErpErrorMsg = string.Empty; var lang = string.Empty;
-                LocalizationMgr localizationMgr = new LocalizationMgr();
+                LocalizationManager localizationMgr = new LocalizationManager();
                 List<EquipmentListCycleCount> CC_List = new List<EquipmentListCycleCount>();
                 LocalRepository objRepo = new LocalRepository(cs.SetContext(barcodeList.TenantCode));
                 tenantHelper = new TenantHelper();

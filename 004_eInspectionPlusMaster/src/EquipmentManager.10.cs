@@ -28,7 +28,7 @@ namespace eInspectionPlus.Master
                 var repository = new LocalRepository(cs.SetContext(updateRequest.TenantCode));
                 var IsRentalContractUpdate = repository.GetAppConfigDetails("RentalContractUpdate", updateRequest.TenantCode, updateRequest.EmployeeCode);
 
-                LocalizationMgr lc = new LocalizationMgr();
+                LocalizationManager lc = new LocalizationManager();
                 string meterKey = lc.GetLocalizationForKey("Meter", updateRequest.Culture, updateRequest.TenantCode);
                 if (!string.IsNullOrEmpty(updateRequest.RentalContractNo))
                 {
@@ -163,7 +163,7 @@ namespace eInspectionPlus.Master
                 AddEquipmentResponse Response = new AddEquipmentResponse();
                 var repository = new LocalRepository(cs.SetContext(addEquipmentRequest.TenantCode));
                 var IsRentalContractUpdate = repository.GetAppConfigDetails("RentalContractUpdate", addEquipmentRequest.TenantCode, addEquipmentRequest.UserId);
-                LocalizationMgr lc = new LocalizationMgr();
+                LocalizationManager lc = new LocalizationManager();
                 string meterKey = lc.GetLocalizationForKey("QuickAddEquipment", addEquipmentRequest.Culture, addEquipmentRequest.TenantCode);
                 quickAddEquipment quickAdd = new quickAddEquipment();
                 quickAddEquipmentRequest quickAddRequest = new quickAddEquipmentRequest();

@@ -23,7 +23,7 @@ namespace eInspectionPlus.Master
             try
             {
 				List<string> unitNos = new List<string>();
-                LocalizationMgr objLocalizationMgr = new LocalizationMgr();
+                LocalizationManager objLocalizationMgr = new LocalizationManager();
                 
                 MstUser objMstUser = null;
                 LocalRepository objLocalRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));

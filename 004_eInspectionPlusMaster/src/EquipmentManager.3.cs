@@ -23,7 +23,7 @@ namespace eInspectionPlus.Master
             try
             {
                 List<string> unitNos = new List<string>();
-                LocalizationMgr lMgr = new LocalizationMgr();
+                LocalizationManager lMgr = new LocalizationManager();
                 MstUser usr = null;
                 LocalRepository localRepo = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 List<MstApplicationConfiguration> allSettings = localRepo.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
@@ -186,7 +186,7 @@ namespace eInspectionPlus.Master
             try
             {
                 List<string> unitNos = new List<string>();
-                LocalizationMgr lMgr = new LocalizationMgr();
+                LocalizationManager lMgr = new LocalizationManager();
                 MstUser usr = null;
                 LocalRepository localRepo = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 List<MstApplicationConfiguration> allSettings = localRepo.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());

@@ -98,7 +98,7 @@ namespace eInspectionPlus.Master
             try
             {
                 List<string> unitNos = new List<string>();
-                LocalizationMgr localizationMgr = new LocalizationMgr();
+                LocalizationManager localizationMgr = new LocalizationManager();
                 LocalRepository _localRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
 
                 MstUser userPreferences = null;

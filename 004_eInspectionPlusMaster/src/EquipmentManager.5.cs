@@ -25,7 +25,7 @@ namespace eInspectionPlus.Master
             try
             {
                 List<string> unitNos;
-                LocalizationMgr localizationObj = new LocalizationMgr();
+                LocalizationManager localizationObj = new LocalizationManager();
                 MstUser aspUser = null;
 
                 LocalRepository objLocalRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));

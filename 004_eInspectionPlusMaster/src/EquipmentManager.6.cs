@@ -83,7 +83,7 @@ namespace eInspectionPlus.Master
             try
             {
                 List<string> unitNos = new List<string>();
-                LocalizationMgr localMgr = new LocalizationMgr();
+                LocalizationManager localMgr = new LocalizationManager();
                 MstUser user = null;
                 LocalRepository objLocal = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
 

@@ -36,7 +36,7 @@ namespace eInspectionPlus.Master
                 List<MstApplicationConfiguration> mac = objLRepo.GetAllAppConfigDetails(tenantCode, userName);
                 var appSetting = mac.Where(x => x.Key == "RentalContract").FirstOrDefault();
                 string rentalcontracttofetch = appSetting != null ? appSetting.Value : "false";
-                LocalizationMgr localisationMgr = new LocalizationMgr();
+                LocalizationManager localisationMgr = new LocalizationManager();
                 var userdetails = objLRepo.GetUserByUserName(userName, tenantCode).FirstOrDefault();
                 List<Localization> localizations = new List<Localization>();
 

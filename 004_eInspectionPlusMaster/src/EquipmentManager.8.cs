@@ -27,7 +27,7 @@ namespace eInspectionPlus.Master
             {
                 List<string> unitNos;
                 unitNos = new List<string>();
-                LocalizationMgr locMger = new LocalizationMgr();
+                LocalizationManager locMger = new LocalizationManager();
                 LocalRepository localRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 MstUser user = null;
                 List<MstApplicationConfiguration> appConfig = localRepository.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());

@@ -27,7 +27,7 @@ namespace eInspectionPlus.Master
         {
             try
             {
-                eInspectionPlus.Common.LocalizationMgr localMgr = new Common.LocalizationMgr();
+                LocalizationManager localMgr = new LocalizationManager();
                 Data.Local.LocalRepository localRepo = new Data.Local.LocalRepository(cs.SetContext(barcodeList.TenantCode.ToString()));
                 Data.Local.Models.MstUser currentUser = null;
 

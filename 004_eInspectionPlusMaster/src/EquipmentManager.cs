@@ -33,7 +33,7 @@ namespace eInspectionPlus.Master
             {
                 #region "Local Variables"
                 List<string> unitNos;
-                LocalizationMgr localizationMgr = new LocalizationMgr();
+                LocalizationManager localizationMgr = new LocalizationManager();
                 LocalRepository objPr = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 MstUser mstUser = null;
                 List<MstApplicationConfiguration> myAppConfigDetailList;

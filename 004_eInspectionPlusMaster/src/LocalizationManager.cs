@@ -78,6 +78,21 @@ namespace eInspectionPlus.Master
         }
 
         /// <summary>
+        /// GetLocalizationForKey: the label of one resource key in the given culture.
+        /// </summary>
+        public string GetLocalizationForKey(string resourceKey, string userCulture, string tenantCode)
+        {
+            try
+            {
+                return GetLocalization(userCulture, tenantCode).Where(x => x.ResourceKey == resourceKey).Select(x => x.ResourceValue).FirstOrDefault();
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        /// <summary>
         /// GetLocalizationData
         /// </summary>
         public List<eInspectionPlus.Model.Common.Localization> GetLocalizationData(Dictionary<string, string> dictionary)

@@ -170,7 +170,7 @@ namespace eInspectionPlus.Master
                         fentaZo.Master.AzureADConfigurationManager objAzureADMgr = new fentaZo.Master.AzureADConfigurationManager();
                         objAzureADEntity = objAzureADMgr.GetAzureConfguration(dictionary["TenantCode"].ToString(), dictionary["Email"].ToString(), AppEnums.DefaultSMTPService);
                     }
-                    string emailSubject = new LocalizationMgr().GetLocalizationForKey("OTPEmailSubject", dictionary["BrowserCulture"].ToString(), dictionary["TenantCode"].ToString());
+                    string emailSubject = new LocalizationManager().GetLocalizationForKey("OTPEmailSubject", dictionary["BrowserCulture"].ToString(), dictionary["TenantCode"].ToString());
                     GeneratePassword password = new GeneratePassword();
                     objEmailMgr.SendEmail(lstAppConfigs.Where(x => x.Key == "SMTPServer").FirstOrDefault().Value, lstAppConfigs.Where(x => x.Key == "IsSSL").FirstOrDefault().Value, lstAppConfigs.Where(x => x.Key == "SMTPPort").FirstOrDefault().Value, lstAppConfigs.Where(x => x.Key == "SMTPAuthUser").FirstOrDefault().Value, password.Decrypt(lstAppConfigs.Where(x => x.Key == "SMTPAuthPwd").FirstOrDefault().Value), lstTo, lstCC, emailSubject, body, adminEmailAddress, (List<eInspectionPlus.Model.Email.FileAttachment>)null, lstAppConfigs.Where(x => x.Key == "IsSMTPModernAuth").FirstOrDefault().Value, objAzureADEntity.ClientID, objAzureADEntity.TenantID, objAzureADEntity.ClientSecretValue);
                     

@@ -1,3 +1,4 @@
+using eInspectionPlus.Master;
 using eInspectionPlus.Common;
 using eInspectionPlus.Data.Common;
 using eInspectionPlus.Data.ERP;
@@ -117,7 +118,7 @@ namespace eInspectionPlus.Notification
                     }
                     MstUser mstUser = new MstUser();
                     mstUser = _repoUser.GetbyId(Convert.ToInt32(trnForms.ModifiedBy), tenantCode);
-                    var localizationMgr = new LocalizationMgr();
+                    var localizationMgr = new LocalizationManager();
                     string pushntflocalization = string.Empty;
                     if (Convert.ToBoolean(IDMEnable))
                     { 

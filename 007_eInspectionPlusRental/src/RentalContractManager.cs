@@ -1,3 +1,4 @@
+using eInspectionPlus.Master;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -28,7 +29,7 @@ namespace eInspectionPlus.Rental
     {
         private ConnectionSetting cs = new ConnectionSetting();
 
-        private LocalizationMgr localizationManager = new LocalizationMgr();
+        private LocalizationManager localizationManager = new LocalizationManager();
         private NotificationManager notificationManager = new NotificationManager();
 
         private TenantHelper tenantHelper;
@@ -643,7 +644,7 @@ namespace eInspectionPlus.Rental
                 UpdateRentalStatus updateRentalContract = null;
 
                 var rentalQues = new RentalQuestionInfo();
-                var localization = new LocalizationMgr().GetLocalization(culture, tenantCode);
+                var localization = new LocalizationManager().GetLocalization(culture, tenantCode);
 
                 if (rentalQuestionAnswer != null)
                     if (rentalQuestionAnswer.QuestionAnswerData != null)

@@ -172,7 +172,7 @@ namespace eInspectionPlus.Service
                 TrnFormsTransaction currFormsTrans = localRepository
                     .GetFormsTransaction(transactionId);
 
-                LocalizationMgr localizationMgr = new LocalizationMgr();
+                LocalizationManager localizationMgr = new LocalizationManager();
 
                 var newWOMsg = localizationMgr.GetLocalizationForKey("NewWorkOrderMsg"
                     , culture, tenantCode);

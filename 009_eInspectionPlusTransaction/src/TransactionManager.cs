@@ -1,3 +1,4 @@
+using eInspectionPlus.Master;
 using eInspectionPlus.Data.Common;
 using eInspectionPlus.Data.ERP;
 using eInspectionPlus.Data.Local;
@@ -177,7 +178,7 @@ namespace eInspectionPlus.Transaction
                 string Culture = string.Empty;
                 InspDetailResponse res = new InspDetailResponse();
                 LocalRepository _repo = new LocalRepository(cs.SetContext(tenantCode));
-                var loc = new LocalizationMgr();
+                var loc = new LocalizationManager();
 
                 List<MstApplicationConfiguration> appConfigDetails = _repo.GetAllAppConfigDetails(tenantCode, empNo);
                 List<MstNotifFunctionalPoint> functionalActions = _repo.GetActions(Convert.ToInt16(AppEnums.Module.eInspection));
