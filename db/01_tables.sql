@@ -65,6 +65,21 @@ CREATE TABLE `MstApplicationImages` (
     PRIMARY KEY (`AppImageId`)
 );
 
+CREATE TABLE `MstAuthorizedApps` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `ClientName` VARCHAR(255) NULL,
+    `ModuleId` INT NOT NULL DEFAULT 0,
+    `Description` VARCHAR(255) NULL,
+    `ClientId` VARCHAR(255) NULL,
+    `ClientSecretKey` VARCHAR(255) NULL,
+    `UserId` INT NOT NULL DEFAULT 0,
+    `CreatedBy` VARCHAR(255) NULL,
+    `CreatedOn` DATETIME(6) NOT NULL DEFAULT CURRENT_TIMESTAMP(6),
+    `ModifiedBy` VARCHAR(255) NULL,
+    `ModifiedOn` DATETIME(6) NULL,
+    PRIMARY KEY (`Id`)
+);
+
 CREATE TABLE `MstAzureAdconfiguration` (
     `AzureId` INT NOT NULL AUTO_INCREMENT,
     `ServiceId` INT NOT NULL DEFAULT 0,

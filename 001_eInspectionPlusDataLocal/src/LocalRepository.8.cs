@@ -229,7 +229,7 @@ namespace eInspectionPlus.Data.Local
                 foreach (RoleAuthorization roleAuth in roleAuthDetails)
                 {
                     MstRoleAuthorization roleAuthorization = new MstRoleAuthorization();
-                    roleAuthorization = _context.MstRoleAuthorization.Where(r => r.RoleId == role.RoleId && r.RoleMenuId == roleAuth.RoleMenuId).FirstOrDefault();
+                    roleAuthorization = _context.MstRoleAuthorization.Where(r => r.RoleId == roleDetails.RoleId && r.RoleMenuId == roleAuth.RoleMenuId).FirstOrDefault();
                     if (roleAuthorization != null)
                     {
                         roleAuthorization.View = roleAuth.View;
@@ -280,7 +280,6 @@ namespace eInspectionPlus.Data.Local
                     {
                         //update isDelete to true
                         roleAuthSoftDeleteList[i].IsDelete = true;
-                        _context.Entry(roleAuthSoftDeleteList[i]).CurrentValues.SetValues(entity);
                         _context.SaveChanges();
                     }
                 }
@@ -316,6 +315,59 @@ namespace eInspectionPlus.Data.Local
                 throw;
             }
 
+        }
+
+        /// <summary>
+        /// Rights that follow from checking or unchecking one right (action) of a role menu: a right needs View on its
+        /// menu and on the parent menu; taking away View takes away the other rights of the menu and of its sub-menus.
+        /// DependentEnable tells whether the dependent menu has that right at all.
+        /// </summary>
+        public List<RoleDependentValues> GetDependantValues(string action, string roleMenuId, string tenantCode, string chk)
+        {
+            try
+            {
+                SetContext(tenantCode);
+                string[] actions = { "View", "New", "Edit", "Delete", "Authorize" };
+                int menuId = Convert.ToInt32(roleMenuId);
+                bool isView = string.Equals(action, "View", StringComparison.OrdinalIgnoreCase);
+                var dependents = new List<(MstRoleMenu Menu, string Action)>();
+                MstRoleMenu roleMenu = _context.MstRoleMenu.FirstOrDefault(m => m.RoleMenuId == menuId);
+                if (roleMenu != null && Convert.ToBoolean(chk))
+                {
+                    if (!isView)
+                    {
+                        dependents.Add((roleMenu, "View"));
+                    }
+                    MstRoleMenu parent = _context.MstRoleMenu.FirstOrDefault(m => m.RoleMenuId == roleMenu.ParentId);
+                    if (parent != null)
+                    {
+                        dependents.Add((parent, "View"));
+                    }
+                }
+                else if (roleMenu != null && isView)
+                {
+                    dependents.AddRange(actions.Skip(1).Select(a => (roleMenu, a)));
+                    foreach (MstRoleMenu child in _context.MstRoleMenu.Where(m => m.ParentId == menuId && m.IsActive).ToList())
+                    {
+                        dependents.AddRange(actions.Select(a => (child, a)));
+                    }
+                }
+                return dependents.Select(d => new RoleDependentValues()
+                {
+                    RoleMenuId = roleMenuId,
+                    ActionId = action,
+                    ActionName = action,
+                    DependentRoleMenuId = d.Menu.RoleMenuId.ToString(),
+                    DependentActionId = d.Action,
+                    DependentRoleActionName = d.Menu.RoleMenuDescription,
+                    DependentSetValue = Convert.ToBoolean(chk).ToString().ToLower(),
+                    DependentEnable = d.Action == "View" ? d.Menu.View : d.Action == "New" ? d.Menu.New : d.Action == "Edit" ? d.Menu.Edit : d.Action == "Delete" ? d.Menu.Delete : d.Menu.Authorize
+                }).ToList();
+            }
+            catch (Exception)
+            {
+                throw;
+            }
         }
 
         public MstRoleMenu GetRoleMenuId(string roleMenuCode, string tenantCode)

@@ -236,7 +236,7 @@ namespace eInspectionPlus.Master
                     {
                         filteredcmp = compdataset.Tables[0].AsEnumerable().Select(dataRow => new ComServCentr
                         {
-                            Company = Convert.ToString(dataRow.Field<int>("Company")),
+                            Company = Convert.ToString(dataRow["Company"]),
                         }).ToList();
                     }
                 }

@@ -116,10 +116,10 @@ namespace eInspectionPlus.Master
                             ImagePath = empImage != null ? empImage.ImagePath : null,
                             Image = empImage != null ? empImage.ImageData : null,
                             CreatedBy = empImage != null ?
-                            _repoUser.GetbyId(Convert.ToInt32(empImage.CreatedBy), tenantCode).UserName : null,
+                            empImage.CreatedBy : null,
                             CreatedOn = empImage != null ? empImage.CreatedOn : null,
                             ModifiedBy = empImage != null && empImage.ModifiedBy != null ?
-                            _repoUser.GetbyId(Convert.ToInt32(empImage.ModifiedBy), tenantCode).UserName : null,
+                            empImage.ModifiedBy : null,
                             ModifiedOn = empImage != null ? empImage.ModifiedOn : null,
                             TotalCount = emp.TotalCount
                         });

@@ -113,7 +113,7 @@ namespace eInspectionPlus.Master
                 {
                     objDBHelper.GetParameter(DBParameter.Company, dictionary["DefCompany"].ToString()),
                     objDBHelper.GetParameter(DBParameter.ServCntr, dictionary["DefServiceCen"].ToString()),
-                    objDBHelper.GetParameter(DBParameter.EmpCode,dictionary["EmpCode"] != null ? dictionary["EmpCode"].ToString(): string.Empty)
+                    objDBHelper.GetParameter(DBParameter.EmpCode,dictionary.GetValueOrDefault("EmpCode") != null ? dictionary["EmpCode"].ToString(): string.Empty)
                 };
 
                 using (var ds = objDBHelper.GetDataSet(DBProperty.GetShifts, parameters, CommandType.StoredProcedure))

@@ -45,7 +45,8 @@ INSERT INTO `Company` VALUES
 INSERT INTO `ServiceCenter` VALUES
 ('C01', 'SC01', 'North Depot', '1 Harbour Road'),
 ('C01', 'SC02', 'East Yard', '22 Mill Lane'),
-('C02', 'SC03', 'South Workshop', '5 Station Street');
+('C02', 'SC03', 'South Workshop', '5 Station Street'),
+('C02', 'SC04', 'Old Quarry Yard', '9 Quarry Road');
 
 INSERT INTO `Shift` VALUES
 (1, 'C01', 'SC01', 'Early'),

@@ -16,6 +16,7 @@ namespace eInspectionPlus.Data.Common
         public virtual DbSet<MstAppVersions> MstAppVersions { get; set; }
         public virtual DbSet<MstApplicationConfiguration> MstApplicationConfiguration { get; set; }
         public virtual DbSet<MstApplicationImages> MstApplicationImages { get; set; }
+        public virtual DbSet<MstAuthorizedApps> MstAuthorizedApps { get; set; }
         public virtual DbSet<MstAzureConfiguration> MstAzureAdconfiguration { get; set; }
         public virtual DbSet<MstAzureServiceConfiguration> MstAzureServiceConfiguration { get; set; }
         public virtual DbSet<MstCompanyAndServiceCenterDetail> MstCompanyAndServiceCenterDetail { get; set; }
@@ -57,6 +58,7 @@ namespace eInspectionPlus.Data.Common
             modelBuilder.Entity<MstAppVersions>().HasKey(e => e.AppVersionId);
             modelBuilder.Entity<MstApplicationConfiguration>().HasKey(e => e.ConfigurationId);
             modelBuilder.Entity<MstApplicationImages>().HasKey(e => e.AppImageId);
+            modelBuilder.Entity<MstAuthorizedApps>().HasKey(e => e.Id);
             modelBuilder.Entity<MstAzureConfiguration>().HasKey(e => e.AzureId);
             modelBuilder.Entity<MstAzureServiceConfiguration>().HasKey(e => e.ServiceId);
             modelBuilder.Entity<MstCompanyAndServiceCenterDetail>().HasKey(e => e.CompanyServiceCenterId);

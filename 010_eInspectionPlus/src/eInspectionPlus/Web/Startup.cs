@@ -62,6 +62,15 @@ namespace eInspectionPlus.Web
             services.AddScoped(typeof(GenericRepository<>));
             services.AddScoped<TenantManager>();
             services.AddScoped<ErrorLogManager>();
+            services.AddScoped<CommonManager>();
+            services.AddScoped<MenuManager>();
+            services.AddScoped<RoleManager>();
+            services.AddScoped<AuthorizedAppsManager>();
+            services.AddScoped<ApplicationImageManager>();
+            services.AddScoped<EmployeeManager>();
+            services.AddScoped<EmployeeImageManager>();
+            services.AddScoped<ComServCentrManager>();
+            services.AddScoped<DeactivateServiceCenterManager>();
 
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
                 options.SerializerSettings.ContractResolver = new DefaultContractResolver());
