@@ -85,6 +85,21 @@ CREATE TABLE `MstAzureAdconfiguration` (
     PRIMARY KEY (`AzureId`)
 );
 
+CREATE TABLE `MstAuthorizedApps` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `ClientName` VARCHAR(255) NULL,
+    `ModuleId` INT NOT NULL DEFAULT 0,
+    `Description` TEXT NULL,
+    `ClientId` VARCHAR(255) NULL,
+    `ClientSecretKey` VARCHAR(255) NULL,
+    `UserId` INT NOT NULL DEFAULT 0,
+    `CreatedBy` VARCHAR(255) NULL,
+    `CreatedOn` DATETIME(6) NOT NULL DEFAULT CURRENT_TIMESTAMP(6),
+    `ModifiedBy` VARCHAR(255) NULL,
+    `ModifiedOn` DATETIME(6) NULL,
+    PRIMARY KEY (`Id`)
+);
+
 CREATE TABLE `MstAzureServiceConfiguration` (
     `ServiceId` INT NOT NULL AUTO_INCREMENT,
     `ServiceName` VARCHAR(255) NULL,
@@ -189,6 +204,13 @@ CREATE TABLE `MstIntroduction` (
     `SortOrder` INT NOT NULL DEFAULT 0,
     `IsDelete` TINYINT(1) NOT NULL DEFAULT 0,
     PRIMARY KEY (`IntroductionId`)
+);
+
+CREATE TABLE `MstIxberiaDistributor` (
+    `IxberiaDistributorId` INT NOT NULL AUTO_INCREMENT,
+    `Distributor` VARCHAR(255) NULL,
+    `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+    PRIMARY KEY (`IxberiaDistributorId`)
 );
 
 CREATE TABLE `MstKeyVaultConfiguration` (

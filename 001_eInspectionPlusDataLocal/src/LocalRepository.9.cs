@@ -208,6 +208,63 @@ namespace eInspectionPlus.Data.Local
             return deletedRecords;
         }
 
+        public AzureConfiguration GetAzureADSetup(string tenantCode, string currentUser)
+        {
+            try
+            {
+                return GetAzureADSetups(tenantCode).FirstOrDefault();
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        public AzureConfiguration GetAzureADSetupByServiceID(string tenantCode, string currentUser, string serviceID)
+        {
+            try
+            {
+                return GetAzureADSetups(tenantCode).FirstOrDefault(x => x.ServiceID == Convert.ToInt32(serviceID));
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        private List<AzureConfiguration> GetAzureADSetups(string tenantCode)
+        {
+            SetContext(tenantCode);
+            bool isAzureAuthentication = _context.MstApplicationConfiguration.Where(x => x.Key == "IsSMTPModernAuth").Select(x => x.Value).FirstOrDefault() == "true";
+            return (from s in _context.MstAzureServiceConfiguration
+                    join a in _context.MstAzureAdconfiguration on s.ServiceId equals a.ServiceId
+                    orderby s.ServiceId
+                    select new AzureConfiguration
+                    {
+                        ServiceID = s.ServiceId,
+                        AzureID = a.AzureId,
+                        InstanceURL = a.InstanceUrl,
+                        ServiceName = s.ServiceName,
+                        TenantName = s.TenantName,
+                        TenantID = s.TenantId,
+                        PrimaryDomain = s.PrimaryDomain,
+                        DomainName = a.DomainName,
+                        ApplicationName = a.ApplicationName,
+                        ClientID = a.ClientId,
+                        ClientSecretID = a.ClientSecretId,
+                        ClientSecretValue = a.ClientSecreatValue,
+                        CallbackPath = a.CallbackPath,
+                        SignedOutCallbackPath = a.SignedOutCallbackPath,
+                        CreatedOn = a.CreatedOn,
+                        CreatedBy = a.CreatedBy,
+                        ModifiedOn = a.ModifiedOn,
+                        ModifiedBy = a.ModifiedBy,
+                        IsAzureAuthentication = isAzureAuthentication,
+                        iOSRedirectURI = a.iOSRedirectURI,
+                        AndroidRequest = a.AndroidRequest
+                    }).ToList();
+        }
+
         /// <summary>
         /// use to initiate from system
         /// </summary>

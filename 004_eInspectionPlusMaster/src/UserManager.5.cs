@@ -271,7 +271,7 @@ namespace eInspectionPlus.Master
                 {
                     //calling Azure configuration manager
                     fentaZo.Master.AzureADConfigurationManager azManager = new fentaZo.Master.AzureADConfigurationManager();
-                    var azuredata = azManager.GetAzureConfguration(tenantCode);
+                    var azuredata = azManager.GetAzureConfguration(tenantCode, string.Empty);
                     login.azureConfiguration = azuredata;
                 }
                 return login;

@@ -150,7 +150,7 @@ namespace eInspectionPlus.Master
                             MstCompanyAndServiceCenterDetail CandSDetails = _repo.GetbyParameters(user.UserId, login.TenantCode);
                             List<User> userWithImg = _repo.GetEmpImg(login.TenantCode, user.EmployeeCode);
                             string imgPath = string.Empty;
-                            string imgData = string.Empty;
+                            byte[] imgData = null;
                             if (userWithImg != null && userWithImg.Count > 0)
                             {
                                 imgPath = userWithImg.FirstOrDefault()?.UserImgPath;

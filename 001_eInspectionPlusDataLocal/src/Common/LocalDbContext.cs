@@ -17,6 +17,7 @@ namespace eInspectionPlus.Data.Common
         public virtual DbSet<MstApplicationConfiguration> MstApplicationConfiguration { get; set; }
         public virtual DbSet<MstApplicationImages> MstApplicationImages { get; set; }
         public virtual DbSet<MstAzureConfiguration> MstAzureAdconfiguration { get; set; }
+        public virtual DbSet<MstAuthorizedApps> MstAuthorizedApps { get; set; }
         public virtual DbSet<MstAzureServiceConfiguration> MstAzureServiceConfiguration { get; set; }
         public virtual DbSet<MstCompanyAndServiceCenterDetail> MstCompanyAndServiceCenterDetail { get; set; }
         public virtual DbSet<MstCountry> MstCountry { get; set; }
@@ -28,6 +29,7 @@ namespace eInspectionPlus.Data.Common
         public virtual DbSet<MstEnumData> MstEnumData { get; set; }
         public virtual DbSet<MstFunctionalPointSendToMapping> MstFunctionalPointSendToMapping { get; set; }
         public virtual DbSet<MstIntroduction> MstIntroduction { get; set; }
+        public virtual DbSet<MstIxberiaDistributor> MstIxberiaDistributor { get; set; }
         public virtual DbSet<MstKeyVaultConfiguration> MstKeyVaultConfiguration { get; set; }
         public virtual DbSet<MstModule> MstModule { get; set; }
         public virtual DbSet<MstNotifFunctionalPoint> MstNotifFunctionalPoint { get; set; }
@@ -58,6 +60,7 @@ namespace eInspectionPlus.Data.Common
             modelBuilder.Entity<MstApplicationConfiguration>().HasKey(e => e.ConfigurationId);
             modelBuilder.Entity<MstApplicationImages>().HasKey(e => e.AppImageId);
             modelBuilder.Entity<MstAzureConfiguration>().HasKey(e => e.AzureId);
+            modelBuilder.Entity<MstAuthorizedApps>().HasKey(e => e.Id);
             modelBuilder.Entity<MstAzureServiceConfiguration>().HasKey(e => e.ServiceId);
             modelBuilder.Entity<MstCompanyAndServiceCenterDetail>().HasKey(e => e.CompanyServiceCenterId);
             modelBuilder.Entity<MstCountry>().HasKey(e => e.CountryId);
@@ -69,6 +72,7 @@ namespace eInspectionPlus.Data.Common
             modelBuilder.Entity<MstEnumData>().HasKey(e => e.EnumDataId);
             modelBuilder.Entity<MstFunctionalPointSendToMapping>().HasKey(e => e.MappingId);
             modelBuilder.Entity<MstIntroduction>().HasKey(e => e.IntroductionId);
+            modelBuilder.Entity<MstIxberiaDistributor>().HasKey(e => e.IxberiaDistributorId);
             modelBuilder.Entity<MstKeyVaultConfiguration>().HasKey(e => e.KeyVaultConfigurationId);
             modelBuilder.Entity<MstModule>().HasKey(e => e.ModuleId);
             modelBuilder.Entity<MstNotifFunctionalPoint>().HasKey(e => e.FunctionalPointId);

@@ -19,7 +19,8 @@ namespace eInspectionPlus.Common
             MasterEquipment = 7,
             EquipmentImages = 8,
             Search = 9,
-            Serial = 10
+            Serial = 10,
+            WO = 11
         }
 
         public enum NotifSendTo
