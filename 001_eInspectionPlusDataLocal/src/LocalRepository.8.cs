@@ -349,5 +349,36 @@ namespace eInspectionPlus.Data.Local
             }
 
         }
+
+        public List<RoleAuthorization> GetRoleAuthorizationByUser(string userName, string tenantCode)
+        {
+            try
+            {
+                SetContext(tenantCode);
+                return (from u in _context.MstUser
+                        join ra in _context.MstRoleAuthorization on u.RoleId equals ra.RoleId
+                        join rm in _context.MstRoleMenu on ra.RoleMenuId equals rm.RoleMenuId
+                        where u.UserName == userName && !u.IsDelete && !ra.IsDelete
+                        select new RoleAuthorization
+                        {
+                            RoleAuthorizationId = ra.RoleAuthorizationId,
+                            RoleId = ra.RoleId,
+                            RoleMenuId = ra.RoleMenuId,
+                            RoleMenuCode = rm.RoleMenuCode,
+                            View = ra.View,
+                            New = ra.New,
+                            Edit = ra.Edit,
+                            Delete = ra.Delete,
+                            Authorize = ra.Authorize,
+                            CreatedOn = ra.CreatedOn,
+                            ModifiedOn = ra.ModifiedOn,
+                            RecLastUpdatedOn = ra.ModifiedOn ?? ra.CreatedOn
+                        }).ToList();
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
     }
 }

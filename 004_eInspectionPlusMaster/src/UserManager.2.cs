@@ -346,11 +346,12 @@ namespace eInspectionPlus.Master
 
                 string tenantId = azureConfiguration.TenantID.ToLower();
                 string clinetId = azureConfiguration.ClientID.ToLower();
-                string issuer = string.Format(CultureInfo.InvariantCulture, "https://login.microsoftonline.com/{0}/v2.0", tenantId);
+                string instance = localRepo.GetAppConfigDetails("AzureADInstance", login.TenantCode).Value;
+                string issuer = string.Format(CultureInfo.InvariantCulture, instance + "{0}/v2.0", tenantId);
                 string clientSecret = azureConfiguration.ClientSecretValue;
                 var key = new SymmetricSecurityKey(Encoding.ASCII.GetBytes(clientSecret));
-                var stsDiscoveryEndpoint = string.Format(CultureInfo.InvariantCulture, "https://login.microsoftonline.com/{0}/.well-known/openid-configuration", tenantId);
-                var configManager = new Microsoft.IdentityModel.Protocols.ConfigurationManager<Microsoft.IdentityModel.Protocols.OpenIdConnect.OpenIdConnectConfiguration>(stsDiscoveryEndpoint, new Microsoft.IdentityModel.Protocols.OpenIdConnect.OpenIdConnectConfigurationRetriever());
+                var stsDiscoveryEndpoint = string.Format(CultureInfo.InvariantCulture, instance + "{0}/.well-known/openid-configuration", tenantId);
+                var configManager = new Microsoft.IdentityModel.Protocols.ConfigurationManager<Microsoft.IdentityModel.Protocols.OpenIdConnect.OpenIdConnectConfiguration>(stsDiscoveryEndpoint, new Microsoft.IdentityModel.Protocols.OpenIdConnect.OpenIdConnectConfigurationRetriever(), new Microsoft.IdentityModel.Protocols.HttpDocumentRetriever { RequireHttps = instance.StartsWith("https") });
                 var config = configManager.GetConfigurationAsync().ConfigureAwait(false).GetAwaiter().GetResult();
 
                 var tokenHandler = new JwtSecurityTokenHandler();

@@ -23,6 +23,7 @@ namespace eInspectionPlus.Model.Master
         public string CreatedBy { get; set; }
         public DateTime? ModifiedOn { get; set; }
         public string ModifiedBy { get; set; }
+        public DateTime? RecLastUpdatedOn { get; set; }
         public string RoleMenuCode { get; set; }
         public string RoleMenuDescription { get; set; }
         public int ParentId { get; set; }

@@ -62,6 +62,8 @@ namespace eInspectionPlus.Web
             services.AddScoped(typeof(GenericRepository<>));
             services.AddScoped<TenantManager>();
             services.AddScoped<ErrorLogManager>();
+            services.AddScoped<UserManager>();
+            services.AddScoped<EmployeeManager>();
 
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
                 options.SerializerSettings.ContractResolver = new DefaultContractResolver());

@@ -1,0 +1,89 @@
+using System.Net;
+using System.Net.Http.Headers;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace eInspectionPlus.Tests
+{
+    [Collection("App")]
+    public class SignInTests
+    {
+        readonly AppFixture app;
+        public SignInTests(AppFixture app) { this.app = app; }
+
+        async Task<HttpResponseMessage> Send(string url, object body, string token = null)
+        {
+            var client = app.CreateClient();
+            if (token != null) client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            return await client.PostAsync(url, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
+        }
+
+        async Task<string> Login(string route, string user, string password)
+        {
+            var response = await Send("api/User/" + route, new { UserName = user, Password = password, TenantCode = AppFixture.Tenant });
+            var body = await response.Content.ReadAsStringAsync();
+            return body == "" ? null : (string)JObject.Parse(body)["JwtToken"];
+        }
+
+        [Fact]
+        public async Task WebLoginGivesATokenThatOpensAuthorizedRoutes()
+        {
+            string token = await Login("ValidateUser", "admin", "Admin@123");
+            Assert.False(string.IsNullOrEmpty(token));
+            var response = await Send("api/ErrorHandling/addError", new { TenantCode = AppFixture.Tenant, SystemErrorCode = "SESSION_EXPIRED", CreatedBy = "admin" }, token);
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        }
+
+        [Fact]
+        public async Task WebLoginRefusesAWrongPassword()
+        {
+            Assert.Null(await Login("ValidateUser", "admin", "wrong"));
+        }
+
+        [Fact]
+        public async Task DirectoryUserSignsInThroughTheDirectory()
+        {
+            Assert.False(string.IsNullOrEmpty(await Login("ValidateUser", "ddirectory", "Directory@123")));
+            Assert.Null(await Login("ValidateUser", "ddirectory", "Admin@123"));
+        }
+
+        [Fact]
+        public async Task MobileLoginGivesAnAppUserToken()
+        {
+            Assert.False(string.IsNullOrEmpty(await Login("ValidateAppUser", "ddirectory", "Directory@123")));
+            Assert.Null(await Login("ValidateAppUser", "ddirectory", "wrong"));
+        }
+
+        [Fact]
+        public async Task ClientAppAuthenticatesWithItsSecretOnly()
+        {
+            var right = await Send("api/User/Authenticate", new { ClientId = "demo-client", ClientSecretKey = "demo-secret", TenantCode = AppFixture.Tenant });
+            var user = JObject.Parse(await right.Content.ReadAsStringAsync());
+            Assert.Equal("apiclient", (string)user["UserName"]);
+            Assert.False(string.IsNullOrEmpty((string)user["JwtToken"]));
+
+            var wrong = await Send("api/User/Authenticate", new { ClientId = "demo-client", ClientSecretKey = "guess", TenantCode = AppFixture.Tenant });
+            Assert.False(wrong.IsSuccessStatusCode);
+        }
+
+        [Fact]
+        public async Task ADEnvironmentTellsThePreLoginSettings()
+        {
+            var login = JObject.Parse(await app.CreateClient().GetStringAsync("api/User/GetADEnvironment/DEMO"));
+            Assert.True((bool)login["ADEnabled"]);
+            Assert.Equal("SAMAccountName", (string)login["ValidationType"]);
+            Assert.False((bool)login["IsAzureAD"]);
+        }
+
+        [Fact]
+        public async Task TokensOfAnotherTenantKeyOrPastTheirExpiryAreRefused()
+        {
+            var body = new { TenantCode = AppFixture.Tenant, SystemErrorCode = "SESSION_EXPIRED", CreatedBy = "admin" };
+            Assert.Equal(HttpStatusCode.OK, (await Send("api/ErrorHandling/addError", body, AppFixture.Token())).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, (await Send("api/ErrorHandling/addError", body, AppFixture.Token(signingTenant: "OTHER"))).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, (await Send("api/ErrorHandling/addError", body, AppFixture.Token(expireHours: -1))).StatusCode);
+        }
+    }
+}
