@@ -65,21 +65,6 @@ CREATE TABLE `MstApplicationImages` (
     PRIMARY KEY (`AppImageId`)
 );
 
-CREATE TABLE `MstAuthorizedApps` (
-    `Id` INT NOT NULL AUTO_INCREMENT,
-    `ClientName` VARCHAR(255) NULL,
-    `ModuleId` INT NOT NULL DEFAULT 0,
-    `Description` VARCHAR(255) NULL,
-    `ClientId` VARCHAR(255) NULL,
-    `ClientSecretKey` VARCHAR(255) NULL,
-    `UserId` INT NOT NULL DEFAULT 0,
-    `CreatedBy` VARCHAR(255) NULL,
-    `CreatedOn` DATETIME(6) NOT NULL DEFAULT CURRENT_TIMESTAMP(6),
-    `ModifiedBy` VARCHAR(255) NULL,
-    `ModifiedOn` DATETIME(6) NULL,
-    PRIMARY KEY (`Id`)
-);
-
 CREATE TABLE `MstAzureAdconfiguration` (
     `AzureId` INT NOT NULL AUTO_INCREMENT,
     `ServiceId` INT NOT NULL DEFAULT 0,
@@ -98,6 +83,21 @@ CREATE TABLE `MstAzureAdconfiguration` (
     `ModifiedBy` VARCHAR(255) NULL,
     `ModifiedOn` DATETIME(6) NULL,
     PRIMARY KEY (`AzureId`)
+);
+
+CREATE TABLE `MstAuthorizedApps` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `ClientName` VARCHAR(255) NULL,
+    `ModuleId` INT NOT NULL DEFAULT 0,
+    `Description` TEXT NULL,
+    `ClientId` VARCHAR(255) NULL,
+    `ClientSecretKey` VARCHAR(255) NULL,
+    `UserId` INT NOT NULL DEFAULT 0,
+    `CreatedBy` VARCHAR(255) NULL,
+    `CreatedOn` DATETIME(6) NOT NULL DEFAULT CURRENT_TIMESTAMP(6),
+    `ModifiedBy` VARCHAR(255) NULL,
+    `ModifiedOn` DATETIME(6) NULL,
+    PRIMARY KEY (`Id`)
 );
 
 CREATE TABLE `MstAzureServiceConfiguration` (
@@ -204,6 +204,13 @@ CREATE TABLE `MstIntroduction` (
     `SortOrder` INT NOT NULL DEFAULT 0,
     `IsDelete` TINYINT(1) NOT NULL DEFAULT 0,
     PRIMARY KEY (`IntroductionId`)
+);
+
+CREATE TABLE `MstIxberiaDistributor` (
+    `IxberiaDistributorId` INT NOT NULL AUTO_INCREMENT,
+    `Distributor` VARCHAR(255) NULL,
+    `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+    PRIMARY KEY (`IxberiaDistributorId`)
 );
 
 CREATE TABLE `MstKeyVaultConfiguration` (

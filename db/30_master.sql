@@ -41,5 +41,4 @@ INSERT INTO MstApplicationConfiguration (`Key`, `Value`, Company, ServiceCenter,
     ConfigurationType, IsVisible, IsEditable, DefaultValue, IsMELNELINSettings, IsEETSettings, IsKeyVault, OrderSequence, CreatedBy)
 VALUES
 ('ScRecordCount', '2', 'all', 'all', 0, 'int', 'General', 'Service centres per page in the service-centre picker', 1, 1, 1, '2', 0, 0, 0, 0, 'system'),
-('ScSortBy', 'asc', 'all', 'all', 0, 'string', 'General', 'Service-centre picker order: asc (by code) or desc (by description)', 1, 1, 1, 'asc', 0, 0, 0, 0, 'system'),
-('eInspectionLogoPath', '', 'all', 'all', 0, 'string', 'General', 'AppImageId of the application logo (MstApplicationImages)', 1, 0, 0, '', 0, 0, 0, 0, 'system');
+('ScSortBy', 'asc', 'all', 'all', 0, 'string', 'General', 'Service-centre picker order: asc (by code) or desc (by description)', 1, 1, 1, 'asc', 0, 0, 0, 0, 'system');

@@ -65,12 +65,14 @@ namespace eInspectionPlus.Web
             services.AddScoped<CommonManager>();
             services.AddScoped<MenuManager>();
             services.AddScoped<RoleManager>();
+            services.AddScoped<RoleAuthorizationManager>();
             services.AddScoped<AuthorizedAppsManager>();
             services.AddScoped<ApplicationImageManager>();
             services.AddScoped<EmployeeManager>();
             services.AddScoped<EmployeeImageManager>();
             services.AddScoped<ComServCentrManager>();
             services.AddScoped<DeactivateServiceCenterManager>();
+            services.AddScoped<UserManager>();
 
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
                 options.SerializerSettings.ContractResolver = new DefaultContractResolver());
