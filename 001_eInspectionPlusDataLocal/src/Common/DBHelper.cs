@@ -78,12 +78,22 @@ namespace eInspectionPlus.Data.Common
             DataSet dataSet = new DataSet();
             using (DbDataReader reader = GetDataReader(spName, parameters, type))
             {
-                while (!reader.IsClosed)
+                do
                 {
+                    // Rows are copied one by one: DataTable.Load takes the key of a joined table as the table's primary key and merges rows.
                     DataTable table = new DataTable();
-                    table.Load(reader);
+                    for (int i = 0; i < reader.FieldCount; i++)
+                    {
+                        table.Columns.Add(table.Columns.Contains(reader.GetName(i)) ? reader.GetName(i) + i : reader.GetName(i), reader.GetFieldType(i));
+                    }
+                    object[] values = new object[reader.FieldCount];
+                    while (reader.Read())
+                    {
+                        reader.GetValues(values);
+                        table.Rows.Add(values);
+                    }
                     dataSet.Tables.Add(table);
-                }
+                } while (reader.NextResult());
             }
             return dataSet;
         }
