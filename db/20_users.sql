@@ -39,4 +39,38 @@ INSERT INTO MstApplicationConfiguration (`Key`, `Value`, Company, ServiceCenter,
 ('eInspectionLogoPath', '', 'all', 'all', 'General', 'string', 1, 0, 0, 'system'),
 ('Version', '1.0.0', 'all', 'all', 'AppVersion', 'string', 1, 1, 1, 'system'),
 ('VersionCode', '1.0.0', 'all', 'all', 'AppVersion', 'string', 1, 1, 1, 'system'),
-('AndroidVersionCode', '1.0.0', 'all', 'all', 'AppVersion', 'string', 1, 1, 1, 'system');
+('AndroidVersionCode', '1.0.0', 'all', 'all', 'AppVersion', 'string', 1, 1, 1, 'system'),
+('SMTPServer', '127.0.0.1', 'all', 'all', 'Email', 'string', 1, 1, 1, 'system'),
+('SMTPPort', '@SMTP_PORT@', 'all', 'all', 'Email', 'int', 1, 1, 1, 'system'),
+('IsSSL', 'false', 'all', 'all', 'Email', 'bool', 1, 1, 1, 'system'),
+('SMTPAuthUser', 'mailer@demo.local', 'all', 'all', 'Email', 'string', 1, 1, 1, 'system'),
+('SMTPAuthPwd', 'CYFvGONQvHSUkN9l2+ayzoRysJwvuY3sWCfd0bDgym8=', 'all', 'all', 'Email', 'password', 1, 1, 1, 'system'),
+('IsSMTPModernAuth', 'false', 'all', 'all', 'Email', 'bool', 1, 1, 1, 'system'),
+('AdminEmailId', 'noreply@demo.local', 'all', 'all', 'Email', 'string', 1, 1, 1, 'system'),
+('EmailPriority', '1', 'all', 'all', 'Email', 'int', 1, 1, 1, 'system'),
+('ApplicationName', 'eInspectionPlus', 'all', 'all', 'General', 'string', 1, 0, 0, 'system'),
+('SendDataByStagging', 'false', 'all', 'all', 'Email', 'bool', 1, 1, 1, 'system'),
+('ForgetPasswordUrl', 'http://127.0.0.1:5000/Account/ResetPassword', 'all', 'all', 'General', 'string', 1, 1, 1, 'system'),
+('ForgotLinkExpHrs', '24', 'all', 'all', 'General', 'int', 1, 1, 1, 'system'),
+('OTPExpireMins', '10', 'all', 'all', 'General', 'int', 1, 1, 1, 'system'),
+('OTPEmailTemplate', '<p>Your eInspectionPlus sign-in code is ###OTP###. It is valid for ###OTPExpireMins### minutes.</p>', 'all', 'all', 'General', 'string', 1, 1, 1, 'system'),
+('LMSApi', 'http://127.0.0.1:@STUB_PORT@/lms/ValidateLicense', 'all', 'all', 'Licence', 'string', 1, 0, 0, 'system'),
+('ProductCode', 'EIP', 'all', 'all', 'Licence', 'string', 1, 0, 0, 'system'),
+('LMSCustomerCode', 'DEMO', 'all', 'all', 'Licence', 'string', 1, 0, 0, 'system'),
+('eToolsUtilEmpNameArg', 'EmpName', 'all', 'all', 'General', 'string', 1, 0, 0, 'system');
+
+-- Super users who may sign in with a mailed one-time code (e-mail stored encrypted).
+INSERT INTO MstOTPUserDetails (UserName, Email, IsActive, CreatedBy) VALUES
+('admin', 'KeIlCWsM0e5RimML52jkfuH1rLSeftDcaTeT2hLfCTQSHddLevvcXr9lei16NUwU', 1, 'system');
+
+-- The forgot-password mail: rule (functional point 1 of the user events, module 0) and its template.
+INSERT INTO MstCountry (CountryId, CountryName, DialingCode) VALUES (1, 'United States', '1');
+INSERT INTO TrnNotifSetup (NotifSetupId, ModuleId, FunctionalPointId, Company, ServiceCenter, CountryCode, IsDefault, BuiltIn, IsDelete, CreatedBy) VALUES
+(1, 0, 1, 'all', 'all', '1', 1, 1, 0, 'system');
+INSERT INTO TrnNotifSetupAdvanced (NotifSetupId, SendToId, Email, EmailIsSum, SmsisSum, PushIsSum, IsDelete, CreatedBy) VALUES
+(1, 1, 'Immediate', 0, 0, 0, 0, 'system');
+INSERT INTO TrnNotifTemplateSetup (ModuleId, FunctionalPointNo, SendToId, DeviceId, Company, ServiceCenter, Culture, Type, Subject, Body,
+    IsSummarized, IsDefault, BuiltIn, IsActive, IsDelete, CreatedBy) VALUES
+(0, 1, 1, 0, 'all', 'all', 'en-US', 'Email', 'Reset your eInspectionPlus password, <%UserName%>',
+ '<p>Hello <%EmployeeName%>,</p><p>open <a href="<%Link%>"><%Link%></a> to choose a new password. The link is valid for <%Time%> hours.</p>',
+ 0, 1, 1, 1, 0, 'system');

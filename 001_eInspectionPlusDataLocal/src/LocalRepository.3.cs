@@ -100,6 +100,7 @@ namespace eInspectionPlus.Data.Local
                         dbUser.ModifiedOn = userDetails.ModifiedOn;
                         dbUser.ModifiedBy = userDetails.ModifiedBy;
                         dbUser.EditionID = userDetails.EditionID;
+                        dbUser.Shift = userDetails.Shift;
                         if (!userDetails.IsActive)
                         {
                             dbUser.InActiveDate = userDetails.ModifiedOn;

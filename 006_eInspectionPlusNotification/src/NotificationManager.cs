@@ -1384,7 +1384,7 @@ namespace eInspectionPlus.Notification
                                                         mstAppConfig.Where(x => x.Key == "IsSSL")!.FirstOrDefault().Value,
                                                         mstAppConfig.Where(x => x.Key == "SMTPPort")!.FirstOrDefault().Value,
                                                         mstAppConfig.Where(x => x.Key == "SMTPAuthUser")!.FirstOrDefault().Value,
-                                                        password,
+                                                        new GeneratePassword().Decrypt(mstAppConfig.Where(x => x.Key == "SMTPAuthPwd")!.FirstOrDefault().Value),
                                                         toEmails,
                                                         ccEmails, emailSubject, emailBody, notifAdminEmailId, null,
                                                         mstAppConfig.Where(x => x.Key == "IsSMTPModernAuth")!.FirstOrDefault().Value,

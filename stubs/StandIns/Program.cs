@@ -11,6 +11,7 @@ var app = builder.Build();
 
 SmtpSink.Start(app, int.Parse(Environment.GetEnvironmentVariable("EIP_SMTP_PORT") ?? "2525"));
 AzureAd.Map(app);
+Licence.Map(app);
 
 app.MapGet("/", () => "eInspectionPlus stand-ins");
 app.Run();

@@ -19,6 +19,7 @@ namespace eInspectionPlus.Tests
     {
         public static readonly string Root = FindRoot();
         public static readonly string DbPort = Environment.GetEnvironmentVariable("EIP_DB_PORT") ?? "3306";
+        public static readonly string StubUrl = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("EIP_STUB_PORT") ?? "5100") + "/";
         public const string Tenant = "DEMO";
 
         public static readonly string ConnectionString =
@@ -60,6 +61,14 @@ namespace eInspectionPlus.Tests
             using var connection = new MySqlConnection(ConnectionString.Replace("Database=eInspectionPlus", "Database=" + database));
             connection.Open();
             return new MySqlCommand(sql, connection).ExecuteScalar();
+        }
+
+        /// <summary>The mails the SMTP sink stand-in holds for one recipient, newest last.</summary>
+        public static async Task<List<JObject>> Mails(string to)
+        {
+            using var client = new HttpClient();
+            var all = JArray.Parse(await client.GetStringAsync(StubUrl + "smtp/messages"));
+            return all.Cast<JObject>().Where(m => m["to"].Any(t => (string)t == to)).ToList();
         }
 
         public async Task<string> Post(string url, object body, string token = null)
