@@ -62,8 +62,17 @@ namespace eInspectionPlus.Web
             services.AddScoped(typeof(GenericRepository<>));
             services.AddScoped<TenantManager>();
             services.AddScoped<ErrorLogManager>();
-            services.AddScoped<UserManager>();
+            services.AddScoped<CommonManager>();
+            services.AddScoped<MenuManager>();
+            services.AddScoped<RoleManager>();
+            services.AddScoped<RoleAuthorizationManager>();
+            services.AddScoped<AuthorizedAppsManager>();
+            services.AddScoped<ApplicationImageManager>();
             services.AddScoped<EmployeeManager>();
+            services.AddScoped<EmployeeImageManager>();
+            services.AddScoped<ComServCentrManager>();
+            services.AddScoped<DeactivateServiceCenterManager>();
+            services.AddScoped<UserManager>();
             services.AddScoped<OTPUserManager>();
 
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
