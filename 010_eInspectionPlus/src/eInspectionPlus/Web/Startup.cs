@@ -73,6 +73,7 @@ namespace eInspectionPlus.Web
             services.AddScoped<ComServCentrManager>();
             services.AddScoped<DeactivateServiceCenterManager>();
             services.AddScoped<UserManager>();
+            services.AddScoped<OTPUserManager>();
 
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
                 options.SerializerSettings.ContractResolver = new DefaultContractResolver());
