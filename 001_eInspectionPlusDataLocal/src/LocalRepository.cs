@@ -128,6 +128,7 @@ namespace eInspectionPlus.Data.Local
                         ModifiedBy = x.ModifiedBy,
                         ModifiedOn = x.ModifiedOn,
                         IsMELNELINSettings = x.IsMELNELINSettings,
+                        IsEETSettings = x.IsEETSettings,
                         OrderSequence = x.OrderSequence,
                         IsKeyVault = x.IsKeyVault
                     }).ToList());
