@@ -64,8 +64,8 @@ namespace eInspectionPlus.Tests
             Assert.Equal("apiclient", (string)user["UserName"]);
             Assert.False(string.IsNullOrEmpty((string)user["JwtToken"]));
 
-            var wrong = await Send("api/User/Authenticate", new { ClientId = "demo-client", ClientSecretKey = "guess", TenantCode = AppFixture.Tenant });
-            Assert.False(wrong.IsSuccessStatusCode);
+            // an unknown client fails with an error (a 500 from the real host; the in-process host rethrows it)
+            await Assert.ThrowsAnyAsync<Exception>(() => Send("api/User/Authenticate", new { ClientId = "demo-client", ClientSecretKey = "guess", TenantCode = AppFixture.Tenant }));
         }
 
         [Fact]
