@@ -2,7 +2,8 @@
 # Starts MariaDB for eInspectionPlus on 127.0.0.1 (port EIP_DB_PORT, default 3306) with a data folder of its own
 # (EIP_DB_DIR, default .db/ in the repo), then loads the schema files fresh: db/*.sql for the local eInspectionPlus
 # database, then stubs/erp/*.sql for the ERP stand-in database. "@DB_PORT@", "@STUB_PORT@" and "@SMTP_PORT@" in a
-# schema file become the ports of the database, the stand-ins (EIP_STUB_PORT) and the SMTP sink (EIP_SMTP_PORT).
+# schema file become the ports of the database, the stand-ins (EIP_STUB_PORT) and the SMTP sink (EIP_SMTP_PORT);
+# "@DATA_DIR@" becomes the data folder, which also holds the program's files (RootPath).
 set -euo pipefail
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
 PORT="${EIP_DB_PORT:-3306}"
@@ -15,13 +16,14 @@ if ! command -v mariadbd >/dev/null 2>&1; then
 fi
 
 sql() { mariadb --protocol=socket -S "$SOCK" -uroot "$@"; }
+subst() { sed -e "s/@DB_PORT@/$PORT/g" -e "s/@STUB_PORT@/${EIP_STUB_PORT:-5100}/g" -e "s/@SMTP_PORT@/${EIP_SMTP_PORT:-2525}/g" -e "s|@DATA_DIR@|$DATA|g" "$1"; }
 
 if ! mariadb-admin --protocol=socket -S "$SOCK" -uroot ping >/dev/null 2>&1; then
-    if [ ! -d "$DATA/mysql" ]; then
-        mkdir -p "$DATA"
-        mariadb-install-db --user=root --datadir="$DATA" --auth-root-authentication-method=socket >/dev/null
+    if [ ! -d "$DATA/mariadb/mysql" ]; then
+        mkdir -p "$DATA/mariadb"
+        mariadb-install-db --user=root --datadir="$DATA/mariadb" --auth-root-authentication-method=socket >/dev/null
     fi
-    nohup mariadbd --user=root --datadir="$DATA" --socket="$SOCK" --pid-file="$DATA/mariadbd.pid" \
+    nohup mariadbd --user=root --datadir="$DATA/mariadb" --socket="$SOCK" --pid-file="$DATA/mariadbd.pid" \
         --port="$PORT" --bind-address=127.0.0.1 --skip-name-resolve --log-error="$DATA/error.log" \
         >/dev/null 2>&1 &
     for _ in $(seq 1 60); do
@@ -42,10 +44,10 @@ GRANT ALL PRIVILEGES ON *.* TO 'einspection'@'localhost';
 SQL
 
 for f in "$ROOT"/db/*.sql; do
-    [ -e "$f" ] && sed -e "s/@DB_PORT@/$PORT/g" -e "s/@STUB_PORT@/${EIP_STUB_PORT:-5100}/g" -e "s/@SMTP_PORT@/${EIP_SMTP_PORT:-2525}/g" "$f" | sql eInspectionPlus
+    [ -e "$f" ] && subst "$f" | sql eInspectionPlus
 done
 for f in "$ROOT"/stubs/erp/*.sql; do
-    [ -e "$f" ] && sed -e "s/@DB_PORT@/$PORT/g" -e "s/@STUB_PORT@/${EIP_STUB_PORT:-5100}/g" -e "s/@SMTP_PORT@/${EIP_SMTP_PORT:-2525}/g" "$f" | sql eXtend
+    [ -e "$f" ] && subst "$f" | sql eXtend
 done
 if [ -x "$ROOT/stubs/start.sh" ]; then "$ROOT/stubs/start.sh"; fi
 echo "MariaDB ready on 127.0.0.1:$PORT"

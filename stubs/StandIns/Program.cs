@@ -12,6 +12,8 @@ var app = builder.Build();
 SmtpSink.Start(app, int.Parse(Environment.GetEnvironmentVariable("EIP_SMTP_PORT") ?? "2525"));
 AzureAd.Map(app);
 Licence.Map(app);
+Push.Map(app);
+EForms.Map(app);
 
 app.MapGet("/", () => "eInspectionPlus stand-ins");
 app.Run();
