@@ -42,23 +42,3 @@ INSERT INTO MstApplicationConfiguration (`Key`, `Value`, Company, ServiceCenter,
 VALUES
 ('ScRecordCount', '2', 'all', 'all', 0, 'int', 'General', 'Service centres per page in the service-centre picker', 1, 1, 1, '2', 0, 0, 0, 0, 'system'),
 ('ScSortBy', 'asc', 'all', 'all', 0, 'string', 'General', 'Service-centre picker order: asc (by code) or desc (by description)', 1, 1, 1, 'asc', 0, 0, 0, 0, 'system');
-
--- GetRoleById (03_procedures.sql) read the rights through COALESCE(..., 0), which MariaDB types INT, while the caller reads
--- them with Field<bool>, which needs TINYINT(1); AsBit gives the TINYINT(1) back.
-CREATE FUNCTION `AsBit`(Value INT) RETURNS TINYINT(1) DETERMINISTIC RETURN Value <> 0;
-DROP PROCEDURE `eInspectionPlus_GetRoleById_EIP`;
-DELIMITER $$
-CREATE PROCEDURE `eInspectionPlus_GetRoleById_EIP`(IN RoleId INT)
-BEGIN
-    SELECT r.RoleId, r.RoleName, r.RoleDescription, m.ParentId, m.RoleMenuId, m.RoleMenuCode, m.RoleMenuDescription,
-           AsBit(COALESCE(a.`View`, 0)) AS `View`, AsBit(COALESCE(a.`New`, 0)) AS `New`, AsBit(COALESCE(a.`Edit`, 0)) AS `Edit`,
-           AsBit(COALESCE(a.`Delete`, 0)) AS `Delete`, AsBit(COALESCE(a.`Authorize`, 0)) AS `Authorize`,
-           m.`View` AS EnableView, m.`New` AS EnableNew, m.`Edit` AS EnableEdit, m.`Delete` AS EnableDelete,
-           m.`Authorize` AS EnableAuthorize, r.IsSysRole
-    FROM MstRole r
-    JOIN MstRoleMenu m ON m.IsActive = 1
-    LEFT JOIN MstRoleAuthorization a ON a.RoleId = r.RoleId AND a.RoleMenuId = m.RoleMenuId AND a.IsDelete = 0
-    WHERE r.RoleId = RoleId
-    ORDER BY m.SortOrder;
-END$$
-DELIMITER ;
