@@ -1,3 +1,4 @@
+using eInspectionPlus.Common;
 using eInspectionPlus.Data.Common;
 using eInspectionPlus.Master;
 using eInspectionPlus.Model.Common;

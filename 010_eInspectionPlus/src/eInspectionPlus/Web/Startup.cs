@@ -74,6 +74,10 @@ namespace eInspectionPlus.Web
             services.AddScoped<DeactivateServiceCenterManager>();
             services.AddScoped<UserManager>();
             services.AddScoped<OTPUserManager>();
+            services.AddScoped<LocalizationManager>();
+            services.AddScoped<NotificationSetUpManager>();
+            services.AddScoped<TemplateSetUpManager>();
+            services.AddScoped<AppConfigManager>();
 
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
                 options.SerializerSettings.ContractResolver = new DefaultContractResolver());
