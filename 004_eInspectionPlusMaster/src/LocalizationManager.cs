@@ -369,7 +369,7 @@ namespace eInspectionPlus.Master
                 DBHelper dB = new DBHelper(tenantData, DBHelper.DatabaseType.ERP);
                 List<System.Data.Common.DbParameter> parametersERP = new List<System.Data.Common.DbParameter>();
                 parametersERP.Add(dB.GetParameter(eInspectionPlus.Data.ERP.DBParameter.Company, company));
-                using (DbDataReader reader = dB.GetDataReader(eInspectionPlus.Data.Local.DBPropertyLocal.GetERPCultureCodes, parametersERP, CommandType.StoredProcedure))
+                using (DbDataReader reader = dB.GetDataReader(eInspectionPlus.Data.ERP.DBProperty.GetERPCultureCodes, parametersERP, CommandType.StoredProcedure))
                 {
                     if (reader != null)
                     {

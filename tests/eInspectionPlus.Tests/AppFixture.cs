@@ -6,6 +6,7 @@ using System.Text;
 using eInspectionPlus.Web;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.Configuration;
 using Microsoft.IdentityModel.Tokens;
 using MySqlConnector;
 using Newtonsoft.Json;
@@ -35,7 +36,7 @@ namespace eInspectionPlus.Tests
         protected override void ConfigureWebHost(IWebHostBuilder builder)
         {
             builder.UseContentRoot(Path.Combine(Root, "010_eInspectionPlus", "src", "eInspectionPlus", "Web"));
-            builder.UseSetting("DefaultSetting:DefaultConnectionString", ConnectionString);
+            builder.ConfigureAppConfiguration(config => config.AddInMemoryCollection(new Dictionary<string, string> { ["DefaultSetting:DefaultConnectionString"] = ConnectionString }));
         }
 
         static string FindRoot()

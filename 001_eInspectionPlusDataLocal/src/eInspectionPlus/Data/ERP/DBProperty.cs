@@ -772,5 +772,24 @@ namespace eInspectionPlus.Data.ERP
                 }
             }
         }
+
+        public static string GetERPCultureCodes
+        {
+            get
+            {
+                if (dBProvider.Equals("System.Data.SqlClient"))
+                {
+                    return "[" + dBOwner + "].[eInspectionPlus_GetERPCultureCodes_" + sPSuffix + "]";
+                }
+                else if (dBProvider.Equals("IBM.Data.DB2"))
+                {
+                    return ("[" + dBOwner + "].[eInspectionPlus_GetERPCultureCodes_" + sPSuffix + "]").ToUpper();
+                }
+                else
+                {
+                    return "[" + dBOwner + "].[eInspectionPlus_GetERPCultureCodes_" + sPSuffix + "]";
+                }
+            }
+        }
     }
 }
