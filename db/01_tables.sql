@@ -1,5 +1,22 @@
 -- The local eInspectionPlus database: one table per EF entity of LocalDbContext.
 
+CREATE TABLE `MstActivityFunction` (
+    `ActivityFunctionId` INT NOT NULL AUTO_INCREMENT,
+    `ActivityNo` INT NOT NULL DEFAULT 0,
+    `FunctionName` VARCHAR(255) NULL,
+    `SequenceNo` INT NOT NULL DEFAULT 0,
+    `FeatureKey` VARCHAR(255) NULL,
+    `IsActive` TINYINT(1) NOT NULL DEFAULT 1,
+    PRIMARY KEY (`ActivityFunctionId`)
+);
+
+CREATE TABLE `MstActivityLineStatusMapping` (
+    `MappingId` INT NOT NULL AUTO_INCREMENT,
+    `LineStatus` VARCHAR(255) NULL,
+    `ActivityNo` INT NOT NULL DEFAULT 0,
+    PRIMARY KEY (`MappingId`)
+);
+
 CREATE TABLE `MstAppMenu` (
     `MenuId` INT NOT NULL AUTO_INCREMENT,
     `MenuCode` VARCHAR(255) NULL,
@@ -96,6 +113,24 @@ CREATE TABLE `MstAzureServiceConfiguration` (
     `ModifiedBy` VARCHAR(255) NULL,
     `ModifiedOn` DATETIME(6) NULL,
     PRIMARY KEY (`ServiceId`)
+);
+
+CREATE TABLE `MstBDEUrl` (
+    `BDEUrlId` INT NOT NULL AUTO_INCREMENT,
+    `Company` VARCHAR(255) NULL,
+    `ServiceName` VARCHAR(255) NULL,
+    `URL` VARCHAR(500) NULL,
+    PRIMARY KEY (`BDEUrlId`)
+);
+
+CREATE TABLE `MstBHLPath` (
+    `BHLPathId` INT NOT NULL AUTO_INCREMENT,
+    `Company` VARCHAR(255) NULL,
+    `ModuleId` VARCHAR(255) NULL,
+    `SubModuleId` VARCHAR(255) NULL,
+    `KioskId` VARCHAR(255) NULL,
+    `Path` VARCHAR(500) NULL,
+    PRIMARY KEY (`BHLPathId`)
 );
 
 CREATE TABLE `MstCompanyAndServiceCenterDetail` (

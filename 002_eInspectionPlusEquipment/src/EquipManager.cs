@@ -21,28 +21,17 @@ namespace eInspectionPlus.Equipment
         TenantHelper tenantHelper;
         #region public Methods 
 
-        public EquipmentConfigurationList getEquipmentConfiguration(string unitNo, string company, string custCode, string tenantCode, string userName)
+        public EquipmentConfigurationList getEquipmentConfiguration(string unitNo, string company, string custCode, string tenantCode, List<MstApplicationConfiguration> appconfigdetails, List<Localization> localization, int enableRR_ActivityId, int disableRR_ActivityId)
         {
             try
             {
                 
-                string enableRR_Act = "";
-                string disableRR_Act = "";
-                MstUser userData = null;
-                LocalizationManager colLoc = new LocalizationManager();
                 tenantHelper = new TenantHelper();
                 var equipConfigObject = new EquipmentConfigurationList();
                 var dbHelper = new DBHelper(tenantHelper.GetTenantData(tenantCode), DBHelper.DatabaseType.SQLSERVER);
-                LocalRepository objRepo = new LocalRepository(cs.SetContext(tenantCode));
-                var appconfigdetails = objRepo.GetAllAppConfigDetails(tenantCode, userName);
-                var ActivityMaster = objRepo.GetActions(Convert.ToInt16(AppEnums.Module.Notifications));
-                enableRR_Act = appconfigdetails.Where(x => x.Key.Trim() == AppEnums.AppSettings.EnableRentReadyOnActivity.ToString()).Select(x => x.Value).FirstOrDefault();
-                disableRR_Act = appconfigdetails.Where(x => x.Key.Trim() == AppEnums.AppSettings.DisableRentReadyOnActivity.ToString()).Select(x => x.Value).FirstOrDefault();
                 var istradeIn = appconfigdetails.Where(x => x.Key.Trim() == AppEnums.AppSettings.IsTradeIn.ToString()).Select(x => x.Value).FirstOrDefault();
                 var rentalContract = appconfigdetails.Where(x => x.Key.Trim() == AppEnums.AppSettings.RentalContract.ToString()).Select(x => x.Value).FirstOrDefault();
                 
-                int enableRR_ActivityId = ActivityMaster.Where(m => m.FunctionalPointCode.ToLower() == enableRR_Act.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
-                int disableRR_ActivityId = ActivityMaster.Where(m => m.FunctionalPointCode.ToLower() == disableRR_Act.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
                 var ShowExpiredUnit = appconfigdetails.Where(x => x.Key.Trim() == AppEnums.AppSettings.ShowExpiredUnit.ToString()).Select(x => x.Value).FirstOrDefault();
                 var enableCycleCount = appconfigdetails.Where(x => x.Key.Trim() == AppEnums.AppSettings.EnableCycleCount.ToString()).Select(x => x.Value).FirstOrDefault();
                 equipConfigObject.EquipmentConfList = new List<EquipmentConfiguration>();
@@ -59,12 +48,6 @@ namespace eInspectionPlus.Equipment
                 {
                     if (dataReader != null && dataReader.HasRows)
                     {
-                        userData = objRepo.GetUserByUserName(userName, tenantCode).FirstOrDefault();
-                        List<Localization> localization = new List<Localization>();
-                        if (userData != null && !string.IsNullOrEmpty(userData.Culture))
-                        {
-                            localization = colLoc.GetLocalization(userData.Culture, tenantCode);
-                        }
                         while (dataReader.Read())
                         {
                             var equipConfig = new EquipmentConfiguration
@@ -113,6 +96,47 @@ namespace eInspectionPlus.Equipment
                     }
                 }             
                 return equipConfigObject;
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        public List<CycleCountOrderDetails> getCycleCountOrderDetails(string unitNo, string company, string custCode, string tenantCode, string userName)
+        {
+            try
+            {
+                tenantHelper = new TenantHelper();
+                var cycleCountOrders = new List<CycleCountOrderDetails>();
+                var dbHelper = new DBHelper(tenantHelper.GetTenantData(tenantCode), DBHelper.DatabaseType.ERP);
+                List<DbParameter> parameters = new List<DbParameter>
+                {
+                    dbHelper.GetParameter(DBParameter.UnitNo, unitNo),
+                    dbHelper.GetParameter(DBParameter.CompanyName, company),
+                    dbHelper.GetParameter(DBParameter.CustomerCode, custCode)
+                };
+                using (DbDataReader dataReader = dbHelper.GetDataReader(DBProperty.GetCycleCountOrderDetails, parameters, CommandType.StoredProcedure))
+                {
+                    while (dataReader.Read())
+                    {
+                        cycleCountOrders.Add(new CycleCountOrderDetails
+                        {
+                            OrderNo = dataReader["OrderNo"].ToString().Trim(),
+                            OrderDate = Convert.ToDateTime(dataReader["OrderDate"]),
+                            CountNo = dataReader["CountNo"].ToString().Trim(),
+                            EquipmentOffice = dataReader["EquipmentOffice"].ToString().Trim(),
+                            OrderSet = dataReader["OrderSet"].ToString().Trim(),
+                            CycleCountPosition = dataReader["CycleCountPosition"].ToString().Trim(),
+                            UnitNo = dataReader["UnitNo"].ToString().Trim(),
+                            SerialNo = dataReader["SerialNo"].ToString().Trim(),
+                            LineStatus = dataReader["LineStatus"].ToString().Trim(),
+                            CreatedDate = Convert.ToDateTime(dataReader["CreatedDate"]),
+                            CreatedBy = dataReader["CreatedBy"].ToString().Trim()
+                        });
+                    }
+                }
+                return cycleCountOrders;
             }
             catch (Exception)
             {

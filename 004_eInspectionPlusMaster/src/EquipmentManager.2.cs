@@ -28,9 +28,9 @@ namespace eInspectionPlus.Master
                 MstUser objMstUser = null;
                 LocalRepository objLocalRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 List<MstApplicationConfiguration> lstAppConfigs = objLocalRepository.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
-				string searchStoragePath = lstAppConfigs.SingleOrDefault(x => x.Name == "UnitImageStoragePath").Value;
-                string searchPath = lstAppConfigs.SingleOrDefault(x => x.Name == "EquipmentSearchPath").Value + @"\EquipmentImages\Thumbnail\";
-                string virtualPath = lstAppConfigs.SingleOrDefault(x => x.Name == "EquipmentSearchVirtualPath").Value;
+				string searchStoragePath = lstAppConfigs.SingleOrDefault(x => x.Key == "ThumbSource").Value;
+                string searchPath = lstAppConfigs.SingleOrDefault(x => x.Key == "ThumbLocalUrl").Value + "/EquipmentImages/Thumbnail/";
+                string virtualPath = lstAppConfigs.SingleOrDefault(x => x.Key == "WebAPIBase").Value;
                 string defaultThumbnail = searchPath + "default.png";
                 unitNos = new List<string>();
                 string[] files = null;
@@ -39,7 +39,7 @@ namespace eInspectionPlus.Master
                 if (searchStoragePath.Trim().ToLower() == "local")
                 {
                     files = Directory.GetFiles(searchPath);
-                    fileNames = files.Select(Path.GetFileName).ToArray();
+                    fileNames = files.Select(Path.GetFileNameWithoutExtension).ToArray();
                 }
 
                 string rootPath = "";
@@ -47,9 +47,9 @@ namespace eInspectionPlus.Master
                 bool enableIndexSearch = false;
                 if (searchStoragePath.Trim().ToLower() == "idm")
                 {
-                    rootPath = lstAppConfigs.SingleOrDefault(x => x.Name == "IDMMSearchRootPath").Value;
-                    itemPath = lstAppConfigs.SingleOrDefault(x => x.Name == "IDMMSearchItemPath").Value;
-                    enableIndexSearch = Convert.ToBoolean(lstAppConfigs.SingleOrDefault(x => x.Name == "IDMSEnableIndexSearch").Value);
+                    rootPath = lstAppConfigs.SingleOrDefault(x => x.Key == "IDMService").Value;
+                    itemPath = lstAppConfigs.SingleOrDefault(x => x.Key == "IDMTokenService").Value;
+                    enableIndexSearch = Convert.ToBoolean(lstAppConfigs.SingleOrDefault(x => x.Key == "IDMEnabled").Value);
                 }
 
                 string username = "";
@@ -60,9 +60,9 @@ namespace eInspectionPlus.Master
                 if (searchStoragePath.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword objGeneratePassword = new GeneratePassword();
-                    username = lstAppConfigs.SingleOrDefault(x => x.Name == "BHLUsername").Value;
-                    passwd = lstAppConfigs.SingleOrDefault(x => x.Name == "BHLPassword").Value;
-                    decryptedPasswd = objGeneratePassword.Decrypt(lstAppConfigs.SingleOrDefault(x => x.Name == "BHLPassword").Value);
+                    username = lstAppConfigs.SingleOrDefault(x => x.Key == "BHLUsername").Value;
+                    passwd = lstAppConfigs.SingleOrDefault(x => x.Key == "BHLPassword").Value;
+                    decryptedPasswd = objGeneratePassword.Decrypt(lstAppConfigs.SingleOrDefault(x => x.Key == "BHLPassword").Value);
                     string filehost = "eInspectionPlus_Search_" + valuePairs["Company"];
                     sharePath = objLocalRepository.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", filehost);
                     
@@ -75,15 +75,15 @@ namespace eInspectionPlus.Master
 
                 tenantHelper = new TenantHelper();
                 EquipmentListForSearch equipmentList = new EquipmentListForSearch();
-                equipmentList.EquipmentsList = new List<Equipment>();
+                equipmentList.EquipmentsList = new List<Model.Application.Equipment>();
 
                 DBHelper dbHelper = new DBHelper(tenantHelper.GetTenantData(valuePairs["TenantCode"]), DBHelper.DatabaseType.EInspStretchApp);
                 var parameters = new List<DbParameter>
                 {
                     dbHelper.GetParameter(DBParameter.SerialNo, valuePairs["BarcodeNo"]),
                     dbHelper.GetParameter(DBParameter.CompanyName, valuePairs["Company"]),
-                    dbHelper.GetParameter(DBParameter.PageSize, lstAppConfigs.SingleOrDefault(x=>x.Name == "EquipmentPageSize").Value),
-                    dbHelper.GetParameter(DBParameter.ShowExpired, lstAppConfigs.SingleOrDefault(x=>x.Name== "ShowExpired").Value)
+                    dbHelper.GetParameter(DBParameter.PageSize, lstAppConfigs.SingleOrDefault(x=>x.Key == "FetchRecordsCount").Value),
+                    dbHelper.GetParameter(DBParameter.ShowExpired, lstAppConfigs.SingleOrDefault(x=>x.Key == "ShowExpiredUnit").Value)
                 };
 
                 using (DbDataReader reader = dbHelper.GetDataReader(DBProperty.FindBarcodeNumber, parameters, CommandType.StoredProcedure))
@@ -101,14 +101,14 @@ namespace eInspectionPlus.Master
                             while (reader.Read())
                             {
                                 string unitNo = reader["UNITNO"].ToString().Trim();
-                                var equipment = new Equipment
+                                var equipment = new Model.Application.Equipment
                                 {
                                     UnitNo = reader["UNITNO"].ToString().Trim(),
                                     SerialNo = reader["SERIALNO"].ToString().Trim(),
                                     BarcodeNo = reader["BARCODENO"].ToString().Trim(),
-                                    PhysicalStatus = !string.IsNullOrEmpty(reader["PHYSICALSTATUS"].ToString().Trim()) ? lstlocWithCulture.Where(x => x.Code == reader["PHYSICALSTATUS"].ToString().Trim() && x.Category == "EquipmentPhysicalStatus" && x.Reference == "EquipmentPhysicalStatus").Select(s => s.Value).FirstOrDefault() ?? reader["PHYSICALSTATUS"].ToString().Trim() : ""
+                                    PhysicalStatus = !string.IsNullOrEmpty(reader["PHYSICALSTATUS"].ToString().Trim()) ? lstlocWithCulture.Where(x => x.ResourceKey == reader["PHYSICALSTATUS"].ToString().Trim()).Select(s => s.ResourceValue).FirstOrDefault() ?? reader["PHYSICALSTATUS"].ToString().Trim() : ""
                                     ,
-                                    Status = !string.IsNullOrEmpty(reader["STATUS"].ToString().Trim()) ? lstlocWithCulture.Where(x => x.Code == reader["STATUS"].ToString().Trim() && x.Category == "EquipmentStatus" && x.Reference == "Status").Select(s => s.Value).FirstOrDefault() ?? reader["STATUS"].ToString().Trim() : ""
+                                    Status = !string.IsNullOrEmpty(reader["STATUS"].ToString().Trim()) ? lstlocWithCulture.Where(x => x.ResourceKey == reader["STATUS"].ToString().Trim()).Select(s => s.ResourceValue).FirstOrDefault() ?? reader["STATUS"].ToString().Trim() : ""
                                     ,
                                     Manufacturer = reader["MANUFACTURER"].ToString().Trim(),
                                     ManufacturerDesc = reader["MANUFACTURERDESC"].ToString().Trim(),
@@ -151,7 +151,7 @@ namespace eInspectionPlus.Master
                         {
                             for (int i = 0; i < unitNos.Count; i++)
                             {
-                                DownloadUrl downloadUrl = lstdlUrl.FirstOrDefault(x => x.filepath == unitNos[i]);
+                                DownloadUrl downloadUrl = lstdlUrl.FirstOrDefault(x => x.filename == unitNos[i]);
                                 if (downloadUrl == null)
                                 {
                                     equipmentList.EquipmentsList[i].Thumbnail = virtualPath + "api/Equipment/GetThumbnailByLink?filePath=" + defaultThumbnail;
@@ -172,7 +172,7 @@ namespace eInspectionPlus.Master
                     }
                     else if (searchStoragePath.Trim().ToLower() == "bhl")
                     {
-                        var imgUrlList = getBHLShare(sharePath, valuePairs["Company"], unitNos, username, passwd, decryptedPasswd, virtualPath, defaultThumbnail, valuePairs["TenantCode"]);
+                        var imgUrlList = getBHLShare(sharePath, valuePairs["Company"], unitNos, lstAppConfigs.SingleOrDefault(x => x.Key == "BHLDomainName").Value, username, decryptedPasswd, virtualPath, defaultThumbnail, valuePairs["TenantCode"]);
                         for (int i = 0; i < unitNos.Count; i++)
                         {
                             equipmentList.EquipmentsList[i].Thumbnail = imgUrlList[i];

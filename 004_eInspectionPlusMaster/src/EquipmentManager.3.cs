@@ -29,7 +29,7 @@ namespace eInspectionPlus.Master
                 List<MstApplicationConfiguration> allSettings = localRepo.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
 
                 var thumbSource = allSettings.SingleOrDefault(x => x.Key.Trim() == "ThumbSource").Value;
-                var thumbnailLocalUrl = allSettings.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + @"\EquipmentImages\Thumbnail\";
+                var thumbnailLocalUrl = allSettings.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "/EquipmentImages/Thumbnail/";
                 var webAPIBase = allSettings.SingleOrDefault(x => x.Key.Trim() == "WebAPIBase").Value;
                 var defaultThumpPath = thumbnailLocalUrl + "default.png";
 
@@ -79,7 +79,7 @@ namespace eInspectionPlus.Master
 
                 tenantHelper = new TenantHelper();
                 var result = new EquipmentListForSearch();
-                result.EquipmentsList = new List<Equipment>();
+                result.EquipmentsList = new List<Model.Application.Equipment>();
                 DBHelper dbHelper = new DBHelper(tenantHelper.GetTenantData(valuePairs["TenantCode"]), DBHelper.DatabaseType.SQL);
 
                 var paramCollection = new List<DbParameter>(){
@@ -104,13 +104,13 @@ namespace eInspectionPlus.Master
                         while (dataReader.Read())
                         {
                             var unitNo = dataReader["UNITNO"].ToString().Trim();
-                            var equipment = new Equipment
+                            var equipment = new Model.Application.Equipment
                             {
                                 UnitNo = unitNo,
                                 SerialNo = dataReader["SERIALNO"].ToString().Trim(),
                                 BarcodeNo = dataReader["BARCODENO"].ToString().Trim(),
-                                PhysicalStatus = !String.IsNullOrEmpty(dataReader["PHYSICALSTATUS"].ToString().Trim()) ? (translations.Where(x => x.Language == "en-GB" && x.LibraryId == 10000 && x.ResourceKey == dataReader["PHYSICALSTATUS"].ToString().Trim()).Select(x => x.Value).FirstOrDefault()) ?? dataReader["PHYSICALSTATUS"].ToString().Trim() : "",
-                                Status = !String.IsNullOrEmpty(dataReader["STATUS"].ToString().Trim()) ? translations.Where(x => x.Language == "en-GB" && x.LibraryId == 10000 && x.ResourceKey == dataReader["STATUS"].ToString().Trim()).Select(x => x.Value).FirstOrDefault() ?? dataReader["STATUS"].ToString().Trim() : "",
+                                PhysicalStatus = !String.IsNullOrEmpty(dataReader["PHYSICALSTATUS"].ToString().Trim()) ? (translations.Where(x => x.ResourceKey == dataReader["PHYSICALSTATUS"].ToString().Trim()).Select(x => x.ResourceValue).FirstOrDefault()) ?? dataReader["PHYSICALSTATUS"].ToString().Trim() : "",
+                                Status = !String.IsNullOrEmpty(dataReader["STATUS"].ToString().Trim()) ? translations.Where(x => x.ResourceKey == dataReader["STATUS"].ToString().Trim()).Select(x => x.ResourceValue).FirstOrDefault() ?? dataReader["STATUS"].ToString().Trim() : "",
                                 Manufacturer = dataReader["MANUFACTURER"].ToString().Trim(),
                                 ManufacturerDesc = dataReader["MANUFACTURERDESC"].ToString().Trim(),
                                 ModelCode = dataReader["MODELCODE"].ToString().Trim(),
@@ -145,7 +145,7 @@ namespace eInspectionPlus.Master
                         {
                             for (var i = 0; i < unitNos.Count; i++)
                             {
-                                var downUrl = downloadURls.FirstOrDefault(h => h.fileName == unitNos[i]);
+                                var downUrl = downloadURls.FirstOrDefault(h => h.filename == unitNos[i]);
                                 if (downUrl == null)
                                     result.EquipmentsList[i].Thumbnail = webAPIBase + "api/Equipment/GetThumbnailByLink?filePath=" + defaultThumpPath;
                                 else
@@ -192,7 +192,7 @@ namespace eInspectionPlus.Master
                 List<MstApplicationConfiguration> allSettings = localRepo.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
 
                 var thumbSource = allSettings.SingleOrDefault(x => x.Key.Trim() == "ThumbSource").Value;
-                var thumbnailLocalUrl = allSettings.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + @"\EquipmentImages\Thumbnail\";
+                var thumbnailLocalUrl = allSettings.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "/EquipmentImages/Thumbnail/";
                 var webAPIBase = allSettings.SingleOrDefault(x => x.Key.Trim() == "WebAPIBase").Value;
                 var defaultThumpPath = thumbnailLocalUrl + "default.png";
 

@@ -29,7 +29,7 @@ namespace eInspectionPlus.Master
                 LocalRepository _localRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 List<MstApplicationConfiguration> lstConfigs = _localRepository.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
 
-                string thumbPath = lstConfigs.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "\\CustomerImages\\Thumbnail\\";
+                string thumbPath = lstConfigs.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "/CustomerImages/Thumbnail/";
                 string defaultThumbPath = thumbPath + "default.png";
                 string[] thumbFileNames = System.IO.Directory.GetFiles(thumbPath);
                 string[] thumbNames = thumbFileNames.Select(filename => Path.GetFileNameWithoutExtension(filename)).ToArray();
@@ -105,7 +105,7 @@ namespace eInspectionPlus.Master
 
                 List<MstApplicationConfiguration> appConfigs = _localRepository.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
                 string thumbSource = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.ThumbSource).Value;
-                string thumbPath = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.ThumbLocalUrl).Value + "\\EquipmentImages\\Thumbnail\\";
+                string thumbPath = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.ThumbLocalUrl).Value + "/EquipmentImages/Thumbnail/";
                 string webApiBase = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.WebAPIBase).Value;
                 string defaultThumbPath = thumbPath + "default.png";
                 string[] thumbFileNames = null;
@@ -151,7 +151,7 @@ namespace eInspectionPlus.Master
 
                 tenantHelper = new TenantHelper();
                 EquipmentListForSearch equipmentList = new EquipmentListForSearch();
-                equipmentList.EquipmentsList = new List<Equipment>();
+                equipmentList.EquipmentsList = new List<Model.Application.Equipment>();
                 DBHelper _dbHelper = new DBHelper(tenantHelper.GetTenantData(valuePairs["TenantCode"]), DBHelper.DatabaseType.MSSQL);
                 List<DbParameter> parameters = new List<DbParameter>()
                 {
@@ -180,17 +180,17 @@ namespace eInspectionPlus.Master
                         {
                             var unitNo = dataReader["UNITNO"].ToString().Trim();
 
-                            Equipment equipment = new Equipment
+                            Model.Application.Equipment equipment = new Model.Application.Equipment
                             {
                                 UnitNo = dataReader["UNITNO"].ToString().Trim(),
                                 SerialNo = dataReader["SERIALNO"].ToString().Trim(),
                                 BarcodeNo = dataReader["BARCODENO"].ToString().Trim(),      
                                 PhysicalStatus = !string.IsNullOrEmpty(dataReader["PHYSICALSTATUS"].ToString().Trim()) ?
-                                (_localizations.Where(x => x.Label.Trim().ToLower() == dataReader["PHYSICALSTATUS"].ToString().Trim().ToLower())
-                                .Select(x => x.Value).FirstOrDefault()) ??dataReader["PHYSICALSTATUS"].ToString().Trim() : "",
+                                (_localizations.Where(x => x.ResourceKey.Trim().ToLower() == dataReader["PHYSICALSTATUS"].ToString().Trim().ToLower())
+                                .Select(x => x.ResourceValue).FirstOrDefault()) ??dataReader["PHYSICALSTATUS"].ToString().Trim() : "",
                                 Status = !string.IsNullOrEmpty(dataReader["STATUS"].ToString().Trim()) ?
-                                (_localizations.Where(x => x.Label.Trim().ToLower() == dataReader["STATUS"].ToString().Trim().ToLower())
-                                .Select(x => x.Value).FirstOrDefault()) ??dataReader["STATUS"].ToString().Trim() : "",
+                                (_localizations.Where(x => x.ResourceKey.Trim().ToLower() == dataReader["STATUS"].ToString().Trim().ToLower())
+                                .Select(x => x.ResourceValue).FirstOrDefault()) ??dataReader["STATUS"].ToString().Trim() : "",
                                 Manufacturer = dataReader["MANUFACTURER"].ToString().Trim(),
                                 ManufacturerDesc = dataReader["MANUFACTURERDESC"].ToString().Trim(),
                                 ModelCode = dataReader["MODELCODE"].ToString().Trim(),
@@ -233,7 +233,7 @@ namespace eInspectionPlus.Master
                         {
                             for (int i = 0; i < unitNos.Count; i++)
                             {
-                                DownloadUrl validFile = getIDMUrls.FirstOrDefault(x => x.parameters == unitNos[i]);
+                                DownloadUrl validFile = getIDMUrls.FirstOrDefault(x => x.filename == unitNos[i]);
                                 if (validFile == null)
                                 {
                                     equipmentList.EquipmentsList[i].Thumbnail = webApiBase + "api/Equipment/GetThumbnailByLink?filePath=" + defaultThumbPath;
@@ -256,7 +256,7 @@ namespace eInspectionPlus.Master
                     //for BHL
                     else if (thumbSource.Trim().ToLower() == "bhl")
                     {
-                        List<String> getBHLUrls = getBHLShare(bhlPath, valuePairs["Company"], unitNos, userName, password, token, webApiBase, defaultThumbPath, valuePairs["TenantCode"]);
+                        List<String> getBHLUrls = getBHLShare(bhlPath, valuePairs["Company"], unitNos, token, userName, password, webApiBase, defaultThumbPath, valuePairs["TenantCode"]);
 
                         for (int i = 0; i < unitNos.Count; i++)
                         {

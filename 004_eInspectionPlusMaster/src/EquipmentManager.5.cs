@@ -31,7 +31,7 @@ namespace eInspectionPlus.Master
                 LocalRepository objLocalRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 List<MstApplicationConfiguration> appConfigdata = objLocalRepository.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
                 string thumbSrc = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ThumbSource").Value;
-                string localFolderPath = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "\\EquipmentImages\\Thumbnail\\";
+                string localFolderPath = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "/EquipmentImages/Thumbnail/";
                 string WebAPIBase = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "WebAPIBase").Value;
                 string defaultFile = localFolderPath + "default.png";
 
@@ -51,9 +51,9 @@ namespace eInspectionPlus.Master
                 bool IDMSSL = false;
                 if (thumbSrc.Trim().ToLower() == "idm")
                 {
-                    IDMUser = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "IDMUser").Value;
-                    IDMPw = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "IDMPw").Value;
-                    IDMSSL = Convert.ToBoolean(appConfigdata.SingleOrDefault(x => x.Key.Trim() == "IDMSSL").Value);
+                    IDMUser = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "IDMService").Value;
+                    IDMPw = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "IDMTokenService").Value;
+                    IDMSSL = Convert.ToBoolean(appConfigdata.SingleOrDefault(x => x.Key.Trim() == "IDMEnabled").Value);
                 }
 
                 string BHLDomain = "";
@@ -80,7 +80,7 @@ namespace eInspectionPlus.Master
                 tenantHelper = new TenantHelper();
 
                 EquipmentListForSearch equipmentList = new EquipmentListForSearch();
-                equipmentList.EquipmentsList = new List<Equipment>();
+                equipmentList.EquipmentsList = new List<Model.Application.Equipment>();
 
                 DBHelper objDbHelper = new DBHelper(tenantHelper.GetTenantData(valuePairs["TenantCode"]), DBHelper.DatabaseType.SqlServer);
 
@@ -88,9 +88,9 @@ namespace eInspectionPlus.Master
                 {
                     objDbHelper.GetParameter(DBParameter.UnitNo, valuePairs["UnitNo"]),
                     objDbHelper.GetParameter(DBParameter.CompanyName, valuePairs["Company"]),
-                    objDbHelper.GetParameter(DBParameter.PageSize, appConfigdata.SingleOrDefault(x => x.Key.Trim() == "SearchFetchRecordsCount").Value),
+                    objDbHelper.GetParameter(DBParameter.PageSize, appConfigdata.SingleOrDefault(x => x.Key.Trim() == "FetchRecordsCount").Value),
                     objDbHelper.GetParameter(DBParameter.PageIndex, valuePairs["PageIndex"]),
-                    objDbHelper.GetParameter(DBParameter.ShowExpired, appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ShowExpired").Value)
+                    objDbHelper.GetParameter(DBParameter.ShowExpired, appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ShowExpiredUnit").Value)
                 };
 
 
@@ -110,13 +110,13 @@ namespace eInspectionPlus.Master
                         while (dataReader.Read())
                         {
                             string UnitNo = Convert.ToString(dataReader["UNITNO"]).Trim();
-                            Equipment equipmentDetail = new Equipment()
+                            Model.Application.Equipment equipmentDetail = new Model.Application.Equipment()
                             {
                                 UnitNo = UnitNo,
                                 SerialNo = Convert.ToString(dataReader["SERIALNO"]).Trim(),
                                 BarcodeNo = Convert.ToString(dataReader["BARCODENO"]).Trim(),
-                                PhysicalStatus = !string.IsNullOrEmpty(Convert.ToString(dataReader["PHYSICALSTATUS"]).Trim()) ? (localList.Where(x => x.Code.Trim().ToLower() == Convert.ToString(dataReader["PHYSICALSTATUS"]).Trim().ToLower()).Select(x => x.Value).FirstOrDefault() ?? Convert.ToString(dataReader["PHYSICALSTATUS"]).Trim()) : "",
-                                Status = !string.IsNullOrEmpty(Convert.ToString(dataReader["STATUS"]).Trim()) ? (localList.Where(x => x.Code.Trim().ToLower() == Convert.ToString(dataReader["STATUS"]).Trim().ToLower()).Select(x => x.Value).FirstOrDefault()) ?? Convert.ToString(dataReader["STATUS"]).Trim() : "",
+                                PhysicalStatus = !string.IsNullOrEmpty(Convert.ToString(dataReader["PHYSICALSTATUS"]).Trim()) ? (localList.Where(x => x.ResourceKey.Trim().ToLower() == Convert.ToString(dataReader["PHYSICALSTATUS"]).Trim().ToLower()).Select(x => x.ResourceValue).FirstOrDefault() ?? Convert.ToString(dataReader["PHYSICALSTATUS"]).Trim()) : "",
+                                Status = !string.IsNullOrEmpty(Convert.ToString(dataReader["STATUS"]).Trim()) ? (localList.Where(x => x.ResourceKey.Trim().ToLower() == Convert.ToString(dataReader["STATUS"]).Trim().ToLower()).Select(x => x.ResourceValue).FirstOrDefault()) ?? Convert.ToString(dataReader["STATUS"]).Trim() : "",
                                 Manufacturer = Convert.ToString(dataReader["MANUFACTURER"]).Trim(),
                                 ManufacturerDesc = Convert.ToString(dataReader["MANUFACTURERDESC"]).Trim(),
                                 ModelCode = Convert.ToString(dataReader["MODELCODE"]).Trim(),
@@ -204,7 +204,7 @@ namespace eInspectionPlus.Master
             {
                 LocalRepository objLocalRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 List<MstApplicationConfiguration> appConfigdata = objLocalRepository.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
-                string localFolderPath = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "\\CustomerImages\\Thumbnail\\";
+                string localFolderPath = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "/CustomerImages/Thumbnail/";
                 string defaultFile = localFolderPath + "default.png";
 
                 string[] files = Directory.GetFiles(localFolderPath);
@@ -352,7 +352,7 @@ namespace eInspectionPlus.Master
                         string fileName = System.IO.Path.GetFileName(path);
                         string contentType = string.Empty;
                         new FileExtensionContentTypeProvider().TryGetContentType(fileName, out contentType);
-                        return new PhysicalFileResult(path, contentType);
+                        return new FileContentResult(System.IO.File.ReadAllBytes(path), contentType);
                     }
                 }
                 else

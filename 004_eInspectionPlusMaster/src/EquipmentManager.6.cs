@@ -11,7 +11,6 @@ using System.Net.Http;
 using eInspectionPlus.Model.Common;
 using System.IO.Compression;
 using System.IO;
-using TimeZoneNames;
 using eInspectionPlus.Model.Application;
 using System.Data.Common;
 using eInspectionPlus.Common;
@@ -88,10 +87,10 @@ namespace eInspectionPlus.Master
                 LocalRepository objLocal = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
 
                 List<MstApplicationConfiguration> mstApplicationConfigurations = objLocal.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
-                var cloudName = mstApplicationConfigurations.SingleOrDefault(m => m.Code == "CloudStorage").Value;
-                var localimagepath = mstApplicationConfigurations.SingleOrDefault(m => m.Code == "LocalEquipmentImagesFolder").Value;
-                var imageLink = mstApplicationConfigurations.SingleOrDefault(m => m.Code == "imgLink").Value;
-                var defaultThumbnail = localimagepath + "\\EquipmentImages\\Thumbnail\\";
+                var cloudName = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "ThumbSource").Value;
+                var localimagepath = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "ThumbLocalUrl").Value;
+                var imageLink = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "WebAPIBase").Value;
+                var defaultThumbnail = localimagepath + "/EquipmentImages/Thumbnail/";
                 var DefaultImage = defaultThumbnail + "default.png";
             
 
@@ -101,7 +100,7 @@ namespace eInspectionPlus.Master
                 if (cloudName.Trim().ToLower() == "local")
                 {
                     files = System.IO.Directory.GetFiles(defaultThumbnail);
-                    unitnoimages = files.Select(m => (m.Split('\\')[(m.Split('\\')).Length - 1]).Split('.')[0]).ToArray();
+                    unitnoimages = files.Select(m => Path.GetFileName(m).Split('.')[0]).ToArray();
                 }
 
                 string idmApiURL = "";
@@ -110,9 +109,9 @@ namespace eInspectionPlus.Master
 
                 if (cloudName.Trim().ToLower() == "idm")
                 {
-                    idmApiURL = mstApplicationConfigurations.SingleOrDefault(m => m.Code == "DMAPI_URL").Value;
-                    subscriptionKey = mstApplicationConfigurations.SingleOrDefault(m => m.Code == "DMAPI_SUBSCRIPTIONKEY").Value;
-                    enableIDM = Convert.ToBoolean(mstApplicationConfigurations.SingleOrDefault(m => m.Code == "DM_IsIDM_Enabled").Value);
+                    idmApiURL = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMService").Value;
+                    subscriptionKey = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMTokenService").Value;
+                    enableIDM = Convert.ToBoolean(mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMEnabled").Value);
                 }
 
                 var TenantValue = "";
@@ -126,9 +125,9 @@ namespace eInspectionPlus.Master
                 {
                     GeneratePassword decrypt = new GeneratePassword();
 
-                    TenantValue = mstApplicationConfigurations.SingleOrDefault(m => m.Code == "BHL_TenantCode").Value;
-                    CompanyCode = mstApplicationConfigurations.SingleOrDefault(m => m.Code == "BHL_CompanyCode").Value;
-                    BHLKey = decrypt.Decrypt(mstApplicationConfigurations.SingleOrDefault(m => m.Code == "BHLStorageKey").Value);
+                    TenantValue = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLDomainName").Value;
+                    CompanyCode = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLUsername").Value;
+                    BHLKey = decrypt.Decrypt(mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLPassword").Value);
                     var Search = "eInspectionPlus_Search_" + valuePairs["Company"];
                     BHLPath = objLocal.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Search).ToString(), "0", Search);
                     if(string.IsNullOrEmpty(BHLPath))
@@ -140,7 +139,7 @@ namespace eInspectionPlus.Master
 
 
                 int pageNo = Convert.ToInt16(valuePairs["PageNo"] == null || valuePairs["PageNo"] == "" ? "0" : valuePairs["PageNo"]);
-                int pageSize = Convert.ToInt16(mstApplicationConfigurations.SingleOrDefault(m => m.Code == "DefaultPageSize").Value);
+                int pageSize = Convert.ToInt16(mstApplicationConfigurations.SingleOrDefault(m => m.Key == "FetchRecordsCount").Value);
                 var prefix = valuePairs["Prefix"].ToString();
                 tenantHelper = new TenantHelper();
 
@@ -155,7 +154,7 @@ namespace eInspectionPlus.Master
                 parameters.Add(databaseAccess.GetParameter(DBParameter.PageSize, pageSize));
                 parameters.Add(databaseAccess.GetParameter(DBParameter.PageNo, pageNo));
                 parameters.Add(databaseAccess.GetParameter(DBParameter.SearchCriteria, prefix));
-                parameters.Add(databaseAccess.GetParameter(DBParameter.ShowExpired, mstApplicationConfigurations.SingleOrDefault(m => m.Code == "ShowExpiredContracts").Value));
+                parameters.Add(databaseAccess.GetParameter(DBParameter.ShowExpired, mstApplicationConfigurations.SingleOrDefault(m => m.Key == "ShowExpiredUnit").Value));
                 using (var dataReader = databaseAccess.GetDataReader(DBProperty.GetEquipmentByCustomerNumber, parameters, CommandType.StoredProcedure))
                 {
                     if (dataReader != null && dataReader.HasRows)
@@ -180,8 +179,8 @@ namespace eInspectionPlus.Master
                                 ProductCategory = dataReader["PRODUCTCATEGORY"].ToString().Trim(),
                                 ProductCategoryDesc = dataReader["PRODUCTCATEGORYDESC"].ToString().Trim(),
                                 ManufacturerDesc = dataReader["MANUFACTURERDESC"].ToString().Trim(),
-                                PhysicalStatus = !string.IsNullOrEmpty(dataReader["PHYSICALSTATUS"].ToString().Trim()) ? localizations.Where(l => l.Key == dataReader["PHYSICALSTATUS"].ToString().Trim()).Select(l => l.LocalizationString).FirstOrDefault() ?? dataReader["PHYSICALSTATUS"].ToString().Trim() : "",
-                                Status = !string.IsNullOrEmpty(dataReader["STATUS"].ToString().Trim()) ? localizations.Where(l => l.Key == dataReader["STATUS"].ToString().Trim()).Select(l => l.LocalizationString).FirstOrDefault() ?? dataReader["STATUS"].ToString().Trim() : "",
+                                PhysicalStatus = !string.IsNullOrEmpty(dataReader["PHYSICALSTATUS"].ToString().Trim()) ? localizations.Where(l => l.ResourceKey == dataReader["PHYSICALSTATUS"].ToString().Trim()).Select(l => l.ResourceValue).FirstOrDefault() ?? dataReader["PHYSICALSTATUS"].ToString().Trim() : "",
+                                Status = !string.IsNullOrEmpty(dataReader["STATUS"].ToString().Trim()) ? localizations.Where(l => l.ResourceKey == dataReader["STATUS"].ToString().Trim()).Select(l => l.ResourceValue).FirstOrDefault() ?? dataReader["STATUS"].ToString().Trim() : "",
                                 ParentUnit = dataReader["PARENTUNIT"].ToString().Trim(),
                                 IsTradeUnit = dataReader["ISTRADEUNIT"].ToString().Trim(),
                                 OldUnitNo = dataReader["OLDUNITNO"].ToString().Trim(),
@@ -223,7 +222,7 @@ namespace eInspectionPlus.Master
                     {
                         for (int i = 0; i < unitNos.Count; i++)
                         {
-                            var fileurl = getDownloadUrl.FirstOrDefault(f => f.EquipmentCode == unitNos[i]);
+                            var fileurl = getDownloadUrl.FirstOrDefault(f => f.filename == unitNos[i]);
                             if (fileurl == null)
                             {
                                 equipmentDetailList.EquipmentDetailedList[i].Thumbnail = imageLink + "api/Equipment/GetThumbnailByLink?filePath=" + DefaultImage;

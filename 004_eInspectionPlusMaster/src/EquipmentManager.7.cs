@@ -124,7 +124,7 @@ namespace eInspectionPlus.Master
                     }
                     equipRentals.EquipmentConfigurationList.EquipmentConfList = configList;
                 }
-                else if (equipRentals.RentalInfoLists.RentalOrderLines != null && equipRentals.RentalInfoLists.RentalOrderLines.Count() > 0)
+                else if (equipRentals.RentalInfoLists?.RentalOrderLines != null && equipRentals.RentalInfoLists.RentalOrderLines.Count() > 0)
                 {
                     List<RentalLines> rentalLines = new List<RentalLines>();
                     var data = equipRentals.RentalInfoLists.RentalOrderLines.Where(x => x.StockNo == unitNo && x.LineStatus.ToLower() != "returned").FirstOrDefault();
@@ -328,7 +328,7 @@ namespace eInspectionPlus.Master
                 {
                   dbh.GetParameter(DBParameter.CompanyName, company)
                 };
-                using (DbDataReader rdr = dbh.GetDataReader(DBProperty.GetLineOfBusiness, parameters, CommandType.StoredProcedure))
+                using (DbDataReader rdr = dbh.GetDataReader(DBProperty.GetModels, parameters, CommandType.StoredProcedure))
                 {
                     if (rdr != null && rdr.HasRows)
                     {

@@ -31,9 +31,9 @@ namespace eInspectionPlus.Master
                 LocalRepository localRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 MstUser user = null;
                 List<MstApplicationConfiguration> appConfig = localRepository.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
-                string eqThumbProvider = appConfig.SingleOrDefault(x => x.ModuleKey == ApplicationConfiguration.EquipmentImageConfig).Value;
-                string eqThumbDefaultImgPath = appConfig.SingleOrDefault(x => x.ModuleKey == ApplicationConfiguration.EquipmentImagePath).Value + "\\EquipmentImages\\Thumbnail\\";
-                string eqThumbDefaultApiImgPath = appConfig.SingleOrDefault(x => x.ModuleKey == ApplicationConfiguration.EquipmentImageAPIPath).Value;
+                string eqThumbProvider = appConfig.SingleOrDefault(x => x.Key == "ThumbSource").Value;
+                string eqThumbDefaultImgPath = appConfig.SingleOrDefault(x => x.Key == "ThumbLocalUrl").Value + "/EquipmentImages/Thumbnail/";
+                string eqThumbDefaultApiImgPath = appConfig.SingleOrDefault(x => x.Key == "WebAPIBase").Value;
                 string eqThumbDefaultFilePath = eqThumbDefaultImgPath + "default.png";
 
                 string[] files = null;
@@ -41,16 +41,16 @@ namespace eInspectionPlus.Master
                 if (eqThumbProvider.Trim().ToLower() == "local")
                 {
                     files = Directory.GetFiles(eqThumbDefaultImgPath);
-                    fileNames = files.Select(p => Path.GetFileName(p)).ToArray();
+                    fileNames = files.Select(p => Path.GetFileNameWithoutExtension(p)).ToArray();
                 }
                 string listFiles = "";
                 string listFilesDesc = "";
                 bool showIDMApprovedDocsOnly = false;
                 if (eqThumbProvider.Trim().ToLower() == "idm")
                 {
-                    listFiles = appConfig.SingleOrDefault(x => x.ModuleKey == ApplicationConfiguration.EquipmentImageIDMListCode).Value;
-                    listFilesDesc = appConfig.SingleOrDefault(x => x.ModuleKey == ApplicationConfiguration.EquipmentImageIDMListDesc).Value;
-                    showIDMApprovedDocsOnly = Convert.ToBoolean(appConfig.SingleOrDefault(x => x.ModuleKey == ApplicationConfiguration.EquipmentImageIDMOnlyApprovedShow).Value);
+                    listFiles = appConfig.SingleOrDefault(x => x.Key == "IDMService").Value;
+                    listFilesDesc = appConfig.SingleOrDefault(x => x.Key == "IDMTokenService").Value;
+                    showIDMApprovedDocsOnly = Convert.ToBoolean(appConfig.SingleOrDefault(x => x.Key == "IDMEnabled").Value);
                 }
                 string bhlDevId = "";
                 string bhlUser = "";
@@ -59,9 +59,9 @@ namespace eInspectionPlus.Master
                 if (eqThumbProvider.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword generatePassword = new GeneratePassword();
-                    bhlDevId = appConfig.SingleOrDefault(x => x.ModuleKey == ApplicationConfiguration.EquipmentImageBHLDeveloperId).Value;
-                    bhlUser = appConfig.SingleOrDefault(x => x.ModuleKey == ApplicationConfiguration.EquipmentImageBhlUser).Value;
-                    bhlpass = generatePassword.Decrypt(appConfig.SingleOrDefault(x => x.ModuleKey == ApplicationConfiguration.EquipmentImageBhlPassword).Value);
+                    bhlDevId = appConfig.SingleOrDefault(x => x.Key == "BHLDomainName").Value;
+                    bhlUser = appConfig.SingleOrDefault(x => x.Key == "BHLUsername").Value;
+                    bhlpass = generatePassword.Decrypt(appConfig.SingleOrDefault(x => x.Key == "BHLPassword").Value);
                     string programID = "eInspectionPlus_Search_" + valuePairs["Company"];
                     path = localRepository.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.EquipmentImages).ToString(), "0", programID);
                     if (string.IsNullOrEmpty(path))
@@ -72,13 +72,13 @@ namespace eInspectionPlus.Master
                 }
                 tenantHelper = new TenantHelper();
                 EquipmentListForSearch searchResult = new EquipmentListForSearch();
-                searchResult.EquipmentsList = new List<Equipment>();
+                searchResult.EquipmentsList = new List<Model.Application.Equipment>();
                 DBHelper dbHelper = new DBHelper(tenantHelper.GetTenantData(valuePairs["TenantCode"]), DBHelper.DatabaseType.ERP);
 
                 List<DbParameter> parameters = new List<DbParameter>();
                 parameters.Add(dbHelper.GetParameter(DBParameter.Barcode, valuePairs["Barcode"]));
                 parameters.Add(dbHelper.GetParameter(DBParameter.CompanyName, valuePairs["Company"]));
-                parameters.Add(dbHelper.GetParameter(DBParameter.ShowExpired, appConfig.SingleOrDefault(x=>x.ModuleKey == ApplicationConfiguration.CycleCountShowExpired).Value));
+                parameters.Add(dbHelper.GetParameter(DBParameter.ShowExpired, appConfig.SingleOrDefault(x=>x.Key == "ShowExpiredUnit").Value));
             
                 using (DbDataReader dataReader = dbHelper.GetDataReader(DBProperty.SearchBarcodeNo, parameters, System.Data.CommandType.StoredProcedure))
                 {
@@ -93,12 +93,12 @@ namespace eInspectionPlus.Master
                         while (dataReader.Read())
                         {
                             string xunitNo = dataReader["UNITNO"].ToString().Trim();
-                            Equipment eq = new Equipment()
+                            Model.Application.Equipment eq = new Model.Application.Equipment()
                             {
                                 UnitNo = dataReader["UNITNO"].ToString().Trim(),
                                 SerialNo = dataReader["SERIALNO"].ToString().Trim(),
-                                PhysicalStatus = !string.IsNullOrEmpty(dataReader["PHYSICALSTATUS"].ToString().Trim()) ? localResources.Where(x => x.Key == "144" + dataReader["PHYSICALSTATUS"].ToString().Trim()).Select(y => y.Text).FirstOrDefault() ?? dataReader["PHYSICALSTATUS"].ToString().Trim() : "",
-                                Status = !string.IsNullOrEmpty(dataReader["STATUS"].ToString().Trim()) ? localResources.Where(x => x.Key == "138" + dataReader["STATUS"].ToString().Trim()).Select(y => y.Text).FirstOrDefault() ?? dataReader["STATUS"].ToString().Trim() : "",
+                                PhysicalStatus = !string.IsNullOrEmpty(dataReader["PHYSICALSTATUS"].ToString().Trim()) ? localResources.Where(x => x.ResourceKey == "144" + dataReader["PHYSICALSTATUS"].ToString().Trim()).Select(y => y.ResourceValue).FirstOrDefault() ?? dataReader["PHYSICALSTATUS"].ToString().Trim() : "",
+                                Status = !string.IsNullOrEmpty(dataReader["STATUS"].ToString().Trim()) ? localResources.Where(x => x.ResourceKey == "138" + dataReader["STATUS"].ToString().Trim()).Select(y => y.ResourceValue).FirstOrDefault() ?? dataReader["STATUS"].ToString().Trim() : "",
                                 Manufacturer = dataReader["MANUFACTURER"].ToString().Trim(),
                                 ManufacturerDesc = dataReader["MANUFACTURERDESC"].ToString().Trim(),
                                 ModelCode = dataReader["MODELCODE"].ToString().Trim(),
@@ -142,7 +142,7 @@ namespace eInspectionPlus.Master
                         {
                             for (int j = 0; j < unitNos.Count; j++)
                             {
-                                var downloadThumbUrl = downloadThumbUrls.SingleOrDefault(x => x.docCode == unitNos[j]);
+                                var downloadThumbUrl = downloadThumbUrls.SingleOrDefault(x => x.filename == unitNos[j]);
                                 if (downloadThumbUrl == null)
                                 {
                                     searchResult.EquipmentsList[j].Thumbnail = eqThumbDefaultApiImgPath + "api/Equipment/GetThumbnailByLink?filePath=" + eqThumbDefaultFilePath;

@@ -32,16 +32,16 @@ namespace eInspectionPlus.Master
                 Data.Local.Models.MstUser currentUser = null;
 
                 List<eInspectionPlus.Data.Local.Models.MstApplicationConfiguration> configKeysList = localRepo.GetAllAppConfigDetails(barcodeList.TenantCode.ToString(), string.Empty);
-                string webIntegration = configKeysList.SingleOrDefault(x => x.Key.Trim() == "WebIntegration").Value;
-                string imgFilePath = configKeysList.SingleOrDefault(x => x.Key.Trim() == "ImageFilePath").Value + "\\EquipmentImages\\Thumbnail\\";
-                string ipAddress = configKeysList.SingleOrDefault(x => x.Key.Trim() == "IpAddress").Value;
+                string webIntegration = configKeysList.SingleOrDefault(x => x.Key.Trim() == "ThumbSource").Value;
+                string imgFilePath = configKeysList.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "/EquipmentImages/Thumbnail/";
+                string ipAddress = configKeysList.SingleOrDefault(x => x.Key.Trim() == "WebAPIBase").Value;
                 string rootUrl = imgFilePath + "default.png";
                 string[] locFiles = null;
                 string[] locFileNames = null;
                 if (webIntegration.Trim().ToLower() == "local")
                 {
                     locFiles = System.IO.Directory.GetFiles(imgFilePath);
-                    locFileNames = locFiles.Select(f => f.Split('\\').Last().Split('.')[0].ToLower()).ToArray();
+                    locFileNames = locFiles.Select(f => System.IO.Path.GetFileName(f).Split('.')[0].ToLower()).ToArray();
                 }
 
                 string urlStart = "";
@@ -50,9 +50,9 @@ namespace eInspectionPlus.Master
 
                 if (webIntegration.Trim().ToLower() == "idm")
                 {
-                    urlStart = configKeysList.SingleOrDefault(x => x.Key.Trim() == "UrlStart").Value;
-                    urlEnd = configKeysList.SingleOrDefault(x => x.Key.Trim() == "UrlEnd").Value;
-                    validSsl = System.Convert.ToBoolean(configKeysList.SingleOrDefault(x => x.Key.Trim() == "ValidSsl").Value);
+                    urlStart = configKeysList.SingleOrDefault(x => x.Key.Trim() == "IDMService").Value;
+                    urlEnd = configKeysList.SingleOrDefault(x => x.Key.Trim() == "IDMTokenService").Value;
+                    validSsl = System.Convert.ToBoolean(configKeysList.SingleOrDefault(x => x.Key.Trim() == "IDMEnabled").Value);
                 }
 
                 string userName = "";
@@ -63,9 +63,9 @@ namespace eInspectionPlus.Master
                 if (webIntegration.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword generatePassword = new GeneratePassword();
-                    userName = configKeysList.SingleOrDefault(x => x.Key.Trim() == "BhlUser").Value;
-                    domain = configKeysList.SingleOrDefault(x => x.Key.Trim() == "Domain").Value;
-                    password = generatePassword.Decrypt(configKeysList.SingleOrDefault(x => x.Key.Trim() == "BhlPassword").Value);
+                    userName = configKeysList.SingleOrDefault(x => x.Key.Trim() == "BHLUsername").Value;
+                    domain = configKeysList.SingleOrDefault(x => x.Key.Trim() == "BHLDomainName").Value;
+                    password = generatePassword.Decrypt(configKeysList.SingleOrDefault(x => x.Key.Trim() == "BHLPassword").Value);
                     string bhlHostUrl = "eInspectionPlus_Search_" + barcodeList.Company;
                     siteRootFolder = localRepo.getBHLPathByComp(barcodeList.Company, Convert.ToInt16(AppEnums.Module.CycleCount).ToString(), "0", bhlHostUrl);
                     if (string.IsNullOrEmpty(siteRootFolder))
@@ -91,7 +91,7 @@ namespace eInspectionPlus.Master
                     {
                         dbHelper.GetParameter(DBParameter.Barcode, bcd),
                         dbHelper.GetParameter(DBParameter.CompanyName, barcodeList.Company),
-                        dbHelper.GetParameter(DBParameter.ShowExpired,configKeysList.SingleOrDefault(x => x.Key.Trim() == AppEnums.ERPCommand.ShowExpired.ToString()).Value)
+                        dbHelper.GetParameter(DBParameter.ShowExpired,configKeysList.SingleOrDefault(x => x.Key.Trim() == AppEnums.AppSettings.ShowExpiredUnit.ToString()).Value)
                     };
 
                     using (DbDataReader dataReader = dbHelper.GetDataReader(DBProperty.SearchBarcodeNo, parameters, System.Data.CommandType.StoredProcedure))
@@ -116,8 +116,8 @@ namespace eInspectionPlus.Master
                                 {
                                     UnitNo = dataReader["UNITNO"].ToString().Trim(),
                                     SerialNo = dataReader["SERIALNO"].ToString().Trim(),
-                                    PhysicalStatus = string.IsNullOrEmpty(dataReader["PHYSICALSTATUS"].ToString().Trim()) ? "" : resources.Where(x => x.NAMESPACE_VALUE == "Common_PhysicalStatus" && x.CONTROLID == dataReader["PHYSICALSTATUS"].ToString().Trim()).Select(x => x.TEXT).FirstOrDefault() ?? dataReader["PHYSICALSTATUS"].ToString().Trim(),
-                                    Status = string.IsNullOrEmpty(dataReader["STATUS"].ToString().Trim()) ? "" : resources.Where(x => x.NAMESPACE_VALUE == "Common_Status" && x.CONTROLID == dataReader["STATUS"].ToString().Trim()).Select(x => x.TEXT).FirstOrDefault() ?? dataReader["STATUS"].ToString().Trim(),
+                                    PhysicalStatus = string.IsNullOrEmpty(dataReader["PHYSICALSTATUS"].ToString().Trim()) ? "" : resources.Where(x => x.ResourceKey == dataReader["PHYSICALSTATUS"].ToString().Trim()).Select(x => x.ResourceValue).FirstOrDefault() ?? dataReader["PHYSICALSTATUS"].ToString().Trim(),
+                                    Status = string.IsNullOrEmpty(dataReader["STATUS"].ToString().Trim()) ? "" : resources.Where(x => x.ResourceKey == dataReader["STATUS"].ToString().Trim()).Select(x => x.ResourceValue).FirstOrDefault() ?? dataReader["STATUS"].ToString().Trim(),
                                     Manufacturer = dataReader["MANUFACTURER"].ToString().Trim(),
                                     ManufacturerDesc = dataReader["MANUFACTURERDESC"].ToString().Trim(),
                                     ModelCode = dataReader["MODELCODE"].ToString().Trim(),
@@ -131,7 +131,7 @@ namespace eInspectionPlus.Master
 
                                 if (webIntegration.Trim().ToLower() == "local")
                                 {
-                                    equipment.Thumbnail = getThumbAPI(locFileNames,locFiles,unitNo, ipAddress, webIntegration);
+                                    equipment.Thumbnail = getThumbAPI(locFileNames,locFiles,unitNo.ToLower(), ipAddress, webIntegration);
                                 }
                                 else if (webIntegration.Trim().ToLower() == "none")
                                 {
@@ -163,7 +163,7 @@ namespace eInspectionPlus.Master
                             {
                                 for (int i = 0; i < unitNos.Count; i++)
                                 {
-                                    var durl = downUrls.FirstOrDefault(x => x.docnum == unitNos[i]);
+                                    var durl = downUrls.FirstOrDefault(x => x.filename == unitNos[i]);
                                     if (durl == null)
                                     {
                                         equipmentListForCycleCountSearch.EquipmentsList[i].Thumbnail = ipAddress + "api/Equipment/GetThumbnailByLink?filePath=" + rootUrl;
@@ -184,7 +184,7 @@ namespace eInspectionPlus.Master
                         }
                         else if (webIntegration.Trim().ToLower() == "bhl")
                         {
-                            List<string> fileUrls = this.getBHLShare(siteRootFolder, barcodeList.Company, unitNos, userName, domain, password, ipAddress, rootUrl, barcodeList.TenantCode);
+                            List<string> fileUrls = this.getBHLShare(siteRootFolder, barcodeList.Company, unitNos, domain, userName, password, ipAddress, rootUrl, barcodeList.TenantCode);
                             for (int i = 0; i < unitNos.Count; i++)
                             {
                                 equipmentListForCycleCountSearch.EquipmentsList[i].Thumbnail = fileUrls[i];

@@ -39,9 +39,9 @@ namespace eInspectionPlus.Master
                 List<MstApplicationConfiguration> myAppConfigDetailList;
                 string bhlDownload;
                 myAppConfigDetailList = objPr.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
-                bhlDownload = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "BHL_DOWNLOAD").Value;
-                string localURL = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "EQUIPMENT_IMAGE_LOCAL").Value + "\\EquipmentImages\\Thumbnail\\";
-                string localThumbDefaultPath = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "EQUIPMENT_IMAGE_LOCAL").Value;
+                bhlDownload = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "ThumbSource").Value;
+                string localURL = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "ThumbLocalUrl").Value + "/EquipmentImages/Thumbnail/";
+                string localThumbDefaultPath = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "WebAPIBase").Value;
                 string localDefaultImage = localURL + "default.png";
                 unitNos = new List<string>();
                 string[] localFilePaths = null;
@@ -56,9 +56,9 @@ namespace eInspectionPlus.Master
                 bool deviceToken = false;
                 if (bhlDownload.Trim().ToLower() == "idm")
                 {
-                    idmURLTenant = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "IDM_URL_TENENT").Value;
-                    idmURLDevice = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "IDM_URL_DEVICE").Value;
-                    deviceToken = Convert.ToBoolean(myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "IDM_DEVICE_TOKEN").Value);
+                    idmURLTenant = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMService").Value;
+                    idmURLDevice = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMTokenService").Value;
+                    deviceToken = Convert.ToBoolean(myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMEnabled").Value);
                 }
                 string BHLUrl = "";
                 string BHLPassword = "";
@@ -67,9 +67,9 @@ namespace eInspectionPlus.Master
                 if (bhlDownload.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword _gp = new GeneratePassword();
-                    BHLUrl = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "BHL_SERVER_URL").Value;
-                    BHLPassword = myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "BHL_USER_PSWD").Value;
-                    BHLAuthentication = _gp.Decrypt(myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "BHL_AUTHENTICATION").Value);
+                    BHLUrl = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLDomainName").Value;
+                    BHLPassword = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLUsername").Value;
+                    BHLAuthentication = _gp.Decrypt(myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLPassword").Value);
                     string kioskID = "eInspectionPlus_Search_" + valuePairs["Company"];
                     BHLEquipmentPath = objPr.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.MasterEquipment).ToString(), "0", kioskID);
                     if (string.IsNullOrEmpty(BHLEquipmentPath))
@@ -90,11 +90,11 @@ namespace eInspectionPlus.Master
                     helper.GetParameter(DBParameter.SerialNo, valuePairs["SerialNo"]),
                     helper.GetParameter(DBParameter.CompanyName, valuePairs["Company"]),
                      // For search query done by the user
-                    helper.GetParameter(DBParameter.PageSize, myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "SEARCH_RESULT_PAGE_SIZE").Value),
-                    helper.GetParameter(DBParameter.ShowExpired, myAppConfigDetailList.SingleOrDefault(itm => itm.Code == "SHOW_EXPIRED_MASTER_EQU").Value),
+                    helper.GetParameter(DBParameter.PageSize, myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "FetchRecordsCount").Value),
+                    helper.GetParameter(DBParameter.ShowExpired, myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "ShowExpiredUnit").Value),
                     };
                 // Get the equipment and set the objects
-                using (IDataReader reader = helper.GetDataReader(DBProperty.FindSerialNumber,
+                using (DbDataReader reader = helper.GetDataReader(DBProperty.FindSerialNumber,
                    parameters, CommandType.StoredProcedure))
                 {
                     if (reader != null && reader.HasRows)
@@ -113,11 +113,11 @@ namespace eInspectionPlus.Master
                                 SerialNo = reader["SERIALNO"].ToString().Trim(),
                                 BarcodeNo = reader["BARCODENO"].ToString().Trim(),
                                 PhysicalStatus = !string.IsNullOrEmpty(reader["PHYSICALSTATUS"].ToString().Trim())
-                                    ? (localization.Where(c => c.StatusCode == reader["PHYSICALSTATUS"].ToString().Trim()).Select(x => x.DataValue).FirstOrDefault())
+                                    ? (localization.Where(c => c.ResourceKey == reader["PHYSICALSTATUS"].ToString().Trim()).Select(x => x.ResourceValue).FirstOrDefault())
                                     ?? reader["PHYSICALSTATUS"].ToString().Trim()
                                     : "",
                                 Status = !string.IsNullOrEmpty(reader["STATUS"].ToString().Trim())
-                                    ? (localization.Where(c => c.StatusCode == reader["STATUS"].ToString().Trim()).Select(x => x.DataValue).FirstOrDefault())
+                                    ? (localization.Where(c => c.ResourceKey == reader["STATUS"].ToString().Trim()).Select(x => x.ResourceValue).FirstOrDefault())
                                     ?? reader["STATUS"].ToString().Trim()
                                     : "",
                                 Manufacturer = reader["MANUFACTURER"].ToString().Trim(),
@@ -161,7 +161,7 @@ namespace eInspectionPlus.Master
                         {
                             for (int i = 0; i < unitNos.Count; i++)
                             {
-                                DownloadUrl thumb = getThumbURL.FirstOrDefault(x => x.keyID == unitNos[i]);
+                                DownloadUrl thumb = getThumbURL.FirstOrDefault(x => x.filename == unitNos[i]);
                                 if (thumb == null)
                                 {
                                     obj.EquipmentsList[i].Thumbnail = localThumbDefaultPath + "api/Equipment/GetThumbnailByLink?filePath=" + localDefaultImage;

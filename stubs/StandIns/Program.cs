@@ -10,6 +10,8 @@ builder.Logging.ClearProviders();
 var app = builder.Build();
 
 SmtpSink.Start(app, int.Parse(Environment.GetEnvironmentVariable("EIP_SMTP_PORT") ?? "2525"));
+Bde.Map(app);
+Idm.Map(app);
 
 app.MapGet("/", () => "eInspectionPlus stand-ins");
 app.Run();

@@ -12,12 +12,16 @@ namespace eInspectionPlus.Data.Common
         {
         }
 
+        public virtual DbSet<MstActivityFunction> MstActivityFunction { get; set; }
+        public virtual DbSet<MstActivityLineStatusMapping> MstActivityLineStatusMapping { get; set; }
         public virtual DbSet<MstAppMenu> MstAppMenu { get; set; }
         public virtual DbSet<MstAppVersions> MstAppVersions { get; set; }
         public virtual DbSet<MstApplicationConfiguration> MstApplicationConfiguration { get; set; }
         public virtual DbSet<MstApplicationImages> MstApplicationImages { get; set; }
         public virtual DbSet<MstAzureConfiguration> MstAzureAdconfiguration { get; set; }
         public virtual DbSet<MstAzureServiceConfiguration> MstAzureServiceConfiguration { get; set; }
+        public virtual DbSet<MstBDEUrl> MstBDEUrl { get; set; }
+        public virtual DbSet<MstBHLPath> MstBHLPath { get; set; }
         public virtual DbSet<MstCompanyAndServiceCenterDetail> MstCompanyAndServiceCenterDetail { get; set; }
         public virtual DbSet<MstCountry> MstCountry { get; set; }
         public virtual DbSet<MstCulture> MstCulture { get; set; }
@@ -53,12 +57,16 @@ namespace eInspectionPlus.Data.Common
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
+            modelBuilder.Entity<MstActivityFunction>().HasKey(e => e.ActivityFunctionId);
+            modelBuilder.Entity<MstActivityLineStatusMapping>().HasKey(e => e.MappingId);
             modelBuilder.Entity<MstAppMenu>().HasKey(e => e.MenuId);
             modelBuilder.Entity<MstAppVersions>().HasKey(e => e.AppVersionId);
             modelBuilder.Entity<MstApplicationConfiguration>().HasKey(e => e.ConfigurationId);
             modelBuilder.Entity<MstApplicationImages>().HasKey(e => e.AppImageId);
             modelBuilder.Entity<MstAzureConfiguration>().HasKey(e => e.AzureId);
             modelBuilder.Entity<MstAzureServiceConfiguration>().HasKey(e => e.ServiceId);
+            modelBuilder.Entity<MstBDEUrl>().HasKey(e => e.BDEUrlId);
+            modelBuilder.Entity<MstBHLPath>().HasKey(e => e.BHLPathId);
             modelBuilder.Entity<MstCompanyAndServiceCenterDetail>().HasKey(e => e.CompanyServiceCenterId);
             modelBuilder.Entity<MstCountry>().HasKey(e => e.CountryId);
             modelBuilder.Entity<MstCulture>().HasKey(e => e.CultureCode);

@@ -75,12 +75,12 @@ namespace eInspectionPlus.Common
             public const string ShowExpiredUnits = "ShowExpiredUnit";
             public const string ThumbSource = "ThumbSource";
             public const string ThumbLocalUrl = "ThumbLocalUrl";
-            public const string IDM_URL = "IDM_URL";
-            public const string IDM_PARAM_VALUE = "IDM_PARAM_VALUE";
-            public const string BUSISNESSDOCUMENT_FETCH = "BUSISNESSDOCUMENT_FETCH";
-            public const string BHL_USERNAME = "BHL_USERNAME";
-            public const string BHL_PASSWORD = "BHL_PASSWORD";
-            public const string BHL_TOKEN = "BHL_TOKEN";
+            public const string IDM_URL = "IDMService";
+            public const string IDM_PARAM_VALUE = "IDMTokenService";
+            public const string BUSISNESSDOCUMENT_FETCH = "IDMEnabled";
+            public const string BHL_USERNAME = "BHLUsername";
+            public const string BHL_PASSWORD = "BHLPassword";
+            public const string BHL_TOKEN = "BHLDomainName";
         }
     }
 }

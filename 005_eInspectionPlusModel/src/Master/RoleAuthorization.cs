@@ -22,6 +22,7 @@ namespace eInspectionPlus.Model.Master
         public DateTime CreatedOn { get; set; }
         public string CreatedBy { get; set; }
         public DateTime? ModifiedOn { get; set; }
+        public DateTime? RecLastUpdatedOn { get; set; }
         public string ModifiedBy { get; set; }
         public string RoleMenuCode { get; set; }
         public string RoleMenuDescription { get; set; }
