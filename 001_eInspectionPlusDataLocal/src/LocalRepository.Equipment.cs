@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using eInspectionPlus.Data.Local.Models;
 using eInspectionPlus.Model.Application;
-using eInspectionPlus.Model.Master;
 
 namespace eInspectionPlus.Data.Local
 {
@@ -33,43 +32,6 @@ namespace eInspectionPlus.Data.Local
             try
             {
                 return _context.Set<MstBDEUrl>().Where(x => x.Company == company && x.ServiceName == serviceName).FirstOrDefault() ?? new MstBDEUrl();
-            }
-            catch (Exception)
-            {
-                throw;
-            }
-        }
-
-        /// <summary>
-        /// This function used for get the menu authorizations of the role of a user.
-        /// </summary>
-        public List<RoleAuthorization> GetRoleAuthorizationByUser(string userName, string tenantCode)
-        {
-            try
-            {
-                return (from user in _context.Set<MstUser>()
-                        join auth in _context.Set<MstRoleAuthorization>() on user.RoleId equals auth.RoleId
-                        join menu in _context.Set<MstRoleMenu>() on auth.RoleMenuId equals menu.RoleMenuId
-                        where user.UserName == userName && !user.IsDelete && !auth.IsDelete
-                        select new RoleAuthorization
-                        {
-                            RoleAuthorizationId = auth.RoleAuthorizationId,
-                            RoleId = auth.RoleId,
-                            RoleMenuId = auth.RoleMenuId,
-                            RoleMenuCode = menu.RoleMenuCode,
-                            RoleMenuDescription = menu.RoleMenuDescription,
-                            ParentId = menu.ParentId,
-                            View = auth.View,
-                            New = auth.New,
-                            Edit = auth.Edit,
-                            Delete = auth.Delete,
-                            Authorize = auth.Authorize,
-                            CreatedBy = auth.CreatedBy,
-                            CreatedOn = auth.CreatedOn,
-                            ModifiedBy = auth.ModifiedBy,
-                            ModifiedOn = auth.ModifiedOn,
-                            RecLastUpdatedOn = auth.ModifiedOn ?? auth.CreatedOn
-                        }).ToList();
             }
             catch (Exception)
             {

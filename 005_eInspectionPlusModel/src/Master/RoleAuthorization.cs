@@ -22,7 +22,6 @@ namespace eInspectionPlus.Model.Master
         public DateTime CreatedOn { get; set; }
         public string CreatedBy { get; set; }
         public DateTime? ModifiedOn { get; set; }
-        public DateTime? RecLastUpdatedOn { get; set; }
         public string ModifiedBy { get; set; }
         public DateTime? RecLastUpdatedOn { get; set; }
         public string RoleMenuCode { get; set; }

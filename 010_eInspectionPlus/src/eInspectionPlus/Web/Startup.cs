@@ -64,6 +64,7 @@ namespace eInspectionPlus.Web
             services.AddScoped<ErrorLogManager>();
             services.AddScoped<UserManager>();
             services.AddScoped<EmployeeManager>();
+            services.AddScoped<EquipmentManager>();
 
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
                 options.SerializerSettings.ContractResolver = new DefaultContractResolver());
