@@ -2,7 +2,8 @@
 # Starts MariaDB for eInspectionPlus on 127.0.0.1 (port EIP_DB_PORT, default 3306) with a data folder of its own
 # (EIP_DB_DIR, default .db/ in the repo), then loads the schema files fresh: db/*.sql for the local eInspectionPlus
 # database, then stubs/erp/*.sql for the ERP stand-in database. "@DB_PORT@", "@STUB_PORT@" and "@SMTP_PORT@" in a
-# schema file become the ports of the database, the stand-ins (EIP_STUB_PORT) and the SMTP sink (EIP_SMTP_PORT).
+# schema file become the ports of the database, the stand-ins (EIP_STUB_PORT) and the SMTP sink (EIP_SMTP_PORT);
+# "@ROOT@" becomes the repo folder.
 set -euo pipefail
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
 PORT="${EIP_DB_PORT:-3306}"
@@ -42,10 +43,10 @@ GRANT ALL PRIVILEGES ON *.* TO 'einspection'@'localhost';
 SQL
 
 for f in "$ROOT"/db/*.sql; do
-    [ -e "$f" ] && sed -e "s/@DB_PORT@/$PORT/g" -e "s/@STUB_PORT@/${EIP_STUB_PORT:-5100}/g" -e "s/@SMTP_PORT@/${EIP_SMTP_PORT:-2525}/g" "$f" | sql eInspectionPlus
+    [ -e "$f" ] && sed -e "s/@DB_PORT@/$PORT/g" -e "s/@STUB_PORT@/${EIP_STUB_PORT:-5100}/g" -e "s/@SMTP_PORT@/${EIP_SMTP_PORT:-2525}/g" -e "s|@ROOT@|$ROOT|g" "$f" | sql eInspectionPlus
 done
 for f in "$ROOT"/stubs/erp/*.sql; do
-    [ -e "$f" ] && sed -e "s/@DB_PORT@/$PORT/g" -e "s/@STUB_PORT@/${EIP_STUB_PORT:-5100}/g" -e "s/@SMTP_PORT@/${EIP_SMTP_PORT:-2525}/g" "$f" | sql eXtend
+    [ -e "$f" ] && sed -e "s/@DB_PORT@/$PORT/g" -e "s/@STUB_PORT@/${EIP_STUB_PORT:-5100}/g" -e "s/@SMTP_PORT@/${EIP_SMTP_PORT:-2525}/g" -e "s|@ROOT@|$ROOT|g" "$f" | sql eXtend
 done
 if [ -x "$ROOT/stubs/start.sh" ]; then "$ROOT/stubs/start.sh"; fi
 echo "MariaDB ready on 127.0.0.1:$PORT"

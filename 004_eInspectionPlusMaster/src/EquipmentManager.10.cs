@@ -141,7 +141,7 @@ namespace eInspectionPlus.Master
                                 }
                                 else
                                 {
-                                    meterResponse.IsUpdated = true;
+                                    meterResponse.IsUpdated = meterResponse.Message.Count == 0;
                                 }
                             }
                         }

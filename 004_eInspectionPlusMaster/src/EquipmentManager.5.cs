@@ -421,6 +421,7 @@ namespace eInspectionPlus.Master
                             };
                             equipmentList.EquipmentDetailedList.Add(equipmentDetail);
                         }
+                        equipmentList.TotalCount = equipmentList.EquipmentDetailedList.Count;
                     }
                 }
 
