@@ -14,6 +14,8 @@ AzureAd.Map(app);
 Licence.Map(app);
 Push.Map(app);
 EForms.Map(app);
+Bde.Map(app);
+Idm.Map(app);
 
 app.MapGet("/", () => "eInspectionPlus stand-ins");
 app.Run();

@@ -78,6 +78,7 @@ namespace eInspectionPlus.Web
             services.AddScoped<NotificationSetUpManager>();
             services.AddScoped<TemplateSetUpManager>();
             services.AddScoped<AppConfigManager>();
+            services.AddScoped<EquipmentManager>();
 
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
                 options.SerializerSettings.ContractResolver = new DefaultContractResolver());
