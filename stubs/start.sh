@@ -10,6 +10,7 @@ PIDFILE="$DATA/standins.pid"
 mkdir -p "$DATA/files"
 sed "s/@STUB_PORT@/$PORT/g" "$ROOT/stubs/push/FCMCredentials.json" > "$DATA/files/FCMCredentials.json"
 if [ -f "$PIDFILE" ]; then kill "$(cat "$PIDFILE")" 2>/dev/null || true; rm -f "$PIDFILE"; fi
+fuser -k "$PORT/tcp" "${EIP_SMTP_PORT:-2525}/tcp" >/dev/null 2>&1 || true
 dotnet build "$ROOT/stubs/StandIns/StandIns.csproj" -o "$DATA/standins-bin" -nologo -v q >/dev/null
 nohup dotnet "$DATA/standins-bin/StandIns.dll" >"$DATA/standins.log" 2>&1 &
 echo $! > "$PIDFILE"

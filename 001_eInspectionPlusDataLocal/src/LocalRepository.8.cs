@@ -20,7 +20,39 @@ namespace eInspectionPlus.Data.Local
             try
             {
                 return _context
-                .Set<TrnServiceOrderHistory>().OrderByDescending(d => d.ModifiedOn).FirstOrDefault(p => p.eFormsTransactionId == transactionID && p.IsActive == true);
+                .Set<TrnServiceOrderHistory>().OrderByDescending(d => d.ModifiedOn).FirstOrDefault(p => p.eFormsTransactionId == transactionID && p.Company == company && p.UnitNo == unitNo && p.ActivityNo == activityNo && p.IsActive == true);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        public void SaveServiceOrderHistory(TrnFormsTransaction trnFormsTransaction, string userAction, string serviceOrderNo, string errorDetails, bool isSuccess, string tenantCode)
+        {
+            try
+            {
+                SetContext(tenantCode);
+                _context.Set<TrnServiceOrderHistory>().Add(new TrnServiceOrderHistory
+                {
+                    eInspectionId = trnFormsTransaction.eInspectionId.ToString(),
+                    eFormsTransactionId = trnFormsTransaction.eFormsTransactionId,
+                    Company = trnFormsTransaction.Company,
+                    ActivityTypeId = trnFormsTransaction.ActivityTypeId,
+                    ActivityNo = trnFormsTransaction.ActivityNo,
+                    UnitNo = trnFormsTransaction.UnitNo,
+                    SerialNo = trnFormsTransaction.SerialNo,
+                    UserAction = userAction,
+                    ServiceOrderNo = serviceOrderNo,
+                    ErrorDetails = errorDetails,
+                    CreatedOn = DateTime.UtcNow,
+                    CreatedBy = trnFormsTransaction.ModifiedBy,
+                    ModifiedOn = DateTime.UtcNow,
+                    ModifiedBy = trnFormsTransaction.ModifiedBy,
+                    IsSuccess = isSuccess,
+                    IsActive = true
+                });
+                _context.SaveChanges();
             }
             catch (Exception)
             {

@@ -77,9 +77,9 @@ namespace eInspectionPlus.Service
                             strNCJC = trnFormsTrans.Company + "_checkout_nonchargeablejobcodeid";
                         }
 
-                        string charJobCodeId = listAppConfig.Where(x => x.Key.Trim().ToLower() == strCJC)
+                        string charJobCodeId = listAppConfig.Where(x => x.Key.Trim().ToLower() == strCJC.ToLower())
                             .Select(x => x.Value).FirstOrDefault();
-                        string nonChargJobCodeId = listAppConfig.Where(x => x.Key.Trim().ToLower() == strNCJC)
+                        string nonChargJobCodeId = listAppConfig.Where(x => x.Key.Trim().ToLower() == strNCJC.ToLower())
                             .Select(x => x.Value).FirstOrDefault();
                         string enabledWOA = localRepository.getBDEUrl(trnFormsTrans.Company, "EnabledWOA"
                             , tenantCode).URL;

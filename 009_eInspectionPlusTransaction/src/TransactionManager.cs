@@ -148,7 +148,7 @@ namespace eInspectionPlus.Transaction
                     dbHelper.GetParameter(DBParameter.AppCurrentOffice, appCurrentOffice),
                     dbHelper.GetParameter(DBParameter.RentalContractNo,rentalContractNo),
                     dbHelper.GetParameter(DBParameter.RentalPositionNo,rentalPosNo),
-                    dbHelper.GetParameter(DBParameter.Origin,(rentalContractNo!=null && rentalContractNo!="")? "3" : "6"),
+                    dbHelper.GetParameter(DBParameter.Origin,(rentalContractNo!=null && rentalContractNo!="" && rentalContractNo!="0")? "3" : "6"),
                     dbHelper.GetParameter(DBParameter.SerialNo,serialNo)
                 };
 
@@ -220,7 +220,7 @@ namespace eInspectionPlus.Transaction
                 dbHelper.GetParameter(DBParameter.AppCurrentOffice, appCurrentOffice),
                 dbHelper.GetParameter(DBParameter.RentalContractNo,rentalContractNo),
                 dbHelper.GetParameter(DBParameter.RentalPositionNo,rentalPosNo),
-                dbHelper.GetParameter(DBParameter.Origin,(rentalContractNo!=null && rentalContractNo!="")? "3" : "6"),
+                dbHelper.GetParameter(DBParameter.Origin,(rentalContractNo!=null && rentalContractNo!="" && rentalContractNo!="0")? "3" : "6"),
                 dbHelper.GetParameter(DBParameter.SerialNo,serialNo)
                 };
 
@@ -262,7 +262,7 @@ namespace eInspectionPlus.Transaction
                                 inspRequestData.cycleOrderProcessed = 2;
                                 inspRequestData.message = "";
                                 inspRequestData.serialNumber = serialNo;
-                                inspRequestData.origin = Convert.ToInt32((rentalContractNo!=null && rentalContractNo!="")? "3" : "6");
+                                inspRequestData.origin = Convert.ToInt32((rentalContractNo!=null && rentalContractNo!="" && rentalContractNo!="0")? "3" : "6");
                                 inspRequestData.orderNumber =rentalContractNo;
                                 inspRequestData.orderPosition = Convert.ToInt32((rentalPosNo == null || rentalPosNo == "") ? 0: rentalPosNo);
                                 inspRequestData.orderSequence = 0;

@@ -243,10 +243,10 @@ namespace StandIns
             else
             {
                 Exec(@"INSERT INTO InspectionQueue (Company, UnitNo, Sequence, Type, Origin, Employee, CurrentOffice, OwnerOffice, CycleCountOffice,
-                    MeterReading, RentReady, OrderNumber, CreatedOn) VALUES (@c, @u, @s, @t, @o, @e, @co, @oo, @cc, @mr, @rr, @on, NOW())",
+                    MeterReading, RentReady, OrderNumber, TransactionNumber, CreatedOn) VALUES (@c, @u, @s, @t, @o, @e, @co, @oo, @cc, @mr, @rr, @on, @tn, NOW())",
                     ("@c", company), ("@u", unit), ("@s", (int)q["sequence"]), ("@t", (int)q["type"]), ("@o", (int)q["origin"]), ("@e", (string)q["employee"]),
                     ("@co", (string)q["currentOffice"]), ("@oo", (string)q["ownerOffice"]), ("@cc", (string)q["cycleCountOffice"]),
-                    ("@mr", (double)q["currentMeter"]), ("@rr", (int)q["rentReady"]), ("@on", (string)q["orderNumber"]));
+                    ("@mr", (double)q["currentMeter"]), ("@rr", (int)q["rentReady"]), ("@on", (string)q["orderNumber"]), ("@tn", (string)q["transactionNumber"]));
                 if ((int)q["origin"] == 5 && !string.IsNullOrEmpty((string)q["cycleCountOffice"]))
                 {
                     Exec("UPDATE Equipment SET CurrentOffice = @o WHERE Company = @c AND UnitNo = @u", ("@o", (string)q["cycleCountOffice"]), ("@c", company), ("@u", unit));

@@ -6,6 +6,9 @@ using eInspectionPlus.Data.Local;
 using eInspectionPlus.ErrorHandling;
 using eInspectionPlus.Master;
 using eInspectionPlus.Model.Common;
+using eInspectionPlus.Notification;
+using eInspectionPlus.Service;
+using eInspectionPlus.Transaction;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -79,6 +82,9 @@ namespace eInspectionPlus.Web
             services.AddScoped<TemplateSetUpManager>();
             services.AddScoped<AppConfigManager>();
             services.AddScoped<EquipmentManager>();
+            services.AddScoped<TransactionManager>();
+            services.AddScoped<ServiceOrderManager>();
+            services.AddScoped<NotificationManager>();
 
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
                 options.SerializerSettings.ContractResolver = new DefaultContractResolver());
