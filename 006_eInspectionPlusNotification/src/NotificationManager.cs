@@ -146,6 +146,7 @@ namespace eInspectionPlus.Notification
                         {
                             List<TrnNotifTemplateSetup> notifTemplSetup = GetNotifTemplateSetupByFP(tenantCode, trnForms.ActivityNo, Convert.ToInt16(Common.AppEnums.Module.Equipment));
                             var actions = localRepository.GetActions(Convert.ToInt16(Common.AppEnums.Module.Equipment));
+                            transactionDetails.ActivityName = actions.Where(a => a.FunctionalPointNo == trnForms.ActivityNo).Select(a => a.FunctionalPointDescription).FirstOrDefault();
 
                             EquipmentDetails equipmentdetails = new EquipmentDetails();
 
