@@ -7,4 +7,5 @@ cd "$ROOT"
 exec dotnet run --project eInspectionPlus.csproj -- \
     --contentRoot "$ROOT/010_eInspectionPlus/src/eInspectionPlus/Web" \
     --urls "http://127.0.0.1:${EIP_PORT:-5000}" \
+    --MyConfiguration:WebAPIBase "http://127.0.0.1:${EIP_PORT:-5000}/" \
     --DefaultSetting:DefaultConnectionString "Server=127.0.0.1;Port=${EIP_DB_PORT:-3306};Database=eInspectionPlus;User ID=einspection;Password=einspection;"

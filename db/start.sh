@@ -2,7 +2,8 @@
 # Starts MariaDB for eInspectionPlus on 127.0.0.1 (port EIP_DB_PORT, default 3306) with a data folder of its own
 # (EIP_DB_DIR, default .db/ in the repo), then loads the schema files fresh: db/*.sql for the local eInspectionPlus
 # database, then stubs/erp/*.sql for the ERP stand-in database. "@DB_PORT@", "@STUB_PORT@" and "@SMTP_PORT@" in a
-# schema file become the ports of the database, the stand-ins (EIP_STUB_PORT) and the SMTP sink (EIP_SMTP_PORT);
+# schema file become the ports of the database, the stand-ins (EIP_STUB_PORT) and the SMTP sink (EIP_SMTP_PORT),
+# "@STUB_TLS_PORT@" the stand-ins' https port (EIP_STUB_TLS_PORT, default EIP_STUB_PORT + 1000);
 # "@DATA_DIR@" becomes the data folder, which also holds the program's files (RootPath). "@ROOT@" becomes the repo folder.
 set -euo pipefail
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
@@ -16,7 +17,7 @@ if ! command -v mariadbd >/dev/null 2>&1; then
 fi
 
 sql() { mariadb --protocol=socket -S "$SOCK" -uroot "$@"; }
-subst() { sed -e "s/@DB_PORT@/$PORT/g" -e "s/@STUB_PORT@/${EIP_STUB_PORT:-5100}/g" -e "s/@SMTP_PORT@/${EIP_SMTP_PORT:-2525}/g" -e "s|@DATA_DIR@|$DATA|g" -e "s|@ROOT@|$ROOT|g" "$1"; }
+subst() { sed -e "s/@DB_PORT@/$PORT/g" -e "s/@STUB_PORT@/${EIP_STUB_PORT:-5100}/g" -e "s/@STUB_TLS_PORT@/${EIP_STUB_TLS_PORT:-$(( ${EIP_STUB_PORT:-5100} + 1000 ))}/g" -e "s/@SMTP_PORT@/${EIP_SMTP_PORT:-2525}/g" -e "s|@DATA_DIR@|$DATA|g" -e "s|@ROOT@|$ROOT|g" "$1"; }
 
 if ! mariadb-admin --protocol=socket -S "$SOCK" -uroot ping >/dev/null 2>&1; then
     if [ ! -d "$DATA/mariadb/mysql" ]; then

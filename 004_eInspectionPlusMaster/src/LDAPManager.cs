@@ -90,7 +90,7 @@ namespace eInspectionPlus.Master
                         if (dirEntry.Properties["objectClass"].Contains("user") && dirEntry.Properties["cn"].Count > 0)
                         {
                             ADUsers objADUsers = new ADUsers();
-                            if (validationType == "UserPrincipalName")
+                            if (validationType.ToLower() == "userprincipalname")
                             {
 
                                 objADUsers.userName = Convert.ToString(dirEntry.Properties["userPrincipalName"].Value);

@@ -101,10 +101,7 @@ namespace eInspectionPlus.Master
                     ADRoot = dictionary["ADRoot"];
                     ADFilter = dictionary["ADFilter"];
                     ValidationType = dictionary["ValidationType"];
-                    if (!string.IsNullOrEmpty(ADRoot))
-                    {
-                        dictionary.Add("FilterByRoot", "true");
-                    }
+                    dictionary.Add("FilterByRoot", string.IsNullOrEmpty(ADRoot) ? "false" : "true");
                     dictionary.Add("SearchUser", "");
                 }
                 else
@@ -121,7 +118,7 @@ namespace eInspectionPlus.Master
                 {
                     string val = string.Empty;
                     string searchUser = EscapeLdapSearchValue(dictionary["SearchUser"].ToString());
-                    if (dictionary["SearchUser"].ToString() != string.Empty && ValidationType == "UserPrincipalName")
+                    if (dictionary["SearchUser"].ToString() != string.Empty && ValidationType.ToLower() == "userprincipalname")
                     {
                         val = "(|" + "(name=*" + searchUser + "*)" + "(userPrincipalName=*" + searchUser + "*)" + ")";
                     }

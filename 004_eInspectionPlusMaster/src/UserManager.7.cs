@@ -36,12 +36,13 @@ namespace eInspectionPlus.Master
 
                 var options = new Azure.Identity.TokenCredentialOptions
                 {
-                    AuthorityHost = Azure.Identity.AzureAuthorityHosts.AzurePublicCloud
+                    AuthorityHost = new Uri(objAzureADEntity.InstanceURL)
                 };
 
                 var clientSecretCredential = new Azure.Identity.ClientSecretCredential(TenantId, ClientId, ClientSecret, options);
 
-                var graphClient = new Microsoft.Graph.GraphServiceClient(clientSecretCredential, scopes);
+                string graphBaseUrl = new LocalRepository(cs.SetContext(reqDictionary["TenantCode"])).GetAppConfigDetails("GraphBaseUrl", reqDictionary["TenantCode"]).Value;
+                var graphClient = new Microsoft.Graph.GraphServiceClient(new Microsoft.Graph.Authentication.AzureIdentityAuthenticationProvider(clientSecretCredential, new[] { new Uri(graphBaseUrl).Host }, null, true, scopes), graphBaseUrl);
                 if (reqDictionary["FilterByType"].ToString().ToLower() == "group")
                 {
                     var users = graphClient.Groups[reqDictionary["FilterByGroup"].ToString()].TransitiveMembers.GetAsync().ConfigureAwait(false).GetAwaiter().GetResult();
@@ -113,12 +114,13 @@ namespace eInspectionPlus.Master
 
                 var options = new Azure.Identity.TokenCredentialOptions
                 {
-                    AuthorityHost = Azure.Identity.AzureAuthorityHosts.AzurePublicCloud
+                    AuthorityHost = new Uri(objAzureADEntity.InstanceURL)
                 };
 
                 var clientSecretCredential = new Azure.Identity.ClientSecretCredential(TenantId, ClientId, ClientSecret, options);
 
-                var graphClient = new Microsoft.Graph.GraphServiceClient(clientSecretCredential, scopes);
+                string graphBaseUrl = new LocalRepository(cs.SetContext(reqDictionary["TenantCode"])).GetAppConfigDetails("GraphBaseUrl", reqDictionary["TenantCode"]).Value;
+                var graphClient = new Microsoft.Graph.GraphServiceClient(new Microsoft.Graph.Authentication.AzureIdentityAuthenticationProvider(clientSecretCredential, new[] { new Uri(graphBaseUrl).Host }, null, true, scopes), graphBaseUrl);
                 var groupRepresentations = graphClient.Groups.GetAsync(requestConfiguration => { requestConfiguration.QueryParameters.Filter = filterString; requestConfiguration.QueryParameters.Orderby = new string[] { "displayName" }; }).ConfigureAwait(false).GetAwaiter().GetResult();
                
                 foreach (var item in groupRepresentations.Value)

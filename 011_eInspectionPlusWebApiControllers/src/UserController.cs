@@ -597,5 +597,64 @@ namespace eInspectionPlus.WebApi.Controllers
             }
         }
         #endregion
+
+        #region Directory pickers
+        [Authorize]
+        [HttpPost]
+        [Route("GetADUserList")]
+        public List<ADUsers> GetADUserList([FromBody] Dictionary<string, string> dictionary)
+        {
+            using (NLogger logger = new NLogger(dictionary["EmployeeCode"], dictionary["TenantCode"], MethodBase.GetCurrentMethod(), dictionary))
+            {
+                try
+                {
+                    return _userManager.GetADUserList(dictionary);
+                }
+                catch (Exception ex)
+                {
+                    logger.logError(ex);
+                    throw;
+                }
+            }
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetAzureADUserList")]
+        public List<AzureADUsers> GetAzureADUserList([FromBody] Dictionary<string, string> dictionary)
+        {
+            using (NLogger logger = new NLogger(dictionary["CurrentUser"], dictionary["TenantCode"], MethodBase.GetCurrentMethod(), dictionary))
+            {
+                try
+                {
+                    return _userManager.GetAzureADUserList(dictionary);
+                }
+                catch (Exception ex)
+                {
+                    logger.logError(ex);
+                    throw;
+                }
+            }
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetAzureAdGroups")]
+        public List<AzureADGroups> GetAzureAdGroups([FromBody] Dictionary<string, string> dictionary)
+        {
+            using (NLogger logger = new NLogger(dictionary["CurrentUser"], dictionary["TenantCode"], MethodBase.GetCurrentMethod(), dictionary))
+            {
+                try
+                {
+                    return _userManager.GetAzureAdGroups(dictionary);
+                }
+                catch (Exception ex)
+                {
+                    logger.logError(ex);
+                    throw;
+                }
+            }
+        }
+        #endregion
     }
 }

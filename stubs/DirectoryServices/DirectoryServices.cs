@@ -207,6 +207,13 @@ namespace System.DirectoryServices
             {
                 position++;
                 List<Func<JObject, bool>> parts = new List<Func<JObject, bool>>();
+                if (op == '!' && filter[position] != '(')
+                {
+                    // ADSI also takes (!attribute=value) without the inner parentheses, as LDAPManager writes it
+                    int end = filter.IndexOf(')', position);
+                    parts.Add(ParseItem(filter.Substring(position, end - position)));
+                    position = end;
+                }
                 while (filter[position] == '(')
                 {
                     parts.Add(ParseFilter(filter, ref position));

@@ -1,7 +1,8 @@
 // Stand-in for Azure AD (login.microsoftonline.com): per tenant, the OpenID metadata, its signing keys and the token
 // endpoint. Tokens are RS256 JWTs signed with a key made at start; they are issued for the client apps and users
 // listed in azure-directory.json (client credentials, or a user's name and password), with preferred_username set
-// for a user, so that the program's Azure token checks run against real signatures.
+// for a user, so that the program's Azure token checks run against real signatures. Graph.cs and KeyVault.cs accept
+// the tokens issued here for their resource (Validate).
 using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using System.Security.Cryptography;
@@ -29,7 +30,7 @@ namespace StandIns
                     n = Base64UrlEncoder.Encode(p.Modulus), e = Base64UrlEncoder.Encode(p.Exponent) } } });
             });
 
-            app.MapPost("/azure/{tenant}/oauth2/v2.0/token", async (HttpRequest request, string tenant) =>
+            Func<HttpRequest, string, Task<IResult>> issue = async (request, tenant) =>
             {
                 IFormCollection form = await request.ReadFormAsync();
                 string clientId = form["client_id"];
@@ -58,8 +59,29 @@ namespace StandIns
                 JwtSecurityToken token = new JwtSecurityToken(BaseUrl(request) + tenant + "/v2.0", audience, claims, DateTime.UtcNow.AddMinutes(-1),
                     DateTime.UtcNow.AddHours(1), new SigningCredentials(SigningKey, SecurityAlgorithms.RsaSha256));
                 string jwt = new JwtSecurityTokenHandler().WriteToken(token);
-                return Results.Json(new { token_type = "Bearer", expires_in = 3600, access_token = jwt, id_token = jwt });
-            });
+                return grant == "password" ? Results.Json(new { token_type = "Bearer", expires_in = 3600, access_token = jwt, id_token = jwt })
+                    : Results.Json(new { token_type = "Bearer", expires_in = 3600, access_token = jwt });
+            };
+            app.MapPost("/azure/{tenant}/oauth2/v2.0/token", issue);
+            // MSAL (Azure.Identity) keeps only the host of an authority, as in login.microsoftonline.com/<tenant>/oauth2/...
+            app.MapPost("/{tenant}/oauth2/v2.0/token", issue);
+        }
+
+        /// <summary>True when the request carries a token of this stand-in issued for the resource (Graph, Key Vault).</summary>
+        public static bool Validate(HttpRequest request, string audience)
+        {
+            string header = request.Headers.Authorization.ToString();
+            if (!header.StartsWith("Bearer ")) return false;
+            try
+            {
+                new JwtSecurityTokenHandler().ValidateToken(header.Substring(7),
+                    new TokenValidationParameters { ValidateIssuer = false, ValidAudience = audience, IssuerSigningKey = SigningKey }, out _);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         static IResult Metadata(HttpRequest request, string tenant)

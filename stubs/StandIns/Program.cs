@@ -5,7 +5,11 @@
 using StandIns;
 
 var builder = WebApplication.CreateBuilder(args);
-builder.WebHost.UseUrls("http://127.0.0.1:" + (Environment.GetEnvironmentVariable("EIP_STUB_PORT") ?? "5100"));
+string port = Environment.GetEnvironmentVariable("EIP_STUB_PORT") ?? "5100";
+// https for the clients that refuse http (Azure.Identity): EIP_STUB_TLS_PORT, default the HTTP port + 1000.
+int tlsPort = int.Parse(Environment.GetEnvironmentVariable("EIP_STUB_TLS_PORT") ?? (int.Parse(port) + 1000).ToString());
+builder.WebHost.UseUrls("http://127.0.0.1:" + port, "https://127.0.0.1:" + tlsPort);
+builder.WebHost.ConfigureKestrel(kestrel => kestrel.ConfigureHttpsDefaults(https => https.ServerCertificate = Tls.Certificate(tlsPort)));
 builder.Logging.ClearProviders();
 var app = builder.Build();
 
@@ -16,6 +20,8 @@ Push.Map(app);
 EForms.Map(app);
 Bde.Map(app);
 Idm.Map(app);
+Graph.Map(app);
+KeyVault.Map(app);
 
 app.MapGet("/", () => "eInspectionPlus stand-ins");
 app.Run();

@@ -20,8 +20,4 @@ namespace eInspectionPlus.Model.Response { }
 namespace eInspectionPlus.Model.RoleAuthorization { }
 namespace eInspectionPlus.Model.v5 { }
 namespace eInspectionPlus.Notification.WebAPIHelper { }
-namespace eInspectionPlus.Reports { }
-namespace eInspectionPlus.Web.Areas.Admin.Controllers { }
-namespace eInspectionPlus.Web.Common { }
-namespace eInspectionPlus.Web.Models { }
 namespace eInspectionPlus.Common.Extensions { }

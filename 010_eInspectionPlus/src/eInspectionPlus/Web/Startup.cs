@@ -7,12 +7,17 @@ using eInspectionPlus.ErrorHandling;
 using eInspectionPlus.Master;
 using eInspectionPlus.Model.Common;
 using eInspectionPlus.Notification;
+using eInspectionPlus.Reports;
 using eInspectionPlus.Service;
 using eInspectionPlus.Transaction;
+using eInspectionPlus.Web.Common;
+using eInspectionPlus.Web.Models;
+using fentaZo.Master;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.Razor;
 using Microsoft.Extensions.Configuration;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
@@ -85,6 +90,14 @@ namespace eInspectionPlus.Web
             services.AddScoped<TransactionManager>();
             services.AddScoped<ServiceOrderManager>();
             services.AddScoped<NotificationManager>();
+            services.AddScoped<ReportsManager>();
+            services.AddScoped<KeyVaultConfigManager>();
+            services.AddScoped<AzureADConfigurationManager>();
+            services.AddScoped<SessionTimeoutAttribute>();
+            services.AddScoped<EncryptQueryStringHelper>();
+            services.Configure<MyConfiguration>(Configuration.GetSection("MyConfiguration"));
+            // The admin views are compiled where they lie (the areas of 010_eInspectionPlus/src/eInspectionPlus/Web).
+            services.Configure<RazorViewEngineOptions>(options => options.AreaViewLocationFormats.Add("/010_eInspectionPlus/src/eInspectionPlus/Web/Areas/{2}/Views/{1}/{0}.cshtml"));
 
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
                 options.SerializerSettings.ContractResolver = new DefaultContractResolver());
