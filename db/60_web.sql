@@ -28,7 +28,7 @@ INSERT INTO MstAzureAdconfiguration (ServiceId, InstanceUrl, DomainName, Applica
 
 INSERT INTO MstRoleMenu (ParentId, RoleMenuCode, RoleMenuDescription, `View`, `New`, `Edit`, `Delete`, `Authorize`,
     ViewSelect, NewSelect, EditSelect, DeleteSelect, AuthorizeSelect, SortOrder, IsActive) VALUES
-(1, 'KeyVaultSetup', 'Azure Key Vault', 1, 0, 1, 0, 0, 1, 0, 1, 0, 0, 20, 1),
+(0, 'KeyVaultSetup', 'Azure Key Vault', 1, 0, 1, 0, 0, 1, 0, 1, 0, 0, 20, 1),
 (0, 'FileUploadStatusReport', 'File upload status report', 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 21, 1);
 INSERT INTO MstRoleAuthorization (RoleId, RoleMenuId, `View`, `New`, `Edit`, `Delete`, `Authorize`, IsDelete, CreatedBy)
 SELECT 1, m.RoleMenuId, m.`View`, m.`New`, m.`Edit`, m.`Delete`, m.`Authorize`, 0, 'system' FROM MstRoleMenu m
