@@ -115,6 +115,7 @@ namespace eInspectionPlus.Web.Areas.Reports.Controllers
                     request.ToDate = toDateData.AddDays(1).AddSeconds(-1); // add end of day time
                     request.TenantCode = userInfo.TenantCode;
                     request.CurrentUser = userName;
+                    request.EmployeeCode = userInfo.EmployeeCode;
 
                     string data = JsonConvert.SerializeObject(request);
                     var client = new RestClient(_httpContextAccessor);
