@@ -22,14 +22,14 @@ namespace eInspectionPlus.Data.Local
                 (tn, m) => new { TN = tn, M = m })
                 .Join(_context.MstNotifFunctionalPoint,
                 tn => tn.TN.FunctionalPointId,
-                f => f.FunctionalPointId,
+                f => f.FunctionalPointNo,
                 (tn, f) => new { TN = tn.TN, F = f, M = tn.M })
                 .Where(a => !a.TN.IsDelete && a.F.IsActive).Select(a => new NotificationSetUp
                 {
                     NotifSetUpId = a.TN.NotifSetupId,
                     ModuleId = a.M.ModuleId,
                     ModuleName = a.M.ModuleName,
-                    ActionId = a.F.FunctionalPointId,
+                    ActionId = a.F.FunctionalPointNo,
                     ActionName = a.F.FunctionalPointDescription,
                     IsDefault = a.TN.IsDefault,
                     Company = a.TN.Company,

@@ -75,7 +75,7 @@ namespace eInspectionPlus.Master
                 if (Convert.ToString(dictionary["ServiceCenter"]) != string.Empty && Convert.ToString(dictionary["ServiceCenter"]) != "0" && Convert.ToString(dictionary["ServiceCenter"]) != null)
                     conditions = conditions.And(d => Convert.ToString(dictionary["ServiceCenter"]).ToLower().Contains(d.ServiceCenter.Trim().ToLower()));
 
-                var actions = localRepository.GetActions(Convert.ToInt16(dictionary["ModuleId"].ToString())).Where(x => x.IsVisible).ToList();
+                var actions = localRepository.GetActions(Convert.ToInt16(dictionary["ModuleId"].ToString()) != 0 ? Convert.ToInt16(dictionary["ModuleId"].ToString()) : (short)3).Where(x => x.IsVisible).ToList();
 
                 predicate = conditions;
 

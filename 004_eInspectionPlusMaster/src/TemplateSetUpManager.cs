@@ -117,7 +117,7 @@ namespace eInspectionPlus.Master
                 {
                     query = PredicateBuilder.And<TemplateSetUp>(query, d => Convert.ToString(dictionary["ServiceCenter"]).ToLower().Contains(d.ServiceCenter.Trim().ToLower()));
                 }
-                List<MstNotifFunctionalPoint> lstActions = _repoGMR.GetActions(Convert.ToInt16(dictionary["ModuleId"].ToString())).Where(x => x.IsVisible == true).ToList();
+                List<MstNotifFunctionalPoint> lstActions = _repoGMR.GetActions(Convert.ToInt16(dictionary["ModuleId"].ToString()) != 0 ? Convert.ToInt16(dictionary["ModuleId"].ToString()) : (short)2).Where(x => x.IsVisible == true).ToList();
 
                 // Predicating.
                 predicate = query;
