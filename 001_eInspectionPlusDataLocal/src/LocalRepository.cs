@@ -129,6 +129,7 @@ namespace eInspectionPlus.Data.Local
                         ModifiedOn = x.ModifiedOn,
                         IsMELNELINSettings = x.IsMELNELINSettings,
                         IsEETSettings = x.IsEETSettings,
+                        RecLastUpdatedOn = x.RecLastUpdatedOn,
                         OrderSequence = x.OrderSequence,
                         IsKeyVault = x.IsKeyVault
                     }).ToList());

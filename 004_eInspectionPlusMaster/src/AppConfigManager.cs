@@ -26,10 +26,11 @@ namespace eInspectionPlus.Master
         GenericRepository<MstEnumData> _repoEnumData;
         GenericRepository<MstAppVersions> _repoAppVersion;
 
-        public AppConfigManager(GenericRepository<MstApplicationConfiguration> repoAppConfig, GenericRepository<MstIntroduction> repoIntroduction, GenericRepository<MstEnumData> repoEnumData, GenericRepository<MstAppVersions> repoAppVersion)
+        public AppConfigManager(GenericRepository<MstApplicationImages> repoAppImage, GenericRepository<MstApplicationConfiguration> repoAppConfig, GenericRepository<MstIntroduction> repoIntroduction, GenericRepository<MstEnumData> repoEnumData, GenericRepository<MstAppVersions> repoAppVersion)
         {
             try
             {
+                _repoAppImage = repoAppImage;
                 _repoAppConfig = repoAppConfig;
                 _repoIntroduction = repoIntroduction;
                 _repoAppVersion = repoAppVersion;
@@ -496,7 +497,7 @@ namespace eInspectionPlus.Master
                 string msg = _rep.InsertJobCode(SOList, newSOList, updateSOList, userName, tenantCode);
                 if (deleteSOList.Count > 0)
                 {
-                    _rep.DeleteJobCode(deleteSOList, userName, tenantCode);
+                    affectedRows = _rep.DeleteJobCode(deleteSOList, userName, tenantCode);
                 }
 
                 return (msg) + '|' + Convert.ToString(affectedRows);

@@ -140,7 +140,7 @@ namespace eInspectionPlus.Master
                     };
 
 
-                    aDUsers = lDAPManager.getAllAdUsers(dictionary["FilterByRoot"].ToString(), ADUserlimit, val, dictionary.ContainsKey("VerifyADSetUp"), ValidationType);
+                    aDUsers = lDAPManager.getAllAdUsers(dictionary.ContainsKey("FilterByRoot") ? dictionary["FilterByRoot"].ToString() : "false", ADUserlimit, val, dictionary.ContainsKey("VerifyADSetUp"), ValidationType);
                 }
                 catch (Exception ex)
                 {

@@ -227,7 +227,7 @@ namespace eInspectionPlus.WebApi.Controllers
         {
             try
             {
-                if (request.ContainsKey("eetsettings"))
+                if (request.ContainsKey("CallFrom"))
                 {
                     if(request["CallFrom"] == "eetsettings")
                     {

@@ -211,6 +211,13 @@ namespace System.DirectoryServices
                 {
                     parts.Add(ParseFilter(filter, ref position));
                 }
+                if (parts.Count == 0)
+                {
+                    // "(!attr=value)", as LDAPManager.getAllAdUsers writes it: the negated item has no brackets of its own.
+                    position--;
+                    parts.Add(ParseFilter(filter, ref position));
+                    position--;
+                }
                 result = op == '&' ? e => parts.All(p => p(e)) : op == '|' ? e => parts.Any(p => p(e)) : e => !parts[0](e);
             }
             else
