@@ -315,8 +315,8 @@ namespace eInspectionPlus.Master
                 {
                     List<eInspectionPlus.Model.Common.Localization> lstLocalization = languageData.GetRange(i, Math.Min(20, languageData.Count - i));
 
-                    string ResourceKeyList = string.Join('|', lstLocalization.Where(x => x.ResourceKey != null).Select(x => x.ResourceKey));
-                    string ResourceValueList = string.Join('|', lstLocalization.Where(x => x.ResourceKey != null).Select(x => string.Join(',', x.ResourceValueList)));
+                    string ResourceKeyList = string.Join('|', lstLocalization.Where(x => x.ResourceKey != null).Select(x => x.ResourceKey.Replace(",", "").Replace("|", "")));
+                    string ResourceValueList = string.Join('|', lstLocalization.Where(x => x.ResourceKey != null).Select(x => string.Join(',', x.ResourceValueList.Select(y => string.IsNullOrEmpty(y) ? "" : y.Replace(",", "").Replace("|", "")))));
                     string IsForMobileWebList = string.Join('|', lstLocalization.Where(x => x.ResourceKey != null).Select(x => x.IsForMobileWeb));
 
                     TenantHelper tenantHelper = new TenantHelper();

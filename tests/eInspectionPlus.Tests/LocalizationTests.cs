@@ -97,11 +97,12 @@ namespace eInspectionPlus.Tests
             {
                 EmployeeCode = "E001", TenantCode = AppFixture.Tenant, InsertedBy = "admin",
                 LanguageData = new[] { new { ResourceKey = "lblSearch", ResourceValueList = new[] { "Find", "Finden" }, IsForMobileWeb = 1 },
-                                       new { ResourceKey = "lblSaveProbe", ResourceValueList = new[] { "Saved", "Gespeichert" }, IsForMobileWeb = 0 } }
+                                       new { ResourceKey = "lblSaveProbe", ResourceValueList = new[] { "Saved, done", "Gespeichert" }, IsForMobileWeb = 0 } }
             };
             Assert.Equal("\"1|1|0\"", await app.Post("api/Localization/Save", body));
             Assert.Equal("Finden", Label(await Labels("de-DE"), "lblSearch"));
-            Assert.Equal("Saved", Label(await Labels("en-US"), "lblSaveProbe"));
+            Assert.Equal("Saved done", Label(await Labels("en-US"), "lblSaveProbe"));
+            Assert.Equal("Gespeichert", Label(await Labels("de-DE"), "lblSaveProbe"));
             Assert.Equal("admin", AppFixture.Scalar("SELECT ModifiedBy FROM MstLocalization WHERE ResourceKey = 'lblSearch'"));
         }
     }
