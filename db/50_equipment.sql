@@ -59,3 +59,22 @@ INSERT INTO MstActivityFunction (ActivityNo, FunctionName, SequenceNo, FeatureKe
 INSERT INTO MstActivityLineStatusMapping (LineStatus, ActivityNo) VALUES
 ('Delivered', 1),
 ('Linked to Delivery', 4);
+
+-- Labels of the equipment, meter, quick-add, cycle-count and rental-status answers (shared keys are kept when already set).
+INSERT IGNORE INTO MstLocalization (ResourceKey, IsForMobileWeb, CreatedBy, CreatedOn, `en-US`, `de-DE`) VALUES
+('available', 1, 'system', '2026-01-01', 'Available', 'Verfügbar'),
+('on rent', 1, 'system', '2026-01-01', 'On rent', 'Vermietet'),
+('in repair', 1, 'system', '2026-01-01', 'In repair', 'In Reparatur'),
+('Meter', 1, 'system', '2026-01-01', 'Meter', 'Zähler'),
+('QuickAddEquipment', 1, 'system', '2026-01-01', 'Quick add equipment', 'Gerät schnell anlegen'),
+('eInspectionDetails', 1, 'system', '2026-01-01', 'Inspection details', 'Prüfdetails'),
+('SomethingWentWrong', 1, 'system', '2026-01-01', 'Something went wrong.', 'Etwas ist schiefgelaufen.'),
+('lbl_BDE_response_is_null', 1, 'system', '2026-01-01', 'The ERP integration service did not answer.', 'Der ERP-Integrationsdienst hat nicht geantwortet.'),
+('CheckIn', 1, 'system', '2026-01-01', 'Check-in', 'Rücknahme'),
+('CheckOut', 1, 'system', '2026-01-01', 'Check-out', 'Ausgabe'),
+('lbl_Rental_Status_is_updated_in_previous', 1, 'system', '2026-01-01', 'The rental status of unit <%UnitNo%> was already updated by the previous <%ActivityName%>.', 'Der Mietstatus von Einheit <%UnitNo%> wurde bereits bei der vorigen <%ActivityName%> aktualisiert.'),
+('lbl_Unit_not_in_Rental_Contract', 1, 'system', '2026-01-01', 'Unit <%UnitNo%> is not in the rental contract.', 'Einheit <%UnitNo%> ist nicht im Mietvertrag.'),
+('lbl_Rental_line_status_has_not_been_changed_already_return', 1, 'system', '2026-01-01', 'The rental line of unit <%UnitNo%> is not changed: it is already <%UnitStatus%>.', 'Die Mietposition von Einheit <%UnitNo%> bleibt unverändert: sie ist bereits <%UnitStatus%>.'),
+('lbl_Rental_line_status_has_not_been_changed_already_state', 1, 'system', '2026-01-01', 'The rental line of unit <%UnitNo%> is not changed: it is already <%UnitStatus%>.', 'Die Mietposition von Einheit <%UnitNo%> bleibt unverändert: sie ist bereits <%UnitStatus%>.'),
+('lbl_System_was_unable_to_update_Rental_Contract_status_due_to_reasons', 1, 'system', '2026-01-01', 'The rental contract status could not be updated', 'Der Mietvertragsstatus konnte nicht aktualisiert werden'),
+('lbl_Units_are_not_located_at_the_Delivery_Office', 1, 'system', '2026-01-01', 'The units are not at the delivery office.', 'Die Einheiten sind nicht in der Lieferfiliale.');
