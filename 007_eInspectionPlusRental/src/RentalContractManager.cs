@@ -621,7 +621,7 @@ namespace eInspectionPlus.Rental
                 var bdeManager = new BDEManager();
 
                 rentalQuestionAnswer =
-                    localRepository.GetQuesAns(transactionId, rentalContractNo, rentalPositionNo, tenantCode) ?? rentalQuestionAnswer;
+                    localRepository.GetQuesAns(transactionId, rentalContractNo, rentalPositionNo, tenantCode) ?? new RentalQuestionAnswer { UnitNo = unitNo };
 
                 var rentalInfo = new RentalInfo();
                 var rentQues = new RentalQuestionInfo();
