@@ -60,16 +60,14 @@ INSERT INTO MstActivityLineStatusMapping (LineStatus, ActivityNo) VALUES
 ('Delivered', 1),
 ('Linked to Delivery', 4);
 
--- Labels of the equipment, meter, quick-add, cycle-count and rental-status answers (shared keys are kept when already set).
+-- Labels of the equipment, meter, quick-add and rental-status answers (eInspectionDetails, SomethingWentWrong and
+-- lbl_BDE_response_is_null come with 60_transactions.sql).
 INSERT IGNORE INTO MstLocalization (ResourceKey, IsForMobileWeb, CreatedBy, CreatedOn, `en-US`, `de-DE`) VALUES
 ('available', 1, 'system', '2026-01-01', 'Available', 'Verfügbar'),
 ('on rent', 1, 'system', '2026-01-01', 'On rent', 'Vermietet'),
 ('in repair', 1, 'system', '2026-01-01', 'In repair', 'In Reparatur'),
 ('Meter', 1, 'system', '2026-01-01', 'Meter', 'Zähler'),
 ('QuickAddEquipment', 1, 'system', '2026-01-01', 'Quick add equipment', 'Gerät schnell anlegen'),
-('eInspectionDetails', 1, 'system', '2026-01-01', 'Inspection details', 'Prüfdetails'),
-('SomethingWentWrong', 1, 'system', '2026-01-01', 'Something went wrong.', 'Etwas ist schiefgelaufen.'),
-('lbl_BDE_response_is_null', 1, 'system', '2026-01-01', 'The ERP integration service did not answer.', 'Der ERP-Integrationsdienst hat nicht geantwortet.'),
 ('CheckIn', 1, 'system', '2026-01-01', 'Check-in', 'Rücknahme'),
 ('CheckOut', 1, 'system', '2026-01-01', 'Check-out', 'Ausgabe'),
 ('lbl_Rental_Status_is_updated_in_previous', 1, 'system', '2026-01-01', 'The rental status of unit <%UnitNo%> was already updated by the previous <%ActivityName%>.', 'Der Mietstatus von Einheit <%UnitNo%> wurde bereits bei der vorigen <%ActivityName%> aktualisiert.'),
