@@ -925,7 +925,7 @@ namespace eInspectionPlus.Rental
                                 rentalInfo.CustomerCode = dataReader["CustomerCode"].ToString().Trim();
                                 rentalInfo.Customer = dataReader["Customer"].ToString().Trim();
                                 rentalInfo.RentalContractNo = dataReader["ContractNo"].ToString().Trim();
-                                rentalInfo.SetNo = dataReader["SetNo"] != null && dataReader["SetNo"] != "" 
+                                rentalInfo.SetNo = dataReader["SetNo"] != DBNull.Value && dataReader["SetNo"].ToString() != "" 
                                                     ? Convert.ToInt32(dataReader["SetNo"]) : 0  ;
                                 break;
                             }
@@ -938,7 +938,7 @@ namespace eInspectionPlus.Rental
                                     rentalInfo.CustomerCode = dataReader["CustomerCode"].ToString().Trim();
                                     rentalInfo.Customer = dataReader["Customer"].ToString().Trim();
                                     rentalInfo.RentalContractNo = dataReader["ContractNo"].ToString().Trim();
-                                    rentalInfo.SetNo = dataReader["SetNo"] != null && dataReader["SetNo"] != ""
+                                    rentalInfo.SetNo = dataReader["SetNo"] != DBNull.Value && dataReader["SetNo"].ToString() != ""
                                                         ? Convert.ToInt32(dataReader["SetNo"]) : 0;
                                 }
                             }
