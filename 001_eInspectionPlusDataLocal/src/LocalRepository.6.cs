@@ -21,8 +21,8 @@ namespace eInspectionPlus.Data.Local
                 m => m.ModuleId,
                 (tn, m) => new { TN = tn, M = m })
                 .Join(_context.MstNotifFunctionalPoint,
-                tn => tn.TN.FunctionalPointId,
-                f => f.FunctionalPointNo,
+                tn => new { No = tn.TN.FunctionalPointId, tn.TN.ModuleId },
+                f => new { No = f.FunctionalPointNo, f.ModuleId },
                 (tn, f) => new { TN = tn.TN, F = f, M = tn.M })
                 .Where(a => !a.TN.IsDelete && a.F.IsActive).Select(a => new NotificationSetUp
                 {

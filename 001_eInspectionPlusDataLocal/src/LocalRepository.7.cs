@@ -17,7 +17,7 @@ namespace eInspectionPlus.Data.Local
                 SetContext(tenantCode);
                 var templateNotifResult = (from tn in _context.TrnNotifTemplateSetup
                                            join m in _context.MstModule on tn.ModuleId equals m.ModuleId
-                                           join f in _context.MstNotifFunctionalPoint on tn.FunctionalPointNo equals f.FunctionalPointNo
+                                           join f in _context.MstNotifFunctionalPoint on new { No = tn.FunctionalPointNo, tn.ModuleId } equals new { No = f.FunctionalPointNo, f.ModuleId }
                                            join s in _context.MstNotifSendTo on tn.SendToId equals s.SendToId
                                            where tn.IsDelete == false && f.IsActive == true
                                            select new

@@ -56,7 +56,7 @@ namespace eInspectionPlus.Tests
         public async Task AddAnswersTheDropdownsOfAModule()
         {
             var form = await Call("Add", new { EmployeeCode = "E001", TenantCode = AppFixture.Tenant, ModuleId = "2", UserId = "1" });
-            Assert.Equal(new[] { "RentReady", "Repair", "ErrorMessage" }, form["Actions"].Select(a => (string)a["Text"]));
+            Assert.Equal(new[] { "RentReady", "Repair", "ErrorMessage", "CheckIn", "Inspection", "CheckOut" }, form["Actions"].Select(a => (string)a["Text"]));
             Assert.Equal(new[] { "User", "Customer", "Admin", "Administrator" }, form["SendToList"].Select(a => (string)a["Text"]));
             Assert.Contains(form["CountryCodes"], c => (string)c["Text"] == "Germany - (49)");
             Assert.Contains(JArray.Parse((string)form["FunctionalPointSendToMapping"]), m => (int)m["FunctionalPointNo"] == 21 && (int)m["SendToId"] == 2 && !(bool)m["IsEnable"]);

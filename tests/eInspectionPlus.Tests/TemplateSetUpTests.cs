@@ -64,7 +64,7 @@ namespace eInspectionPlus.Tests
         public async Task GetActionAnswersTheActionsOfAModule()
         {
             var actions = await Call("GetAction", new { EmployeeCode = "E001", TenantCode = AppFixture.Tenant, ModuleId = "2" });
-            Assert.Equal(new[] { "RentReady", "Repair", "ErrorMessage" }, actions["Actions"].Select(a => (string)a["Text"]));
+            Assert.Equal(new[] { "RentReady", "Repair", "ErrorMessage", "CheckIn", "Inspection", "CheckOut" }, actions["Actions"].Select(a => (string)a["Text"]));
         }
 
         [Fact]
