@@ -1,7 +1,7 @@
 -- Notification rules and message templates: modules (ids of AppEnums.Module), their actions (functional points;
 -- FunctionalPointNo is what rules and templates store), who may receive each action's messages, notification types,
 -- template placeholders, device types and the template types (MstEnumData key NotifyBy). The rental actions (module 3,
--- numbers 1 and 4) are in 50_equipment.sql; numbers stay distinct across modules, as the template list joins on them.
+-- numbers 1 and 4) are in 50_equipment.sql, the activities of modules 1 and 2 in 60_transactions.sql.
 INSERT INTO MstModule (ModuleId, ModuleName) VALUES
 (1, 'eInspection'), (2, 'Equipment'), (3, 'Rental'), (4, 'Cycle Count'), (5, 'Equipment Transfer'), (6, 'Notifications'),
 (7, 'Master Equipment'), (8, 'Equipment Images'), (9, 'Search'), (10, 'Serial'), (11, 'Work Order');
