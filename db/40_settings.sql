@@ -1,7 +1,8 @@
--- Settings jobs (api/AppConfig): the settings of the login screen, the directory check, the company settings page and the
--- service-order job codes; their drop-down values (MstEnumData); push/mail vendors; app versions; intro screens; the
--- default logo. A setting is added only when an earlier file has not set it (the SMTP settings that TestMail's page
--- shows, pointing at the SMTP sink, and WebAPIBase are in 20_users.sql).
+-- Settings jobs (api/AppConfig): the settings of the login screen, the directory check and the company settings page;
+-- their drop-down values (MstEnumData); push/mail vendors; app versions; intro screens; the default logo. A setting is
+-- added only when an earlier file has not set it. Set elsewhere: the SMTP settings that TestMail's page shows (pointing at
+-- the SMTP sink) and WebAPIBase in 20_users.sql; the job codes, SOCreationInERP and RentReadyUpdateActivity in
+-- 60_transactions.sql; SendReportAs in 70_notification.sql.
 DELIMITER $$
 CREATE PROCEDURE AddAppSetting(IN SettingKey VARCHAR(255), IN SettingValue TEXT, IN SettingGroup VARCHAR(255), IN SettingType VARCHAR(20),
     IN Visible TINYINT(1), IN SettingDescription TEXT)
@@ -31,7 +32,6 @@ CALL AddAppSetting('ADUserlimit', '100', 'ActiveDirectory', 'int', 1, 'Directory
 CALL AddAppSetting('ShortDateFormat', 'MM/dd/yyyy', 'CompanySettings', 'string', 0, 'Short date format');
 CALL AddAppSetting('LongDateFormat', 'dddd, MMMM d, yyyy', 'CompanySettings', 'string', 0, 'Long date format');
 CALL AddAppSetting('TimeFormat', 'HH:mm', 'CompanySettings', 'string', 0, 'Time format');
-CALL AddAppSetting('SendReportAs', 'pdf', 'CompanySettings', 'string', 0, 'Format of mailed reports');
 CALL AddAppSetting('BranchRestriction', 'false', 'CompanySettings', 'bool', 0, 'Inspect only units of the own branch');
 CALL AddAppSetting('IsOpenMailBox', 'false', 'CompanySettings', 'bool', 0, 'Open the mail app for reports');
 CALL AddAppSetting('PageSize', '10', 'CompanySettings', 'int', 0, 'Rows per page');
@@ -47,11 +47,7 @@ CALL AddAppSetting('RentalReturnDateUpdate', 'false', 'CompanySettings', 'bool',
 CALL AddAppSetting('RestrictActivity', 'false', 'CompanySettings', 'bool', 0, 'Restrict activities by rental status');
 CALL AddAppSetting('ShowProductLine', 'true', 'CompanySettings', 'bool', 0, 'Show the product line');
 CALL AddAppSetting('AutoUpdateRentReady', 'false', 'CompanySettings', 'bool', 0, 'Set rent ready automatically');
-CALL AddAppSetting('RentReadyUpdateActivity', '', 'CompanySettings', 'string', 0, 'Activity that sets rent ready');
 CALL AddAppSetting('UpdateMeterWithOutSO', 'false', 'CompanySettings', 'bool', 0, 'Meter update without service order');
-CALL AddAppSetting('SOCreationInERP', 'true', 'ServiceOrder', 'bool', 1, 'Create service orders in the ERP');
-CALL AddAppSetting('C01_RentReady_ChargeableJobCodeId', '101', 'ServiceOrder', 'string', 1, 'RR-CHG');
-CALL AddAppSetting('C01_RentReady_NonChargeableJobCodeId', '102', 'ServiceOrder', 'string', 1, 'RR-NCH');
 DROP PROCEDURE AddAppSetting;
 
 INSERT INTO MstEnumData (`Key`, `Value`, DisplayValue, DisplayOrder, IsActive) VALUES

@@ -60,8 +60,8 @@ namespace eInspectionPlus.Tests
             var validation = all["ApplicationConfigurations"].Single(a => (string)a["Key"] == "ValidationType");
             Assert.Equal(new[] { "SAMAccountName", "UserPrincipalName" }, JArray.Parse((string)validation["EnumData"]).Select(e => (string)e["Value"]));
             Assert.DoesNotContain(all["ApplicationConfigurations"], a => (string)a["Key"] == "ShortDateFormat");
-            Assert.Contains(all["SOAuthorization"], s => (string)s["Company"] == "C01" && (string)s["ActivityName"] == "RentReady" && (int)s["ActivityNo"] == 51);
-            Assert.Equal(new[] { 51, 52, 53 }, all["FunctionalPoints"].Select(f => (int)f["FunctionalPointNo"]));
+            Assert.Contains(all["SOAuthorization"], s => (string)s["Company"] == "C01" && (string)s["ActivityName"] == "checkin" && (int)s["ActivityNo"] == 1);
+            Assert.Equal(new[] { 1, 2, 4 }, all["FunctionalPoints"].Select(f => (int)f["FunctionalPointNo"]));
         }
 
         [Fact]
@@ -135,15 +135,15 @@ namespace eInspectionPlus.Tests
         {
             object Keys(object[] so, object[] add, object[] update, string[] delete) => new { TenantCode = AppFixture.Tenant, EmployeeCode = "E001", UserName = "admin", soList = so, newSOList = add, updateSOList = update, deleteSOList = delete };
             var none = new object[0];
-            Assert.Equal("1|0|0", (string)await Call("UpdateSOKeys", Keys(new[] { new { Key = "SOCreationInERP", Value = "false" } }, new[] { new { Key = "C02/Repair", Value = "RR-CHG/201/RR-NCH/202" } }, none, new string[0])));
-            Assert.Equal("202:RR-NCH", AppFixture.Scalar("SELECT CONCAT(`Value`, ':', Description) FROM MstApplicationConfiguration WHERE `Key` = 'C02_Repair_NonChargeableJobCodeId'"));
+            Assert.Equal("1|0|0", (string)await Call("UpdateSOKeys", Keys(new[] { new { Key = "SOCreationInERP", Value = "false" } }, new[] { new { Key = "C02/Inspection", Value = "RR-CHG/201/RR-NCH/202" } }, none, new string[0])));
+            Assert.Equal("202:RR-NCH", AppFixture.Scalar("SELECT CONCAT(`Value`, ':', Description) FROM MstApplicationConfiguration WHERE `Key` = 'C02_Inspection_NonChargeableJobCodeId'"));
             Assert.Equal("false", Setting("SOCreationInERP"));
 
-            Assert.Equal("0|1|0", (string)await Call("UpdateSOKeys", Keys(none, none, new[] { new { Key = "C02/Repair", Value = "RR-NCH/202/RR-CHG/201" } }, new string[0])));
-            Assert.Equal("202", Setting("C02_Repair_ChargeableJobCodeId"));
+            Assert.Equal("0|1|0", (string)await Call("UpdateSOKeys", Keys(none, none, new[] { new { Key = "C02/Inspection", Value = "RR-NCH/202/RR-CHG/201" } }, new string[0])));
+            Assert.Equal("202", Setting("C02_Inspection_ChargeableJobCodeId"));
 
-            Assert.Equal("0|0|2", (string)await Call("UpdateSOKeys", Keys(none, none, none, new[] { "C02/Repair" })));
-            Assert.Null(Setting("C02_Repair_ChargeableJobCodeId"));
+            Assert.Equal("0|0|2", (string)await Call("UpdateSOKeys", Keys(new[] { new { Key = "SOCreationInERP", Value = "true" } }, none, none, new[] { "C02/Inspection" })));
+            Assert.Null(Setting("C02_Inspection_ChargeableJobCodeId"));
         }
 
         [Fact]

@@ -48,7 +48,7 @@ namespace eInspectionPlus.Tests
         {
             var only = Assert.Single(await List("5", "C02"));
             Assert.Equal(0, (int)only["TotalCount"]);
-            Assert.Equal(new[] { "RentReady", "Repair", "Transfer" }, only["Actions"].Select(a => (string)a["Text"]));
+            Assert.Equal(new[] { "CheckIn", "Inspection", "CheckOut" }, only["Actions"].Select(a => (string)a["Text"]));
             Assert.Equal(new[] { "All", "C01", "C02" }, only["Companies"].Select(c => (string)c["Value"]));
         }
 
@@ -66,7 +66,7 @@ namespace eInspectionPlus.Tests
         public async Task GetActionAnswersTheActionsOfAModule()
         {
             var actions = await Call("GetAction", new { EmployeeCode = "E001", TenantCode = AppFixture.Tenant, ModuleId = "5" });
-            Assert.Equal(new[] { "51", "52", "53" }, actions["Actions"].Select(a => (string)a["Value"]));
+            Assert.Equal(new[] { "1", "2", "4" }, actions["Actions"].Select(a => (string)a["Value"]));
         }
 
         [Fact]
