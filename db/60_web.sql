@@ -1,19 +1,13 @@
--- Admin web: the settings its pages read (date formats, calendar years), the directory pickers' settings (the
--- directory stand-in's service account; Microsoft Graph at its stand-in), the Azure AD setup of the tenant (Azure AD
+-- Admin web: the calendar years its report page reads (the date and time formats and the directory account are in
+-- 40_settings.sql), Microsoft Graph at its stand-in for the Azure AD pickers, the Azure AD setup of the tenant (Azure AD
 -- stand-in over https, as Azure.Identity asks), the menus of the report and the Key Vault page with the
 -- administrator's rights, their labels, and forms transactions with their upload status for the report.
 -- The Key Vault configuration starts empty (it is saved on the Key Vault page); SMTPAuthPwd is read from the vault
 -- once the vault is enabled.
 INSERT INTO MstApplicationConfiguration (`Key`, `Value`, Company, ServiceCenter, GroupName, ValueType, ConfigurationType, IsVisible, IsEditable, CreatedBy)
 SELECT s.k, s.v, 'all', 'all', s.g, s.t, 1, s.vis, 1, 'system'
-FROM (SELECT 'ShortDateFormat' AS k, 'MM/dd/yyyy' AS v, 'General' AS g, 'string' AS t, 1 AS vis
-      UNION SELECT 'TimeFormat', 'HH:mm', 'General', 'string', 1
-      UNION SELECT 'MinYearCal', '5', 'General', 'int', 1
+FROM (SELECT 'MinYearCal' AS k, '5' AS v, 'General' AS g, 'int' AS t, 1 AS vis
       UNION SELECT 'MaxYearCal', '1', 'General', 'int', 1
-      UNION SELECT 'ADUserName', 'svcreader', 'ActiveDirectory', 'string', 1
-      UNION SELECT 'ADPassword', 'O+CZpx5N5fkqbWR/K1w7z7xTpKn84Lz2VopTK1881ME=', 'ActiveDirectory', 'password', 1
-      UNION SELECT 'ADRoot', '', 'ActiveDirectory', 'string', 1
-      UNION SELECT 'ADUserlimit', '100', 'ActiveDirectory', 'int', 1
       UNION SELECT 'GraphBaseUrl', 'http://127.0.0.1:@STUB_PORT@/graph/v1.0', 'AzureAD', 'string', 0) s
 WHERE NOT EXISTS (SELECT 1 FROM MstApplicationConfiguration c WHERE c.`Key` = s.k);
 
@@ -50,11 +44,3 @@ INSERT INTO TrnFormsTransaction (eFormsTransactionId, Company, ServiceCenter, Ac
 ('WEB-TX-3', 'C01', 'SC01', 1, 4, 'U1003', 'S1003', 0, 0, 0, '1', UTC_TIMESTAMP() - INTERVAL 9 DAY, '1', UTC_TIMESTAMP() - INTERVAL 9 DAY),
 ('WEB-TX-4', 'C02', 'SC03', 1, 2, 'U2001', 'S2001', 1, 1, 0, '1', UTC_TIMESTAMP() - INTERVAL 3 DAY, '1', UTC_TIMESTAMP() - INTERVAL 3 DAY),
 ('WEB-TX-5', 'C01', 'SC01', 1, 2, 'U1001', 'S1001', 1, 1, 0, '1', UTC_TIMESTAMP() - INTERVAL 40 DAY, '1', UTC_TIMESTAMP() - INTERVAL 40 DAY);
-
--- The activities of equipment transfers (module 5): the settings list (api/AppConfig/GetAppConfig, which the admin pages
--- read their settings through) names the job-code settings <company>_<activity>_ChargeableJobCodeId after them and
--- fails for a user of such a company without them.
-INSERT INTO MstNotifFunctionalPoint (FunctionalPointNo, FunctionalPointCode, FunctionalPointDescription, ModuleId, ErpActivityId, IsVisible, IsActive)
-SELECT a.n, a.c, a.d, 5, a.n, 1, 1
-FROM (SELECT 1 AS n, 'CheckIn' AS c, 'Check in' AS d UNION SELECT 2, 'Inspection', 'Inspection' UNION SELECT 4, 'CheckOut', 'Check out') a
-WHERE NOT EXISTS (SELECT 1 FROM MstNotifFunctionalPoint f WHERE f.ModuleId = 5);

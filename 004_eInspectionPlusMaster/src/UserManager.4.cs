@@ -101,7 +101,10 @@ namespace eInspectionPlus.Master
                     ADRoot = dictionary["ADRoot"];
                     ADFilter = dictionary["ADFilter"];
                     ValidationType = dictionary["ValidationType"];
-                    dictionary.Add("FilterByRoot", string.IsNullOrEmpty(ADRoot) ? "false" : "true");
+                    if (!string.IsNullOrEmpty(ADRoot))
+                    {
+                        dictionary.Add("FilterByRoot", "true");
+                    }
                     dictionary.Add("SearchUser", "");
                 }
                 else
@@ -137,7 +140,7 @@ namespace eInspectionPlus.Master
                     };
 
 
-                    aDUsers = lDAPManager.getAllAdUsers(dictionary["FilterByRoot"].ToString(), ADUserlimit, val, dictionary.ContainsKey("VerifyADSetUp"), ValidationType);
+                    aDUsers = lDAPManager.getAllAdUsers(dictionary.ContainsKey("FilterByRoot") ? dictionary["FilterByRoot"].ToString() : "false", ADUserlimit, val, dictionary.ContainsKey("VerifyADSetUp"), ValidationType);
                 }
                 catch (Exception ex)
                 {

@@ -207,16 +207,16 @@ namespace System.DirectoryServices
             {
                 position++;
                 List<Func<JObject, bool>> parts = new List<Func<JObject, bool>>();
-                if (op == '!' && filter[position] != '(')
-                {
-                    // ADSI also takes (!attribute=value) without the inner parentheses, as LDAPManager writes it
-                    int end = filter.IndexOf(')', position);
-                    parts.Add(ParseItem(filter.Substring(position, end - position)));
-                    position = end;
-                }
                 while (filter[position] == '(')
                 {
                     parts.Add(ParseFilter(filter, ref position));
+                }
+                if (parts.Count == 0)
+                {
+                    // "(!attr=value)", as LDAPManager.getAllAdUsers writes it: the negated item has no brackets of its own.
+                    position--;
+                    parts.Add(ParseFilter(filter, ref position));
+                    position--;
                 }
                 result = op == '&' ? e => parts.All(p => p(e)) : op == '|' ? e => parts.Any(p => p(e)) : e => !parts[0](e);
             }

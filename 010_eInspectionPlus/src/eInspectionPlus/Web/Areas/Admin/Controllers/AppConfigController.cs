@@ -9,8 +9,9 @@ using Newtonsoft.Json;
 namespace eInspectionPlus.Web.Areas.Admin.Controllers
 {
     /// <summary>
-    /// The tenant's settings for the admin pages: read from the API (api/AppConfig/GetAppConfig) and kept in the
-    /// distributed cache under "AppSettings" + tenant code until a refresh removes them.
+    /// The tenant's settings for the admin pages: read from the API (api/AppConfig/GetAppConfig, and the company settings
+    /// of api/ComServCentr/GetDefaultCompSerCenterUser) and kept in the distributed cache under "AppSettings" + tenant
+    /// code until a refresh removes them.
     /// </summary>
     [NonController]
     public class AppConfigController
@@ -36,8 +37,11 @@ namespace eInspectionPlus.Web.Areas.Admin.Controllers
                     { "EmployeeCode", user.EmployeeCode },
                     { "UserID", user.UserId.ToString() }
                 };
-                string result = new RestClient(_httpContextAccessor).MakeRequestPost(JsonConvert.SerializeObject(parameters), "api/AppConfig/GetAppConfig");
-                settings = JsonConvert.SerializeObject(JsonConvert.DeserializeObject<ActivityAppConfList>(result).ApplicationConfigurations);
+                RestClient restClient = new RestClient(_httpContextAccessor);
+                List<ApplicationConfiguration> list = JsonConvert.DeserializeObject<ActivityAppConfList>(restClient.MakeRequestPost(JsonConvert.SerializeObject(parameters), "api/AppConfig/GetAppConfig")).ApplicationConfigurations;
+                // the company settings (date and time formats ...) are not in that list
+                list.AddRange(JsonConvert.DeserializeObject<CompSCAppConViewModel>(restClient.MakeRequestPost(JsonConvert.SerializeObject(parameters), "api/ComServCentr/GetDefaultCompSerCenterUser")).listAppConfig);
+                settings = JsonConvert.SerializeObject(list);
                 _distributedCache.SetString("AppSettings" + user.TenantCode, settings);
             }
             return JsonConvert.DeserializeObject<List<ApplicationConfiguration>>(settings);
