@@ -34,9 +34,10 @@ namespace eInspectionPlus.Master
                string  ClientId = objAzureADEntity.ClientID;
                string  ClientSecret = objAzureADEntity.ClientSecretValue;
 
-                var options = new Azure.Identity.TokenCredentialOptions
+                var options = new Azure.Identity.ClientSecretCredentialOptions
                 {
-                    AuthorityHost = new Uri(objAzureADEntity.InstanceURL)
+                    AuthorityHost = new Uri(objAzureADEntity.InstanceURL),
+                    DisableInstanceDiscovery = true
                 };
 
                 var clientSecretCredential = new Azure.Identity.ClientSecretCredential(TenantId, ClientId, ClientSecret, options);
@@ -112,9 +113,10 @@ namespace eInspectionPlus.Master
                 string ClientId = objAzureADEntity.ClientID;
                 string ClientSecret = objAzureADEntity.ClientSecretValue;
 
-                var options = new Azure.Identity.TokenCredentialOptions
+                var options = new Azure.Identity.ClientSecretCredentialOptions
                 {
-                    AuthorityHost = new Uri(objAzureADEntity.InstanceURL)
+                    AuthorityHost = new Uri(objAzureADEntity.InstanceURL),
+                    DisableInstanceDiscovery = true
                 };
 
                 var clientSecretCredential = new Azure.Identity.ClientSecretCredential(TenantId, ClientId, ClientSecret, options);
