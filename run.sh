@@ -3,6 +3,8 @@
 set -euo pipefail
 ROOT="$(cd "$(dirname "$0")" && pwd)"
 "$ROOT/db/start.sh"
+# Azure.Identity (SMTP modern auth) asks the Azure AD stand-in's https listener for its tokens.
+export AZURE_AUTHORITY_HOST="https://127.0.0.1:${EIP_STUB_TLS_PORT:-$(( ${EIP_STUB_PORT:-5100} + 1000 ))}/"
 cd "$ROOT"
 exec dotnet run --project eInspectionPlus.csproj -- \
     --contentRoot "$ROOT/010_eInspectionPlus/src/eInspectionPlus/Web" \

@@ -67,6 +67,9 @@ CREATE TABLE `MstApplicationConfiguration` (
     `ModifiedOn` DATETIME(6) NULL,
     PRIMARY KEY (`ConfigurationId`)
 );
+-- RecLastUpdatedOn is the time a setting last changed; the sign-in compares it with the app's LastConfigSyncDate.
+CREATE TRIGGER `MstApplicationConfiguration_Insert` BEFORE INSERT ON `MstApplicationConfiguration` FOR EACH ROW SET NEW.`RecLastUpdatedOn` = UTC_TIMESTAMP(6);
+CREATE TRIGGER `MstApplicationConfiguration_Update` BEFORE UPDATE ON `MstApplicationConfiguration` FOR EACH ROW SET NEW.`RecLastUpdatedOn` = UTC_TIMESTAMP(6);
 
 CREATE TABLE `MstApplicationImages` (
     `AppImageId` INT NOT NULL AUTO_INCREMENT,

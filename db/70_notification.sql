@@ -38,7 +38,7 @@ END$$
 DELIMITER ;
 
 -- Submit notifications: vendors, the push and eForms settings, and a rule with templates for the equipment module's
--- inspection (2); check-out (4) has a rule but no templates.
+-- inspection (2); check-out (4) has a rule but no templates. The error message (29) mails the user when the ERP refuses.
 INSERT INTO MstVendorMapping (DeviceType, Vendor)
 SELECT v.d, v.v FROM (SELECT 'EmailVendor' AS d, 'smtp' AS v UNION SELECT 'SMSVendor', 'sms' UNION SELECT 'ApplePushVendor', 'apns'
     UNION SELECT 'AndroidPushVendor', 'fcm') v
@@ -72,13 +72,15 @@ INSERT INTO MstLocalization (ResourceKey, IsForMobileWeb, CreatedBy, CreatedOn, 
 
 INSERT INTO TrnNotifSetup (ModuleId, FunctionalPointId, Company, ServiceCenter, CountryCode, EmailGenCc, SmsgenTo, IsDefault, BuiltIn, IsDelete, CreatedBy) VALUES
 (2, 2, 'all', 'all', '1', 'fleet@demo.local', '5550100', 1, 0, 0, 'system'),
-(2, 4, 'all', 'all', '1', NULL, NULL, 1, 0, 0, 'system');
+(2, 4, 'all', 'all', '1', NULL, NULL, 1, 0, 0, 'system'),
+(2, 29, 'all', 'all', '1', NULL, NULL, 1, 0, 0, 'system');
 INSERT INTO TrnNotifSetupAdvanced (NotifSetupId, SendToId, Email, EmailIsSum, Sms, SmsisSum, Push, PushIsSum, IsDelete, CreatedBy)
 SELECT n.NotifSetupId, a.SendToId, a.Email, 0, a.Sms, 0, a.Push, 0, 0, 'system'
 FROM TrnNotifSetup n
 JOIN (SELECT 2 AS Fp, 1 AS SendToId, 'Immediate' AS Email, NULL AS Sms, 'Immediate' AS Push
       UNION SELECT 2, 2, 'Immediate', 'Immediate', NULL
-      UNION SELECT 4, 1, 'Immediate', NULL, NULL) a ON a.Fp = n.FunctionalPointId
+      UNION SELECT 4, 1, 'Immediate', NULL, NULL
+      UNION SELECT 29, 1, 'Immediate', NULL, NULL) a ON a.Fp = n.FunctionalPointId
 WHERE n.ModuleId = 2;
 INSERT INTO TrnNotifTemplateSetup (ModuleId, FunctionalPointNo, SendToId, DeviceId, Company, ServiceCenter, Culture, Type, Subject, Body,
     IsSummarized, IsDefault, BuiltIn, IsActive, IsDelete, CreatedBy) VALUES
@@ -87,4 +89,6 @@ INSERT INTO TrnNotifTemplateSetup (ModuleId, FunctionalPointNo, SendToId, Device
 (2, 2, 2, 0, 'all', 'all', 'en-US', 'Email', 'Your unit <%UnitNo%> was inspected',
  '<p>Dear <%Customer%>, unit <%UnitNo%> had its <%ActivityName%>.</p><p><%ReportLink%></p>', 0, 1, 0, 1, 0, 'system'),
 (2, 2, 2, 0, 'all', 'all', 'en-US', 'SMS', 'Unit <%UnitNo%>', '<p>Unit <%UnitNo%>: <%ActivityName%> done.</p>', 0, 1, 0, 1, 0, 'system'),
-(2, 2, 1, 0, 'all', 'all', 'en-US', 'Push', '<%UnitNo%> <%ActivityName%>', '<p><%ActivityName%> of <%UnitNo%> submitted. <%SourceControl%></p>', 0, 1, 0, 1, 0, 'system');
+(2, 2, 1, 0, 'all', 'all', 'en-US', 'Push', '<%UnitNo%> <%ActivityName%>', '<p><%ActivityName%> of <%UnitNo%> submitted. <%SourceControl%></p>', 0, 1, 0, 1, 0, 'system'),
+(2, 29, 1, 0, 'all', 'all', 'en-US', 'Email', '<%FunctionalAction%> of unit <%UnitNo%> failed',
+ '<p><%ActivityName%> <%TransactionID%> of <%UnitNo%> at <%ServiceCenter%>: <%ErrorMessage%></p>', 0, 1, 0, 1, 0, 'system');

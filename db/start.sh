@@ -3,7 +3,8 @@
 # (EIP_DB_DIR, default .db/ in the repo), then loads the schema files fresh: db/*.sql for the local eInspectionPlus
 # database, then stubs/erp/*.sql for the ERP stand-in database. "@DB_PORT@", "@STUB_PORT@" and "@SMTP_PORT@" in a
 # schema file become the ports of the database, the stand-ins (EIP_STUB_PORT) and the SMTP sink (EIP_SMTP_PORT),
-# "@STUB_TLS_PORT@" the stand-ins' https port (EIP_STUB_TLS_PORT, default EIP_STUB_PORT + 1000);
+# "@STUB_TLS_PORT@" the stand-ins' https port (EIP_STUB_TLS_PORT, default EIP_STUB_PORT + 1000), "@PORT@" the program's
+# port (EIP_PORT, default 5000);
 # "@DATA_DIR@" becomes the data folder, which also holds the program's files (RootPath). "@ROOT@" becomes the repo folder.
 set -euo pipefail
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
@@ -17,7 +18,7 @@ if ! command -v mariadbd >/dev/null 2>&1; then
 fi
 
 sql() { mariadb --protocol=socket -S "$SOCK" -uroot "$@"; }
-subst() { sed -e "s/@DB_PORT@/$PORT/g" -e "s/@STUB_PORT@/${EIP_STUB_PORT:-5100}/g" -e "s/@STUB_TLS_PORT@/${EIP_STUB_TLS_PORT:-$(( ${EIP_STUB_PORT:-5100} + 1000 ))}/g" -e "s/@SMTP_PORT@/${EIP_SMTP_PORT:-2525}/g" -e "s|@DATA_DIR@|$DATA|g" -e "s|@ROOT@|$ROOT|g" "$1"; }
+subst() { sed -e "s/@DB_PORT@/$PORT/g" -e "s/@PORT@/${EIP_PORT:-5000}/g" -e "s/@STUB_PORT@/${EIP_STUB_PORT:-5100}/g" -e "s/@STUB_TLS_PORT@/${EIP_STUB_TLS_PORT:-$(( ${EIP_STUB_PORT:-5100} + 1000 ))}/g" -e "s/@SMTP_PORT@/${EIP_SMTP_PORT:-2525}/g" -e "s|@DATA_DIR@|$DATA|g" -e "s|@ROOT@|$ROOT|g" "$1"; }
 
 if ! mariadb-admin --protocol=socket -S "$SOCK" -uroot ping >/dev/null 2>&1; then
     if [ ! -d "$DATA/mariadb/mysql" ]; then

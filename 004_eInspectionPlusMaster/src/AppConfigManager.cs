@@ -329,6 +329,7 @@ namespace eInspectionPlus.Master
                                 rep.UpdateAppversion(UpdateAppConfig, path);
                         }
                     }
+                    rep.FillAppconfigsDictionary(path, dict["EmployeeCode"].ToString());
 
                     foreach (MstApplicationConfiguration item in _repoAppConfig.GetAll(path))
                     {

@@ -1,6 +1,7 @@
 // Stand-in for the sibling eForms API that NotificationManager.ResendEmail calls: User/Authenticate for a client app
 // (clients in eforms-clients.json) and FormTransaction/DownloadReport, which answers the inspection report of the
-// transaction asked for, served by this stand-in under /eforms/files/.
+// transaction asked for, served by this stand-in under /eforms/files/. The mobile sign-in asks Localization/GetLocalizationData
+// for the form labels (eforms-labels.json) of a tenant and language created or changed after its last sync.
 using System.Collections.Concurrent;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -11,6 +12,7 @@ namespace StandIns
     {
         static readonly ConcurrentDictionary<string, string> Sessions = new ConcurrentDictionary<string, string>();
         static readonly JsonArray Clients = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "eforms-clients.json"))).AsArray();
+        static readonly JsonArray Labels = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "eforms-labels.json"))).AsArray();
 
         public static void Map(WebApplication app)
         {
@@ -46,6 +48,15 @@ namespace StandIns
                         smsURL = baseUrl + "r/" + transactionId
                     }
                 });
+            });
+
+            app.MapPost("/eforms/api/Localization/GetLocalizationData", async (HttpRequest request) =>
+            {
+                JsonNode body = await JsonNode.ParseAsync(request.Body);
+                DateTime since = DateTime.Parse((string)body["LastSyncDate"]);
+                return Results.Json(Labels.Where(l => (string)l["TenantCode"] == (string)body["TenantCode"] && (string)l["LanguageCode"] == (string)body["LanguageCode"]
+                    && (DateTime.Parse((string)l["CreatedOn"]) > since || DateTime.Parse((string)l["ModifiedOn"]) > since))
+                    .Select(l => new { ResourceKey = (string)l["ResourceKey"], ResourceValue = (string)l["ResourceValue"], CreatedOn = (string)l["CreatedOn"], ModifiedOn = (string)l["ModifiedOn"] }));
             });
 
             app.MapGet("/eforms/files/{file}", (string file, string unit) =>

@@ -31,6 +31,9 @@ namespace eInspectionPlus.Tests
             var start = Process.Start(new ProcessStartInfo("bash", Path.Combine(Root, "db", "start.sh")) { UseShellExecute = false });
             start.WaitForExit();
             if (start.ExitCode != 0) throw new InvalidOperationException("db/start.sh failed");
+            // As run.sh: Azure.Identity (SMTP modern auth) asks the Azure AD stand-in's https listener for its tokens.
+            string stubPort = Environment.GetEnvironmentVariable("EIP_STUB_PORT") ?? "5100";
+            Environment.SetEnvironmentVariable("AZURE_AUTHORITY_HOST", "https://127.0.0.1:" + (Environment.GetEnvironmentVariable("EIP_STUB_TLS_PORT") ?? (int.Parse(stubPort) + 1000).ToString()) + "/");
         }
 
         protected override void ConfigureWebHost(IWebHostBuilder builder)

@@ -110,5 +110,34 @@ namespace eInspectionPlus.Tests
             var unknown = await app.Post("api/Notification/ResendEmail", new Dictionary<string, string> { ["TenantCode"] = AppFixture.Tenant, ["EmployeeCode"] = "E002", ["TransactionId"] = "99999" }, AppFixture.Token());
             Assert.Equal("\"Error\"", unknown);
         }
+
+        [Fact]
+        public async Task ServiceOrderTheErpRefusesAnswersItsMessageAndQueuesTheErrorMail()
+        {
+            await Submitted("92006", 2, "Android", "U7777");
+            var order = JToken.Parse(await app.Post("api/Transaction/CreateServiceOrder", new { TenantCode = AppFixture.Tenant, EmployeeCode = "E002", TransactionId = "92006", UserName = "device92006", UserAction = "yes" }, AppFixture.Token()));
+            Assert.Equal("Unit U7777 not found", (string)order["ServiceOrderMessage"]);
+            Assert.Equal("Work order of unit U7777 failed|device92006@demo.local", Queued("92006", "mail", "CONCAT(Subject, '|', NotificationTo)"));
+            Assert.Contains("92006 of U7777 at SC01: Unit U7777 not found", Queued("92006", "mail", "Body"));
+        }
+
+        [Fact]
+        public async Task RentalStatusTheErpRefusesAnswersItsMessageAndQueuesTheErrorMail()
+        {
+            AppFixture.Scalar("INSERT INTO RentalContract VALUES ('C01', 'RC5009', 'CUST01', '2024-07-01', NULL, 'Open', 'EO03'); " +
+                "INSERT INTO RentalContractLine VALUES ('C01', 'RC5009', 1, '10', 1, 'Model', 'U1005', 'RENT-W', 'Weekly rental', 400.00, '2024-07-01', NULL, 'Linked to Delivery', 'EO03')", "eXtend");
+            AppFixture.Scalar("INSERT INTO TrnFormsTransaction (eFormsTransactionId, Company, ServiceCenter, ActivityNo, UnitNo, RentalContractNo, RentalPositionNo, CreatedBy) " +
+                "VALUES ('92007', 'C01', 'SC01', 4, 'U1005', 'RC5009', '10', '1')");
+            var answer = JToken.Parse(await app.Post("api/Equipment/UpdateRentalContractStatus", new Dictionary<string, string>
+            {
+                ["TenantCode"] = AppFixture.Tenant, ["EmployeeCode"] = "E001", ["Company"] = "C01", ["ServiceCenter"] = "SC01", ["Culture"] = "en-US", ["Email"] = "planner@demo.local",
+                ["TimeZone"] = "W. Europe Standard Time", ["CustomerCode"] = "CUST01", ["QuestionCode"] = "tdext0012", ["Question"] = "", ["UnitNo"] = "U1005", ["Answer"] = "No",
+                ["TransactionId"] = "92007", ["RentalContractNo"] = "RC5009", ["RentalPositionNo"] = "10", ["RentalReturnDate"] = ""
+            }, AppFixture.Token()));
+            Assert.False((bool)answer["IsStatusUpdated"]);
+            Assert.Equal("The rental contract status could not be updated: \n The units are not at the delivery office.", (string)answer["Message"]);
+            Assert.Equal("planner@demo.local", Queued("92007", "mail", "NotificationTo"));
+            Assert.Contains("U1005 at SC01: The units are not at the delivery office.", Queued("92007", "mail", "Body"));
+        }
     }
 }

@@ -57,6 +57,26 @@ namespace eInspectionPlus.Tests
         }
 
         [Fact]
+        public async Task MobileLoginTellsWhetherLabelsChangedSinceTheLastSync()
+        {
+            async Task<bool> Sync(string since) => (bool)JObject.Parse(await (await Send("api/User/ValidateAppUser",
+                new { UserName = "ddirectory", Password = "Directory@123", TenantCode = AppFixture.Tenant, LastLocalizeSyncDate = since })).Content.ReadAsStringAsync())["IsLocalizationSync"];
+            Assert.True(await Sync("2026-02-01"));
+            Assert.False(await Sync("2099-01-01"));
+        }
+
+        [Fact]
+        public async Task WebLoginAsksForASettingsSyncOnlyAfterASettingChanged()
+        {
+            async Task<bool> Sync(DateTime since) => (bool)JObject.Parse(await (await Send("api/User/ValidateUser",
+                new { UserName = "admin", Password = "Admin@123", TenantCode = AppFixture.Tenant, LastConfigSyncDate = since })).Content.ReadAsStringAsync())["SyncConfigSettings"];
+            DateTime since = DateTime.UtcNow;
+            Assert.False(await Sync(since));
+            await Send("api/AppConfig/Edit", new { TenantCode = AppFixture.Tenant, EmployeeCode = "E001", AppConfig = new[] { new { Key = "SMSPriority", Value = "2", ModifiedBy = "sync-test" } } }, AppFixture.Token());
+            Assert.True(await Sync(since));
+        }
+
+        [Fact]
         public async Task ClientAppAuthenticatesWithItsSecretOnly()
         {
             var right = await Send("api/User/Authenticate", new { ClientId = "demo-client", ClientSecretKey = "demo-secret", TenantCode = AppFixture.Tenant });

@@ -103,7 +103,7 @@ namespace eInspectionPlus.Tests
         [Fact]
         public async Task UpdateChangesSubjectAndBody()
         {
-            int id = await Saved(29, "C01", "en-US");
+            int id = await Saved(29, "C02", "en-US");
             var template = await Edit(id);
             template["TenantCode"] = AppFixture.Tenant;
             template["Subject"] = "Error on <%transactionid%>";

@@ -30,7 +30,8 @@ namespace eInspectionPlus.Common
             client.Connect(host, Convert.ToInt32(port), Convert.ToBoolean(isSsl) ? SecureSocketOptions.StartTls : SecureSocketOptions.None);
             if (string.Equals(isModernAuth, "true", StringComparison.OrdinalIgnoreCase))
             {
-                AccessToken token = new ClientSecretCredential(tenantId, clientId, clientSecret)
+                // The authority host is Azure.Identity's own setting (AZURE_AUTHORITY_HOST, else the public cloud).
+                AccessToken token = new ClientSecretCredential(tenantId, clientId, clientSecret, new ClientSecretCredentialOptions { DisableInstanceDiscovery = true })
                     .GetToken(new TokenRequestContext(new[] { "https://outlook.office365.com/.default" }), default);
                 client.Authenticate(new SaslMechanismOAuth2(userName, token.Token));
             }
