@@ -55,8 +55,7 @@ namespace StandIns
                 JsonNode body = await JsonNode.ParseAsync(request.Body);
                 DateTime since = DateTime.Parse((string)body["LastSyncDate"]);
                 return Results.Json(Labels.Where(l => (string)l["TenantCode"] == (string)body["TenantCode"] && (string)l["LanguageCode"] == (string)body["LanguageCode"]
-                    && (DateTime.Parse((string)l["CreatedOn"]) > since || DateTime.Parse((string)l["ModifiedOn"]) > since))
-                    .Select(l => new { ResourceKey = (string)l["ResourceKey"], ResourceValue = (string)l["ResourceValue"], CreatedOn = (string)l["CreatedOn"], ModifiedOn = (string)l["ModifiedOn"] }));
+                    && (DateTime.Parse((string)l["CreatedOn"]) > since || DateTime.Parse((string)l["ModifiedOn"]) > since)));
             });
 
             app.MapGet("/eforms/files/{file}", (string file, string unit) =>
