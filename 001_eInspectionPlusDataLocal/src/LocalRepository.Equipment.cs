@@ -25,6 +25,21 @@ namespace eInspectionPlus.Data.Local
         }
 
         /// <summary>
+        /// This function used for get every BHL share path template, the folders that thumbnails may be read from.
+        /// </summary>
+        public List<string> getBHLPaths(string tenantCode)
+        {
+            try
+            {
+                return _context.Set<MstBHLPath>().Select(x => x.Path).ToList();
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        /// <summary>
         /// This function used for get the URL of a service of the ERP integration service (BDE) for a company; empty when none is set.
         /// </summary>
         public MstBDEUrl getBDEUrl(string company, string serviceName, string tenantCode)

@@ -170,7 +170,7 @@ namespace eInspectionPlus.Master
                             SO.Company = arrValue[0].ToString();
                             SO.ActivityName = arrValue[1].ToString();
 
-                            SO.ActivityNo = activityList.Where(a => a.FunctionalPointDescription.ToLower().Replace(" ", "") == arrValue[1].ToLower().ToString()).FirstOrDefault().FunctionalPointNo;
+                            SO.ActivityNo = activityList.Where(a => a.FunctionalPointDescription.ToLower().Replace(" ", "") == arrValue[1].ToLower().ToString()).FirstOrDefault()?.FunctionalPointNo ?? 0;
                             SO.IsAuthorized = true;
 
                             SOAuthorization.Add(SO);

@@ -48,8 +48,8 @@ namespace eInspectionPlus.Master
                         if (reader != null && reader.HasRows)
                         {
                             reader.Read();
-                            Sequence = Convert.ToInt32(reader["SeqNo"] != null ? reader["SeqNo"].ToString() : "0");
-                            Set = Convert.ToInt32(reader["SetNo"] != null ? reader["SetNo"].ToString() : "0");
+                            Sequence = Convert.ToInt32(reader["SeqNo"] != DBNull.Value ? reader["SeqNo"].ToString() : "0");
+                            Set = Convert.ToInt32(reader["SetNo"] != DBNull.Value ? reader["SetNo"].ToString() : "0");
                             RentalContractType = true;
                         }
 

@@ -205,11 +205,14 @@ namespace eInspectionPlus.Master
                     thumbnails = filePaths.Select(filename => Path.GetFileNameWithoutExtension(filename)).ToArray();
                 }
 
+                string idmPath = "";
+                string IDMTokenService = "";
+                bool IDMEnabled = false;
                 if (thumbSource.Trim().ToLower() == "idm")
                 {
-                    var idmPath = allSettings.SingleOrDefault(x => x.Key.Trim() == "IDMService").Value;
-                    var IDMTokenService = allSettings.SingleOrDefault(x => x.Key.Trim() == "IDMTokenService").Value;
-                    var IDMEnabled = Convert.ToBoolean(allSettings.SingleOrDefault(x => x.Key.Trim() == "IDMEnabled").Value);
+                    idmPath = allSettings.SingleOrDefault(x => x.Key.Trim() == "IDMService").Value;
+                    IDMTokenService = allSettings.SingleOrDefault(x => x.Key.Trim() == "IDMTokenService").Value;
+                    IDMEnabled = Convert.ToBoolean(allSettings.SingleOrDefault(x => x.Key.Trim() == "IDMEnabled").Value);
                 }
 
                 //For BHL
@@ -282,6 +285,30 @@ namespace eInspectionPlus.Master
                 }
 
                 result.TotalCount = result.PartsList.Count;
+                if (result.TotalCount > 0)
+                {
+                    if (thumbSource.Trim().ToLower() == "idm")
+                    {
+                        List<DownloadUrl> downloadURls = null;
+                        if (IDMEnabled)
+                        {
+                            downloadURls = new DocumentManager().GetThumbUrls(unitNos, IDMTokenService, idmPath, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+                        }
+                        for (var i = 0; i < unitNos.Count; i++)
+                        {
+                            var downUrl = downloadURls?.FirstOrDefault(h => h.filename == unitNos[i]);
+                            result.PartsList[i].Thumbnail = downUrl == null ? webAPIBase + "api/Equipment/GetThumbnailByLink?filePath=" + defaultThumpPath : downUrl.fileurl;
+                        }
+                    }
+                    else if (thumbSource.Trim().ToLower() == "bhl")
+                    {
+                        var bhlThumbnails = getBHLShare(BHLPath, valuePairs["Company"], unitNos, BHLDomainName, BHLUsername, BHLPassword, webAPIBase, defaultThumpPath, valuePairs["TenantCode"]);
+                        for (var i = 0; i < unitNos.Count; i++)
+                        {
+                            result.PartsList[i].Thumbnail = bhlThumbnails[i];
+                        }
+                    }
+                }
 
                 return result;
 

@@ -207,7 +207,7 @@ namespace eInspectionPlus.Master
                 string localFolderPath = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "/CustomerImages/Thumbnail/";
                 string defaultFile = localFolderPath + "default.png";
 
-                string[] files = Directory.GetFiles(localFolderPath);
+                string[] files = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ThumbSource").Value == "none" ? new string[0] : Directory.GetFiles(localFolderPath);
                 string[] fileWOext = files.Select(filename => Path.GetFileNameWithoutExtension(filename)).ToArray();
                 string WebAPIBase = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "WebAPIBase").Value;
                 string thumbSrc = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ThumbSource").Value;
@@ -346,6 +346,8 @@ namespace eInspectionPlus.Master
                     string BHLDomain = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "BHLDomainName").Value;
                     string BHLUser = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "BHLUsername").Value;
                     string BHLPass = objGeneratePassword.Decrypt(appConfigdata.SingleOrDefault(x => x.Key.Trim() == "BHLPassword").Value);
+                    if (!objLocalRepository.getBHLPaths(tenant).Any(x => System.IO.Path.GetFullPath(path).StartsWith(System.IO.Path.GetFullPath(x.Split('{')[0]))))
+                        return new NotFoundResult();
 
                     using (new Impersonator(BHLDomain, BHLUser, BHLPass))
                     {
@@ -357,6 +359,8 @@ namespace eInspectionPlus.Master
                 }
                 else
                 {
+                    if (!LocalRepository.Appconfigs.Values.SelectMany(x => x).Any(x => x.Key.Trim() == "ThumbLocalUrl" && System.IO.Path.GetFullPath(path).StartsWith(System.IO.Path.GetFullPath(x.Value + "/"))))
+                        return new NotFoundResult();
                     string fileName = System.IO.Path.GetFileName(path);
                     string contentType = string.Empty;
                     new FileExtensionContentTypeProvider().TryGetContentType(fileName, out contentType);

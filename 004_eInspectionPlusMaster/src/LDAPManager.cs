@@ -112,6 +112,7 @@ namespace eInspectionPlus.Master
                     }
                 }
 
+                searchResult.Dispose();
                 dsLDAP.Dispose();
                 de.Dispose();
             }

@@ -162,8 +162,8 @@ namespace eInspectionPlus.Master
                         temp.NotifSetUpId = item.NotifSetUpId;
                         temp.Modules = modules.Select(x => new SelectListItem() { Value = x.ModuleId.ToString(), Text = x.ModuleName }).ToList();
                         temp.Actions = actions.Select(x => new SelectListItem() { Value = x.FunctionalPointNo.ToString(), Text = x.FunctionalPointCode }).ToList();
-                        temp.ModuleName = modules.Where(x => x.ModuleId == item.ModuleId).FirstOrDefault().ModuleName;
-                        temp.ActionName = actions.Where(x => x.FunctionalPointNo == item.ActionId).FirstOrDefault().FunctionalPointCode;
+                        temp.ModuleName = modules.Where(x => x.ModuleId == item.ModuleId).FirstOrDefault()?.ModuleName;
+                        temp.ActionName = actions.Where(x => x.FunctionalPointNo == item.ActionId).FirstOrDefault()?.FunctionalPointCode;
                         temp.Company = item.Company;
                         temp.ServiceCenter = item.ServiceCenter;
                         temp.IsDefault = item.IsDefault;

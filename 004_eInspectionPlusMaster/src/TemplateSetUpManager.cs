@@ -286,8 +286,8 @@ namespace eInspectionPlus.Master
                         model.Modules = lstModules.Select(x => new SelectListItem { Value = x.ModuleId.ToString(), Text = x.ModuleName }).ToList();
                         model.Actions = lstActions.Select(x => new SelectListItem { Value = x.FunctionalPointNo.ToString(), Text = x.FunctionalPointCode }).ToList();
                         model.Types = _repoEnumData.GetWithFilter(tenantCode, a => a.IsActive && a.Key == "NotifyBy").OrderBy(a => a.DisplayOrder).Select(x => new SelectListItem { Value = x.Value, Text = x.DisplayValue }).ToList();
-                        model.ModuleName = lstModules.Where(x => x.ModuleId == item.ModuleId).FirstOrDefault().ModuleName;
-                        model.ActionName = lstActions.Where(x => x.FunctionalPointNo == item.ActionId && x.IsVisible == true).FirstOrDefault().FunctionalPointCode;
+                        model.ModuleName = lstModules.Where(x => x.ModuleId == item.ModuleId).FirstOrDefault()?.ModuleName;
+                        model.ActionName = lstActions.Where(x => x.FunctionalPointNo == item.ActionId && x.IsVisible == true).FirstOrDefault()?.FunctionalPointCode;
                         model.Company = item.Company;
                         model.ServiceCenter = item.ServiceCenter;
                         model.Type = item.Type.ToLower();

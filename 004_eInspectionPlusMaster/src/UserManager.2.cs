@@ -149,7 +149,7 @@ namespace eInspectionPlus.Master
                                 FetchedUsername = ((JwtSecurityToken)securityToken).Payload["preferred_username"].ToString();
                                 bool tokenMatchesUser = string.Equals(FetchedUsername, mstUser.UserName, StringComparison.OrdinalIgnoreCase)
                                     || string.Equals(FetchedUsername, mstUser.PrincipalName, StringComparison.OrdinalIgnoreCase);
-                                if (!tokenMatchesUser || (login.UserName.ToLower() != mstUser.UserName.ToLower() && login.UserName.ToLower() != FetchedUsername))
+                                if (!tokenMatchesUser || (login.UserName.ToLower() != mstUser.UserName.ToLower() && login.UserName.ToLower() != FetchedUsername.ToLower()))
                                 {
                                     list = null;
                                 }
@@ -316,7 +316,7 @@ namespace eInspectionPlus.Master
                 GeneratePassword objPassword = new GeneratePassword();
 
                 var otpUserDetails = localRepo.GetOTPUserByEmail(login.UserName, objPassword.Encrypt(login.Email), login.TenantCode).FirstOrDefault();
-                var OTPHistoryData = localRepo.GetOTPUserByEmailAndOTP(objPassword.Encrypt(login.Email), objPassword.Encrypt(login.OTP.Trim()), login.TenantCode, otpUserDetails.OTPUserDetailId);
+                var OTPHistoryData = localRepo.GetOTPUserByEmailAndOTP(objPassword.Encrypt(login.Email), objPassword.Encrypt(login.OTP.Trim()), login.TenantCode, otpUserDetails?.OTPUserDetailId ?? 0);
                 if (OTPHistoryData != null)
                 {
                     var otpExpirySetting = localRepo.GetAppConfigDetails("OTPExpireMins", login.TenantCode, login.Email);
@@ -348,8 +348,6 @@ namespace eInspectionPlus.Master
                 string clinetId = azureConfiguration.ClientID.ToLower();
                 string instance = localRepo.GetAppConfigDetails("AzureADInstance", login.TenantCode).Value;
                 string issuer = string.Format(CultureInfo.InvariantCulture, instance + "{0}/v2.0", tenantId);
-                string clientSecret = azureConfiguration.ClientSecretValue;
-                var key = new SymmetricSecurityKey(Encoding.ASCII.GetBytes(clientSecret));
                 var stsDiscoveryEndpoint = string.Format(CultureInfo.InvariantCulture, instance + "{0}/.well-known/openid-configuration", tenantId);
                 var configManager = new Microsoft.IdentityModel.Protocols.ConfigurationManager<Microsoft.IdentityModel.Protocols.OpenIdConnect.OpenIdConnectConfiguration>(stsDiscoveryEndpoint, new Microsoft.IdentityModel.Protocols.OpenIdConnect.OpenIdConnectConfigurationRetriever(), new Microsoft.IdentityModel.Protocols.HttpDocumentRetriever { RequireHttps = instance.StartsWith("https") });
                 var config = configManager.GetConfigurationAsync().ConfigureAwait(false).GetAwaiter().GetResult();
@@ -360,8 +358,7 @@ namespace eInspectionPlus.Master
                     ValidAudience = clinetId,
                     ValidIssuer = issuer,
                     IssuerSigningKeys = config.SigningKeys,
-                    ValidateLifetime = true,
-                    IssuerSigningKey = key
+                    ValidateLifetime = true
                 };
                 tokenHandler.ValidateToken(login.azureAdToken, tokenValidationParameters, out SecurityToken validatedToken);
 

@@ -121,7 +121,7 @@ namespace eInspectionPlus.Master
                 LocalRepository lclrepo = new LocalRepository(cs.SetContext(tenantCode));
                 MstUser lstUser = new MstUser();
                 lstUser = _repoUser.GetbyId(userId, tenantCode);
-                var examSheetBaseUrl = lclrepo.GetAllAppConfigDetails(tenantCode, lstUser.UserName);
+                var examSheetBaseUrl = lclrepo.GetAllAppConfigDetails(tenantCode, lstUser?.UserName);
                 User userDetails = new User();
                 var result = new UserDetails();
                 

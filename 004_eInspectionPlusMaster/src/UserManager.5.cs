@@ -56,7 +56,7 @@ namespace eInspectionPlus.Master
                     
                     Shift = shift,
                     EmpCompany = objUser.EmpCompany,
-                    EmployeeName = objUser.EmployeeName.Trim() ?? string.Empty,
+                    EmployeeName = objUser.EmployeeName?.Trim() ?? string.Empty,
                     DefaultMenu = objUser.DefaultMenu,
                     EditionID = objUser.EditionId
                 };
@@ -336,6 +336,8 @@ namespace eInspectionPlus.Master
                 Login _login = new Login();
                 var AuthenticateUser = new LocalRepository(cs.SetContext(dictionary["TenantCode"].ToString())).GetAuthrizedUser(dictionary["ClientId"], dictionary["ClientSecretKey"], dictionary["TenantCode"].ToString());
                 GeneratePassword _generatePassword = new GeneratePassword();
+                if (AuthenticateUser.FirstOrDefault() == null)
+                    return null;
                 _login.UserName = AuthenticateUser.FirstOrDefault().UserName;
                 _login.Password = _generatePassword.Decrypt(AuthenticateUser.FirstOrDefault().Password);
                 _login.TenantCode = dictionary["TenantCode"].ToString();

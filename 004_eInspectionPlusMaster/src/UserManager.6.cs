@@ -245,11 +245,11 @@ namespace eInspectionPlus.Master
                                 List<ServiceOrder> serviceOrders = new List<ServiceOrder>();
                                 if (c > 0) // Check if any Application Configuratation have changed since the last sync
                                 {
-                                    ApplicationConfigs = ApplicationConfigs.Where(x => x.IsVisible == true).ToList();
+                                    List<MstApplicationConfiguration> visibleConfigs = ApplicationConfigs.Where(x => x.IsVisible == true).ToList();
                                     List<Company> employeeCompany = _repo.GetCompanyByUser(Convert.ToInt32(appUser.UserId), login.TenantCode);
                                     List<MstNotifFunctionalPoint> lstFuncPointsOfWO = new List<MstNotifFunctionalPoint>();
                                     lstFuncPointsOfWO = _repo.GetActions(Convert.ToInt16(Module.WO));
-                                    foreach (var item in ApplicationConfigs)
+                                    foreach (var item in visibleConfigs)
                                     {
                                         ApplicationConfiguration appConfig = new ApplicationConfiguration();
                                         appConfig.ConfigurationId = item.ConfigurationId;
@@ -288,7 +288,7 @@ namespace eInspectionPlus.Master
                                                 ServiceOrder serviceOrder = new ServiceOrder();
                                                 serviceOrder.Company = arrValue[0].ToString();
                                                 serviceOrder.ActivityName = arrValue[1].ToString();
-                                                serviceOrder.ActivityNo = (lstFuncPointsOfWO.Where(a => (a.FunctionalPointDescription.ToLower().Replace(" ", "") == (arrValue[1].ToLower().ToString())))).FirstOrDefault().FunctionalPointNo;
+                                                serviceOrder.ActivityNo = (lstFuncPointsOfWO.Where(a => (a.FunctionalPointDescription.ToLower().Replace(" ", "") == (arrValue[1].ToLower().ToString())))).FirstOrDefault()?.FunctionalPointNo ?? 0;
                                                 serviceOrder.IsAuthorized = true;
                                                 serviceOrders.Add(serviceOrder);
                                             }

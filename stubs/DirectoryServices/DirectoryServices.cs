@@ -141,7 +141,7 @@ namespace System.DirectoryServices
         }
     }
 
-    public class SearchResultCollection : IEnumerable
+    public class SearchResultCollection : IEnumerable, IDisposable
     {
         private readonly List<SearchResult> _results;
 
@@ -155,6 +155,10 @@ namespace System.DirectoryServices
         public IEnumerator GetEnumerator()
         {
             return _results.GetEnumerator();
+        }
+
+        public void Dispose()
+        {
         }
     }
 

@@ -62,6 +62,19 @@ namespace eInspectionPlus.Tests
             Assert.DoesNotContain(all["ApplicationConfigurations"], a => (string)a["Key"] == "ShortDateFormat");
             Assert.Contains(all["SOAuthorization"], s => (string)s["Company"] == "C01" && (string)s["ActivityName"] == "checkin" && (int)s["ActivityNo"] == 1);
             Assert.Equal(new[] { 1, 2, 4 }, all["FunctionalPoints"].Select(f => (int)f["FunctionalPointNo"]));
+
+            // a job code setting whose activity has no functional point
+            AppFixture.Scalar("INSERT INTO MstApplicationConfiguration (`Key`, `Value`, Company, ServiceCenter, GroupName, ValueType, ConfigurationType, IsVisible, IsEditable, CreatedBy) " +
+                "VALUES ('C01_repair_ChargeableJobCodeId', '301', 'all', 'all', 'ServiceOrder', 'string', 1, 1, 1, 'test')");
+            try
+            {
+                var unmatched = await Call("GetAppConfig", new { TenantCode = AppFixture.Tenant, EmployeeCode = "E001", UserID = "1" });
+                Assert.Equal(0, (int)unmatched["SOAuthorization"].Single(s => (string)s["ActivityName"] == "repair")["ActivityNo"]);
+            }
+            finally
+            {
+                AppFixture.Scalar("DELETE FROM MstApplicationConfiguration WHERE `Key` = 'C01_repair_ChargeableJobCodeId'");
+            }
         }
 
         [Fact]

@@ -115,6 +115,17 @@ namespace eInspectionPlus.Tests
             Assert.Equal(new[] { "CUST01", "CUST02", "CUST03" }, found.Select(c => (string)c["CustomerId"]));
             Assert.EndsWith("/CustomerImages/Thumbnail/CUST01.png", (string)found[0]["Thumbnail"]);
             Assert.Equal(0, (int)(await Call("findCustomerNumbersNew", new { CustomerNo = "CUST", PageIndex = "2" }))["TotalCount"]);
+            try
+            {
+                EquipmentApi.Setting("ThumbSource", "none");
+                EquipmentApi.Setting("ThumbLocalUrl", AppFixture.Root + "/no-thumbnails");
+                Assert.Equal("", (string)(await Call("findCustomerNumbersNew", new { CustomerNo = "CUST", PageIndex = "1" }))["CustomersList"][0]["Thumbnail"]);
+            }
+            finally
+            {
+                EquipmentApi.Setting("ThumbSource", "local");
+                EquipmentApi.Setting("ThumbLocalUrl", AppFixture.Root + "/thumbnails");
+            }
         }
 
         [Fact]
@@ -165,12 +176,14 @@ namespace eInspectionPlus.Tests
                 var idm = (await Call("findUnitNumbers", new { UnitNo = "U100" }))["EquipmentsList"];
                 Assert.StartsWith(AppFixture.StubUrl + "idm/documents/", (string)idm.Single(e => (string)e["UnitNo"] == "U1005")["Thumbnail"]);
                 Assert.EndsWith("default.png", (string)idm.Single(e => (string)e["UnitNo"] == "U1001")["Thumbnail"]);
+                Assert.EndsWith("default.png", (string)(await Call("findPartNumbers", new { PartNo = "P-BLT" }))["PartsList"][0]["Thumbnail"]);
 
                 EquipmentApi.Setting("ThumbSource", "bhl");
                 string share = (string)(await Call("findUnitByBarcode", new { BarcodeNo = "BC1003" }))["EquipmentsList"][0]["Thumbnail"];
                 Assert.EndsWith("/thumbnails/bhl/C01/U1003/U1003.png&callFrom=bhl&tenantCode=DEMO", share);
                 var response = await app.CreateClient().GetAsync(new Uri(share).PathAndQuery);
                 Assert.Equal("image/png", response.Content.Headers.ContentType.MediaType);
+                Assert.EndsWith("default.png", (string)(await Call("findPartNumbers", new { PartNo = "P-BLT" }))["PartsList"][0]["Thumbnail"]);
             }
             finally
             {

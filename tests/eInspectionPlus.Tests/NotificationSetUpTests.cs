@@ -41,6 +41,16 @@ namespace eInspectionPlus.Tests
             Assert.Equal("Rental", (string)rule["ModuleName"]);
             Assert.Equal("CheckIn", (string)rule["ActionName"]);
             Assert.Equal("SC03", (string)rule["ServiceCenter"]);
+
+            AppFixture.Scalar("UPDATE MstNotifFunctionalPoint SET IsVisible = 0 WHERE FunctionalPointNo = 1");
+            try
+            {
+                Assert.Null((string)(await List("0", "C02")).Single(r => (int)r["NotifSetUpId"] == id)["ActionName"]);
+            }
+            finally
+            {
+                AppFixture.Scalar("UPDATE MstNotifFunctionalPoint SET IsVisible = 1 WHERE FunctionalPointNo = 1");
+            }
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using eInspectionPlus.Data.Local;
 using System.Net;
 using System.Net.Http.Headers;
 using System.Text;
@@ -59,10 +60,23 @@ namespace eInspectionPlus.Tests
         [Fact]
         public async Task MobileLoginTellsWhetherLabelsChangedSinceTheLastSync()
         {
-            async Task<bool> Sync(string since) => (bool)JObject.Parse(await (await Send("api/User/ValidateAppUser",
-                new { UserName = "ddirectory", Password = "Directory@123", TenantCode = AppFixture.Tenant, LastLocalizeSyncDate = since })).Content.ReadAsStringAsync())["IsLocalizationSync"];
+            async Task<bool> Sync(string since, string configSince = null) => (bool)JObject.Parse(await (await Send("api/User/ValidateAppUser",
+                new { UserName = "ddirectory", Password = "Directory@123", TenantCode = AppFixture.Tenant, LastLocalizeSyncDate = since, LastConfigSyncDate = configSince })).Content.ReadAsStringAsync())["IsLocalizationSync"];
             Assert.True(await Sync("2026-02-01"));
             Assert.False(await Sync("2099-01-01"));
+
+            // settings the app does not show still lead the label sync when the settings are sent too
+            AppFixture.Scalar("UPDATE MstApplicationConfiguration SET IsVisible = 0 WHERE `Key` = 'eFormsBaseUrl'");
+            try
+            {
+                LocalRepository.Appconfigs.Clear();
+                Assert.True(await Sync("2026-02-01", "2020-01-01"));
+            }
+            finally
+            {
+                AppFixture.Scalar("UPDATE MstApplicationConfiguration SET IsVisible = 1 WHERE `Key` = 'eFormsBaseUrl'");
+                LocalRepository.Appconfigs.Clear();
+            }
         }
 
         [Fact]
@@ -84,8 +98,30 @@ namespace eInspectionPlus.Tests
             Assert.Equal("apiclient", (string)user["UserName"]);
             Assert.False(string.IsNullOrEmpty((string)user["JwtToken"]));
 
-            // an unknown client fails with an error (a 500 from the real host; the in-process host rethrows it)
-            await Assert.ThrowsAnyAsync<Exception>(() => Send("api/User/Authenticate", new { ClientId = "demo-client", ClientSecretKey = "guess", TenantCode = AppFixture.Tenant }));
+            var wrong = await Send("api/User/Authenticate", new { ClientId = "demo-client", ClientSecretKey = "guess", TenantCode = AppFixture.Tenant });
+            Assert.Equal("", await wrong.Content.ReadAsStringAsync());
+        }
+
+        [Fact]
+        public async Task AzureADUserSignsInByPrincipalNameWithTheDirectorysToken()
+        {
+            AppFixture.Scalar("INSERT INTO MstUser (UserName, EmployeeCode, EmployeeName, PrincipalName, Email, RoleId, Culture, TimeZone, EmpCompany, EditionID, IsAzureADUser, IsActive, CreatedBy) " +
+                "VALUES ('ssite', 'E004', 'Sam Site', 'Sam.Site@demo.local', 'sam.site@demo.local', 1, 'en-US', 'W. Europe Standard Time', 'C01', 1, 1, 1, 'test')");
+            AppFixture.Scalar("UPDATE MstApplicationConfiguration SET `Value` = 'true' WHERE `Key` = 'EnableAzureADAuthentication'");
+            try
+            {
+                LocalRepository.Appconfigs.Clear();
+                var issued = await new HttpClient().PostAsync(AppFixture.StubUrl + "azure/demo-tenant/oauth2/v2.0/token", new FormUrlEncodedContent(new Dictionary<string, string>
+                    { ["grant_type"] = "password", ["client_id"] = "11111111-2222-3333-4444-555555555555", ["username"] = "Sam.Site@demo.local", ["password"] = "Azure@123" }));
+                string azureToken = (string)JObject.Parse(await issued.Content.ReadAsStringAsync())["access_token"];
+                var response = await Send("api/User/ValidateUser", new { UserName = "Sam.Site@demo.local", TenantCode = AppFixture.Tenant, azureAdToken = azureToken });
+                Assert.Equal("ssite", (string)JObject.Parse(await response.Content.ReadAsStringAsync())["UserName"]);
+            }
+            finally
+            {
+                AppFixture.Scalar("UPDATE MstApplicationConfiguration SET `Value` = 'false' WHERE `Key` = 'EnableAzureADAuthentication'");
+                LocalRepository.Appconfigs.Clear();
+            }
         }
 
         [Fact]

@@ -41,6 +41,16 @@ namespace eInspectionPlus.Tests
             Assert.Equal("Repair", (string)template["ActionName"]);
             Assert.Equal("User", (string)template["SendToName"]);
             Assert.Equal("en-US", (string)template["LanguageCode"]);
+
+            AppFixture.Scalar("UPDATE MstNotifFunctionalPoint SET IsVisible = 0 WHERE FunctionalPointNo = 22");
+            try
+            {
+                Assert.Null((string)(await List("0", "C02")).Single(t => (int)t["TemplateSetUpId"] == id)["ActionName"]);
+            }
+            finally
+            {
+                AppFixture.Scalar("UPDATE MstNotifFunctionalPoint SET IsVisible = 1 WHERE FunctionalPointNo = 22");
+            }
         }
 
         [Fact]

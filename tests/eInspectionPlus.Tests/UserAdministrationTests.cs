@@ -64,6 +64,10 @@ namespace eInspectionPlus.Tests
             Assert.Equal("de-DE", (string)saved["Culture"]);
             Assert.Equal("4", (string)saved["Shift"]);
             Assert.Equal("SC03", (string)saved["listComServCentr"].Single()["ServiceCenter"]);
+
+            user["EmployeeName"] = null;
+            await Call("User/Edit", Ask(new { Shift = "4", UserData = user.ToString(), LstObject = "[{\"Company\":\"C02\",\"ServiceCenter\":\"SC03\"}]" }));
+            Assert.Equal("", (string)AppFixture.Scalar($"SELECT EmployeeName FROM MstUser WHERE UserId = {id}"));
         }
 
         [Fact]
@@ -119,6 +123,7 @@ namespace eInspectionPlus.Tests
 
             var culture = await Call("User/GetCultureForUser", new { TenantCode = AppFixture.Tenant, UserId = userId }, false);
             Assert.False((bool)culture["ValidateLnk"]);
+            Assert.Equal(0, (int)(await Call("User/GetCultureForUser", new { TenantCode = AppFixture.Tenant, UserId = "9999" }, false))["UserId"]);
             await Call("User/UpdateNewPassword", new { TenantCode = AppFixture.Tenant, UserId = userId, NewPassword = "Fresh@789" }, false);
             Assert.Equal(new GeneratePassword().Encrypt("Fresh@789"), (string)AppFixture.Scalar($"SELECT Password FROM MstUser WHERE UserId = {id}"));
 
@@ -147,6 +152,7 @@ namespace eInspectionPlus.Tests
 
             string wrong = otp == "111111" ? "222222" : "111111";
             Assert.Null(await Call("User/ValidateUser", new { TenantCode = AppFixture.Tenant, UserName = "admin", Email = "admin@demo.local", OTP = wrong }, false));
+            Assert.Null(await Call("User/ValidateUser", new { TenantCode = AppFixture.Tenant, UserName = "admin", Email = "nobody@demo.local", OTP = otp }, false));
             Assert.False((bool)await Call("User/GenerateOTP", new { TenantCode = AppFixture.Tenant, UserName = "ddirectory", Email = "ddirectory@demo.local", BrowserCulture = "en-US" }, false));
         }
 
