@@ -243,6 +243,7 @@ namespace eInspectionPlus.Equipment
                         {
                             while (dataReader.Read())
                             {
+                                CC_Submit = new EquipmentListCycleCount();
                                 inspectionQueue queue = new inspectionQueue();
                                 CreateInspDetailRequest createInspDetailRequest = new CreateInspDetailRequest();
 
@@ -334,6 +335,12 @@ namespace eInspectionPlus.Equipment
                                 }
                                 CC_List.Add(CC_Submit);
                             }
+                        }
+                        else
+                        {
+                            CC_Submit.key = bd.UnitNo;
+                            CC_Submit.IsSubmitted = false;
+                            CC_List.Add(CC_Submit);
                         }
                     }
                 }

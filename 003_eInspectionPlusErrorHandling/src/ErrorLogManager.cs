@@ -39,7 +39,7 @@ namespace eInspectionPlus.ErrorHandling
                 };
                 CustomErrorManager customErrorManager = new CustomErrorManager(new eInspectionPlus.Data.Local.GenericRepository<eInspectionPlus.Data.Local.Models.MstCustomError>(new eInspectionPlus.Data.Common.ConnectionSetting().SetContext(exc.TenantCode)));
                 List<eInspectionPlus.Model.Master.CustomError> lst = customErrorManager.GetCustomErrors(exc.TenantCode);
-                if (lst != null && lst.Count > 0)
+                if (lst != null)
                 {
                     retExc = lst.Where(x => x.SystemErrorCode.Contains(exc.SystemErrorCode)).FirstOrDefault();
                     if (retExc == null) 

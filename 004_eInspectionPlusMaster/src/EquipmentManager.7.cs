@@ -50,8 +50,8 @@ namespace eInspectionPlus.Master
                 string EnableRR_Act = mac.Where(x => x.Key.Trim() == "EnableRentReadyOnActivity").Select(x => x.Value).FirstOrDefault();
                 string DisableRR_Act = mac.Where(x => x.Key.Trim() == "DisableRentReadyOnActivity").Select(x => x.Value).FirstOrDefault();
 
-                int EnableRR_Act_Id = functionalactions.Where(m => m.FunctionalPointCode.ToLower() == EnableRR_Act.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
-                int DisableRR_Act_Id = functionalactions.Where(m => m.FunctionalPointCode.ToLower() == DisableRR_Act.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
+                int EnableRR_Act_Id = functionalactions.Where(m => m.FunctionalPointCode.ToLower() == EnableRR_Act?.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
+                int DisableRR_Act_Id = functionalactions.Where(m => m.FunctionalPointCode.ToLower() == DisableRR_Act?.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
 
                 if (rentalcontracttofetch.ToLower() == "true")
                 {

@@ -90,7 +90,7 @@ namespace eInspectionPlus.Service
                         List<Localization> localization = new List<Localization>();
                         localization = localizationManager.GetLocalization(user.Culture.Trim(), tenantCode);
 
-                        if (!String.IsNullOrEmpty(enabledWOA) && !String.IsNullOrEmpty(nonChargJobCodeId))
+                        if (!String.IsNullOrEmpty(enabledWOA) && !String.IsNullOrEmpty(charJobCodeId) && !String.IsNullOrEmpty(nonChargJobCodeId))
                         {
                             BDEManager bdeManager = new BDEManager();
                             serviceOrderDetails = bdeManager.CreateServiceOrder(trnFormsTrans.eInspectionId,
@@ -120,7 +120,7 @@ namespace eInspectionPlus.Service
                                 if (listFunction.Count > 0)
                                 {
                                     workOrderCode = listFunction.SingleOrDefault(x =>
-                                    x.FeatureKey.Trim().ToLower() == "enabledwoa").FunctionName;
+                                    x.FeatureKey.Trim().ToLower() == "enabledwoa")?.FunctionName;
                                 }
 
 

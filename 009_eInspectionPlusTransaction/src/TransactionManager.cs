@@ -130,8 +130,8 @@ namespace eInspectionPlus.Transaction
                 string DisableActivity = appConfigDetails.Where(x => x.Key.Trim() == "DisableRentReadyOnActivity").Select(x => x.Value).FirstOrDefault();
 
                 int activityId = functionalActions.Where(m => m.FunctionalPointNo == Convert.ToInt32(activityType)).Select(a => a.ErpActivityId).FirstOrDefault();
-                int EnableRentReadyOnActivity = functionalActions.Where(m => m.FunctionalPointCode.ToLower() == EnableActivity.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
-                int DisableRentReadyOnActivity = functionalActions.Where(m => m.FunctionalPointCode.ToLower() == DisableActivity.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
+                int EnableRentReadyOnActivity = functionalActions.Where(m => m.FunctionalPointCode.ToLower() == EnableActivity?.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
+                int DisableRentReadyOnActivity = functionalActions.Where(m => m.FunctionalPointCode.ToLower() == DisableActivity?.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
                 DBHelper dbHelper = new DBHelper(new TenantHelper().GetTenantData(tenantCode));
                 List<DbParameter> dbParams = new List<DbParameter>
                 {
@@ -201,8 +201,8 @@ namespace eInspectionPlus.Transaction
                 string DisableActivity = appConfigDetails.Where(x => x.Key.Trim() == "DisableRentReadyOnActivity").Select(x => x.Value).FirstOrDefault();
 
                 int activityId = functionalActions.Where(m => m.FunctionalPointNo == Convert.ToInt32(activityType)).Select(a => a.ErpActivityId).FirstOrDefault();
-                int EnableRentReadyOnActivity = functionalActions.Where(m => m.FunctionalPointCode.ToLower() == EnableActivity.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
-                int DisableRentReadyOnActivity = functionalActions.Where(m => m.FunctionalPointCode.ToLower() == DisableActivity.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
+                int EnableRentReadyOnActivity = functionalActions.Where(m => m.FunctionalPointCode.ToLower() == EnableActivity?.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
+                int DisableRentReadyOnActivity = functionalActions.Where(m => m.FunctionalPointCode.ToLower() == DisableActivity?.ToLower()).Select(a => a.ErpActivityId).FirstOrDefault();
                 DBHelper dbHelper = new DBHelper(new TenantHelper().GetTenantData(tenantCode));
 
                 List<DbParameter> getActivityDBParams = new List<DbParameter>

@@ -32,6 +32,18 @@ namespace eInspectionPlus.Tests
 
             var unknown = JObject.Parse(await app.Post("api/ErrorHandling/addError", new { TenantCode = AppFixture.Tenant, SystemErrorCode = "NOT_LISTED", Message = "odd", CreatedBy = "admin" }, AppFixture.Token()));
             Assert.Equal(999, (int)unknown["ErrorCode"]);
+
+            AppFixture.Scalar("CREATE TABLE CustomErrorKept AS SELECT * FROM MstCustomError; DELETE FROM MstCustomError");
+            try
+            {
+                var noRows = JObject.Parse(await app.Post("api/ErrorHandling/addError", new { TenantCode = AppFixture.Tenant, SystemErrorCode = "NETWORK_ERROR", Message = "no custom rows", CreatedBy = "admin" }, AppFixture.Token()));
+                Assert.Equal(999, (int)noRows["ErrorCode"]);
+                Assert.Equal(1L, Convert.ToInt64(AppFixture.Scalar("SELECT COUNT(*) FROM TrnExceptionHandling WHERE Message = 'no custom rows'")));
+            }
+            finally
+            {
+                AppFixture.Scalar("INSERT INTO MstCustomError SELECT * FROM CustomErrorKept; DROP TABLE CustomErrorKept");
+            }
         }
 
         [Fact]

@@ -117,8 +117,8 @@ namespace eInspectionPlus.Tests
         public async Task SaveMultipleCycleCountDataSendsTheCountToTheErp()
         {
             var saved = await Call("SaveMultipleCycleCountData", Counted("U1002", "NOPE"));
-            Assert.Equal("U1002", (string)saved.Single()["key"]);
-            Assert.True((bool)saved[0]["IsSubmitted"]);
+            Assert.Equal(new[] { "U1002", "NOPE" }, Codes(saved, "key"));
+            Assert.Equal(new[] { true, false }, saved.Select(s => (bool)s["IsSubmitted"]));
             Assert.Equal("EO02", AppFixture.Scalar("SELECT CurrentOffice FROM Equipment WHERE UnitNo = 'U1002'", "eXtend"));
             Assert.Equal("Counted", AppFixture.Scalar("SELECT LineStatus FROM CycleCountOrder WHERE UnitNo = 'U1002'", "eXtend"));
         }

@@ -38,6 +38,21 @@ namespace eInspectionPlus.Tests
         }
 
         [Fact]
+        public async Task ConfigurationOfARentalUnitWithoutTheDisableRentReadySetting()
+        {
+            EquipmentApi.RenameSetting("DisableRentReadyOnActivity", "DisableRentReadyOnActivityOff");
+            try
+            {
+                var found = await Call("getEquipmentConfigurationByUnit", new { UnitNo = "U1003", CustomerCode = "", UserName = "admin" });
+                Assert.Equal("RC5001", (string)found["RentalInfoLists"]["RentalOrderHeader"][0]["ContractNo"]);
+            }
+            finally
+            {
+                EquipmentApi.RenameSetting("DisableRentReadyOnActivityOff", "DisableRentReadyOnActivity");
+            }
+        }
+
+        [Fact]
         public async Task ConfigurationOfAUnitNotOnRentListsModelThenAttachments()
         {
             var found = await Call("getEquipmentConfigurationByUnit", new { UnitNo = "U1002", CustomerCode = "", UserName = "admin", IsCycleCount = "true" });

@@ -24,6 +24,13 @@ namespace eInspectionPlus.Tests
             LocalRepository.Appconfigs.Clear();
         }
 
+        /// <summary>Renames a setting's key (so the tenant has no such setting) and drops the program's cached copy of the settings.</summary>
+        public static void RenameSetting(string from, string to)
+        {
+            AppFixture.Scalar($"UPDATE MstApplicationConfiguration SET `Key` = '{to}' WHERE `Key` = '{from}'");
+            LocalRepository.Appconfigs.Clear();
+        }
+
         public static string[] Units(JToken list) => list.Select(e => (string)e["UnitNo"]).ToArray();
     }
 

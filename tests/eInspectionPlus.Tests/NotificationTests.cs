@@ -119,6 +119,19 @@ namespace eInspectionPlus.Tests
             Assert.Equal("Unit U7777 not found", (string)order["ServiceOrderMessage"]);
             Assert.Equal("Work order of unit U7777 failed|device92006@demo.local", Queued("92006", "mail", "CONCAT(Subject, '|', NotificationTo)"));
             Assert.Contains("92006 of U7777 at SC01: Unit U7777 not found", Queued("92006", "mail", "Body"));
+
+            await Submitted("92008", 1, "Android", "U7777");
+            AppFixture.Scalar("UPDATE MstActivityFunction SET IsActive = 0 WHERE ActivityNo = 1 AND FeatureKey = 'EnabledWOA'");
+            try
+            {
+                var checkIn = JToken.Parse(await app.Post("api/Transaction/CreateServiceOrder", new { TenantCode = AppFixture.Tenant, EmployeeCode = "E002", TransactionId = "92008", UserName = "device92008", UserAction = "yes" }, AppFixture.Token()));
+                Assert.Equal("Unit U7777 not found", (string)checkIn["ServiceOrderMessage"]);
+                Assert.Equal("device92008@demo.local", Queued("92008", "mail", "NotificationTo"));
+            }
+            finally
+            {
+                AppFixture.Scalar("UPDATE MstActivityFunction SET IsActive = 1 WHERE ActivityNo = 1 AND FeatureKey = 'EnabledWOA'");
+            }
         }
 
         [Fact]

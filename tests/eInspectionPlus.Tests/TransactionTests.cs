@@ -52,6 +52,23 @@ namespace eInspectionPlus.Tests
         }
 
         [Fact]
+        public async Task SubmitWithoutTheDisableRentReadySettingStillCreatesTheInspection()
+        {
+            EquipmentApi.RenameSetting("DisableRentReadyOnActivity", "DisableRentReadyOnActivityOff");
+            try
+            {
+                await SetTransaction("81011", "U1001", 2);
+                Assert.True((bool)(await Call("SubmitActivityInERP", new { UnitNo = "U1001", Company = "C01", ActivityNo = "2", TransactionID = "81011", AppCurrentOffice = "EO01", MeterReading = "1350", MeterSequence = "1" }))["Result"]);
+                Assert.True((bool)await Call("SubmitActivityInERP_old", new { UnitNo = "U1006", Company = "C01", ActivityNo = "4", TransactionID = "81012", AppCurrentOffice = "EO01", MeterReading = "15", MeterSequence = "1" }));
+                Assert.Equal(2L, Convert.ToInt64(InErp("SELECT COUNT(*) FROM InspectionQueue WHERE TransactionNumber IN ('81011', '81012')")));
+            }
+            finally
+            {
+                EquipmentApi.RenameSetting("DisableRentReadyOnActivityOff", "DisableRentReadyOnActivity");
+            }
+        }
+
+        [Fact]
         public async Task SubmitOfARentalUnitCarriesItsContract()
         {
             await SetTransaction("81003", "U1003", 1, "RC5001");
@@ -95,6 +112,23 @@ namespace eInspectionPlus.Tests
             var next = await Call("IsServiceOrderExist", new { TransactionId = "81008", UnitNo = "U1007", Company = "C01", ActivityNo = "2", Culture = "en-US" });
             Assert.True((bool)next["IsExist"]);
             Assert.Equal(number, (string)next["WorkOrder"]);
+        }
+
+        [Fact]
+        public async Task ServiceOrderWithoutAChargeableJobCodeAnswersTheMessage()
+        {
+            await SetTransaction("81010", "U1001", 2);
+            EquipmentApi.Setting("C01_inspection_ChargeableJobCodeId", "");
+            try
+            {
+                var order = await Call("CreateServiceOrder", new { TransactionId = "81010", UserName = "admin", UserAction = "yes" });
+                Assert.Equal("No job code is set for Inspection", (string)order["ServiceOrderMessage"]);
+                Assert.Null((string)order["ServiceOrderNumber"]);
+            }
+            finally
+            {
+                EquipmentApi.Setting("C01_inspection_ChargeableJobCodeId", "201");
+            }
         }
 
         [Fact]
