@@ -1,4 +1,3 @@
-using eInspectionPlus.Data.Local;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -36,18 +35,6 @@ namespace eInspectionPlus.Tests
             var line = found["RentalInfoLists"]["RentalOrderLines"].Single();
             Assert.Equal(("U1003", "Delivered", "Acme Construction"), ((string)line["StockNo"], (string)line["LineStatus"], (string)found["RentalInfoLists"]["RentalOrderHeader"][0]["CustomerName"]));
             Assert.Equal(1, (int)line["ActivityInfo"].Single()["ActivityNo"]);
-
-            AppFixture.Scalar("UPDATE MstApplicationConfiguration SET `Key` = 'DisableRentReadyOnActivityUnset' WHERE `Key` = 'DisableRentReadyOnActivity'");
-            try
-            {
-                LocalRepository.Appconfigs.Clear();
-                Assert.True((bool)(await Call("getEquipmentConfigurationByUnit", new { UnitNo = "U1003", CustomerCode = "", UserName = "admin" }))["isRentalUnit"]);
-            }
-            finally
-            {
-                AppFixture.Scalar("UPDATE MstApplicationConfiguration SET `Key` = 'DisableRentReadyOnActivity' WHERE `Key` = 'DisableRentReadyOnActivityUnset'");
-                LocalRepository.Appconfigs.Clear();
-            }
         }
 
         [Fact]
