@@ -42,6 +42,7 @@ namespace eInspectionPlus.WebApi.Controllers
             }
         }
 
+        [Authorize]
         [HttpPost]
         [Route("GetAppConfig")]
         public Model.Master.ActivityAppConfList GetAppConfig([FromBody] Dictionary<string, string> dictionary)
@@ -59,6 +60,7 @@ namespace eInspectionPlus.WebApi.Controllers
                 }
             }
         }
+        [Authorize]
         [HttpPost]
         [Route("UpdateAppSettings")]
         public Data.Local.Models.MstCompanyAndServiceCenterDetail UpdateAppSettings([FromBody] Dictionary<string, object> dictionary)
@@ -76,6 +78,7 @@ namespace eInspectionPlus.WebApi.Controllers
                 }
             }
         }
+        [Authorize]
         [HttpPut("{appConfig}")]
         [Route("Edit")]
         public IList<Model.Master.ApplicationConfiguration> Edit([FromBody] Dictionary<string, object> dictionary)
@@ -93,6 +96,7 @@ namespace eInspectionPlus.WebApi.Controllers
                 }
             }
         }
+        [Authorize]
         [HttpPost]
         [Route("TestMail")]
         public bool TestMail([FromBody] Dictionary<string, string> dictionary)

@@ -54,6 +54,7 @@ namespace eInspectionPlus.WebApi.Controllers
             }
         }
 
+        [Authorize]
         [HttpPost("Save")]
         public string Save([FromBody] Dictionary<string, object> dictionary)
         {

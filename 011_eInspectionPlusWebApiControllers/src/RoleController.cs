@@ -176,6 +176,7 @@ namespace eInspectionPlus.WebApi.Controllers
             }
         }
 
+        [Authorize]
         [HttpPost("RoleAuthorization")]
         public List<RoleAuthorization> GetRoleAuthorization([FromBody]Dictionary<string, string> dictionary)
         {

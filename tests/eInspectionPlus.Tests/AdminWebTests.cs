@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using eInspectionPlus.Web;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -64,13 +65,18 @@ namespace eInspectionPlus.Tests
         {
             var browser = Browser();
             await SignIn(browser);
-            Assert.Contains("Enter the Key Vault URL.", await browser.GetStringAsync("Admin/KeyVaultSetup/Index"));
+            string page = await browser.GetStringAsync("Admin/KeyVaultSetup/Index");
+            Assert.Contains("Enter the Key Vault URL.", page);
             try
             {
-                var saved = await browser.PostAsync("Admin/KeyVaultSetup/Save", Form(("EnableKeyVault", "true"), ("KeyVaultURL", AppFixture.StubUrl + "keyvault/demo-vault/"),
-                    ("ClientID", "11111111-2222-3333-4444-555555555555"), ("TenantID", "demo-tenant"), ("ClientSecret", "demo-azure-secret")));
+                var vault = new[] { ("EnableKeyVault", "true"), ("KeyVaultURL", AppFixture.StubUrl + "keyvault/demo-vault/"),
+                    ("ClientID", "11111111-2222-3333-4444-555555555555"), ("TenantID", "demo-tenant"), ("ClientSecret", "demo-azure-secret") };
+                Assert.Equal(HttpStatusCode.MethodNotAllowed, (await browser.GetAsync("Admin/KeyVaultSetup/Save?" + await Form(vault).ReadAsStringAsync())).StatusCode);
+                string antiForgery = Regex.Match(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
+                var saved = await browser.PostAsync("Admin/KeyVaultSetup/Save", Form(vault.Append(("__RequestVerificationToken", antiForgery)).ToArray()));
                 Assert.Equal(HttpStatusCode.Redirect, saved.StatusCode);
                 Assert.Contains("The data is saved.", await browser.GetStringAsync("Admin/KeyVaultSetup/Index"));
+                Assert.Equal(HttpStatusCode.BadRequest, (await browser.PostAsync("Admin/KeyVaultSetup/Update", Form(vault))).StatusCode);
 
                 // SMTPAuthPwd is marked IsKeyVault: its value now comes from the stand-in vault
                 string vaultValue = (string)JObject.Parse(File.ReadAllText(Path.Combine(AppFixture.Root, "stubs", "StandIns", "azure-directory.json")))["vaults"]["demo-vault"]["SMTPAuthPwd"];

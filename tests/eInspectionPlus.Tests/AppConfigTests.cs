@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.Http.Headers;
 using System.Text;
 using Microsoft.Extensions.Caching.Distributed;
@@ -68,6 +69,7 @@ namespace eInspectionPlus.Tests
         public async Task EditStoresSettingsAndTheIosVersion()
         {
             var client = app.CreateClient();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AppFixture.Token());
             var body = new { TenantCode = AppFixture.Tenant, EmployeeCode = "E001", AppConfig = new[] { new { Key = "ShowPassword", Value = "false", ModifiedBy = "admin" }, new { Key = "VersionCode", Value = "1.2.3", ModifiedBy = "admin" } } };
             var response = await client.PutAsync("api/AppConfig/ShowPassword", new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
             Assert.Contains(JArray.Parse(await response.Content.ReadAsStringAsync()), a => (string)a["Key"] == "ShowPassword" && (string)a["Value"] == "false");
@@ -87,6 +89,15 @@ namespace eInspectionPlus.Tests
 
             await Call("Edit", new { TenantCode = AppFixture.Tenant, EmployeeCode = "E001", AppConfig = DirectoryCheck("O+CZpx5N5fkqbWR/K1w7z7xTpKn84Lz2VopTK1881ME=", "7000") });
             Assert.Equal("7000", Setting("MessageDelay"));
+        }
+
+        [Fact]
+        public async Task SettingsTheirChangesAndTheMailTestNeedAToken()
+        {
+            foreach (string job in new[] { "GetAppConfig", "UpdateAppSettings", "Edit", "TestMail" })
+                Assert.Equal(HttpStatusCode.Unauthorized, await app.StatusWithoutToken("api/AppConfig/" + job, new { TenantCode = AppFixture.Tenant, EmployeeCode = "E001" }));
+            var put = await app.CreateClient().PutAsync("api/AppConfig/ShowPassword", new StringContent(JsonConvert.SerializeObject(new { TenantCode = AppFixture.Tenant, EmployeeCode = "E001" }), Encoding.UTF8, "application/json"));
+            Assert.Equal(HttpStatusCode.Unauthorized, put.StatusCode);
         }
 
         [Fact]
@@ -177,7 +188,7 @@ namespace eInspectionPlus.Tests
             var centres = new[] { ("C01", "SC01"), ("C01", "SC02"), ("C02", "SC03"), ("C02", "SC04"), ("C02", "SC07") }.Select(c => new { Company = c.Item1, ServiceCenter = c.Item2 }).ToList();
             object Body(object list, string defaultCentre) => new { TenantCode = AppFixture.Tenant, EmployeeCode = "E001", CreatedBy = "admin", DefaultCompany = "C01", DefaultServiceCenter = defaultCentre, CompaniesServiceCenters = list, Details = details };
 
-            var added = JObject.Parse(await app.Post("api/AppConfig/UpdateAppSettings", Body(centres, "SC02")));
+            var added = JObject.Parse(await app.Post("api/AppConfig/UpdateAppSettings", Body(centres, "SC02"), AppFixture.Token()));
             Assert.Equal("SC07", (string)added["ServiceCenter"]);
             var stored = JObject.Parse(await app.Post("api/ComServCentr/GetDefaultCompSerCenterUser", new { TenantCode = AppFixture.Tenant, EmployeeCode = "E001" }, AppFixture.Token()));
             Assert.Equal("dd.MM.yyyy", (string)stored["listAppConfig"].Single(a => (string)a["Key"] == "ShortDateFormat")["Value"]);
@@ -185,7 +196,7 @@ namespace eInspectionPlus.Tests
             Assert.Equal("fcm", (string)stored["listVendors"].Single(v => (string)v["DeviceType"] == "ApplePushVendor")["Vendor"]);
 
             details["ShortDate"] = settings["ShortDateFormat"]; details["OneIDM"] = settings["1_IDM"]; details["ApplePushVendor"] = "apns";
-            Assert.Equal("", await app.Post("api/AppConfig/UpdateAppSettings", Body(centres.Take(4), "SC01")));
+            Assert.Equal("", await app.Post("api/AppConfig/UpdateAppSettings", Body(centres.Take(4), "SC01"), AppFixture.Token()));
             Assert.Equal("1|SC01", AppFixture.Scalar("SELECT CONCAT(IsDelete, '|', (SELECT DefaultServiceCenter FROM MstCompanyAndServiceCenterDetail WHERE UserId = 0 AND ServiceCenter = 'SC01')) FROM MstCompanyAndServiceCenterDetail WHERE UserId = 0 AND ServiceCenter = 'SC07'"));
         }
     }

@@ -83,6 +83,10 @@ namespace eInspectionPlus.Tests
             var response = await client.PostAsync(url, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
             return await response.Content.ReadAsStringAsync();
         }
+
+        /// <summary>The status a call without a token gets.</summary>
+        public async Task<System.Net.HttpStatusCode> StatusWithoutToken(string url, object body) =>
+            (await CreateClient().PostAsync(url, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"))).StatusCode;
     }
 
     [CollectionDefinition("App")]

@@ -27,7 +27,7 @@ namespace eInspectionPlus.Tests
         {
             string before = DateTime.UtcNow.AddMinutes(-1).ToString("s");
             await app.Post("api/Localization/Save", new { EmployeeCode = "E001", TenantCode = AppFixture.Tenant, InsertedBy = "admin",
-                LanguageData = new[] { new { ResourceKey = "lblSyncProbe", ResourceValueList = new[] { "Probe", "Probe DE" }, IsForMobileWeb = 1 } } });
+                LanguageData = new[] { new { ResourceKey = "lblSyncProbe", ResourceValueList = new[] { "Probe", "Probe DE" }, IsForMobileWeb = 1 } }  }, AppFixture.Token());
 
             var since = JArray.Parse(await app.Post("api/Localization/GetLocalizationData", new { LanguageCode = "de-DE", TenantCode = AppFixture.Tenant, LastSyncDate = before }));
             Assert.Equal("Probe DE", Label(since, "lblSyncProbe"));
@@ -74,7 +74,7 @@ namespace eInspectionPlus.Tests
         {
             await app.Post("api/Localization/Save", new { EmployeeCode = "E001", TenantCode = AppFixture.Tenant, InsertedBy = "admin",
                 LanguageData = new[] { new { ResourceKey = "lblKeysOld", ResourceValueList = new[] { "Old", "Alt" }, IsForMobileWeb = 0 },
-                                       new { ResourceKey = "lblKeysGone", ResourceValueList = new[] { "Gone", "Weg" }, IsForMobileWeb = 0 } } });
+                                       new { ResourceKey = "lblKeysGone", ResourceValueList = new[] { "Gone", "Weg" }, IsForMobileWeb = 0 } }  }, AppFixture.Token());
             var body = new
             {
                 EmployeeCode = "E001", TenantCode = AppFixture.Tenant, UserName = "admin",
@@ -99,7 +99,8 @@ namespace eInspectionPlus.Tests
                 LanguageData = new[] { new { ResourceKey = "lblSearch", ResourceValueList = new[] { "Find", "Finden" }, IsForMobileWeb = 1 },
                                        new { ResourceKey = "lblSaveProbe", ResourceValueList = new[] { "Saved, done", "Gespeichert" }, IsForMobileWeb = 0 } }
             };
-            Assert.Equal("\"1|1|0\"", await app.Post("api/Localization/Save", body));
+            Assert.Equal(System.Net.HttpStatusCode.Unauthorized, await app.StatusWithoutToken("api/Localization/Save", body));
+            Assert.Equal("\"1|1|0\"", await app.Post("api/Localization/Save", body, AppFixture.Token()));
             Assert.Equal("Finden", Label(await Labels("de-DE"), "lblSearch"));
             Assert.Equal("Saved done", Label(await Labels("en-US"), "lblSaveProbe"));
             Assert.Equal("Gespeichert", Label(await Labels("de-DE"), "lblSaveProbe"));

@@ -41,6 +41,7 @@ namespace eInspectionPlus.Tests
                 LstRoleAuthVal = new[] { new { RoleMenuId = 6, View = true, New = false, Authorize = true } }
             }));
             var rights = (JArray)await Call("Role/RoleAuthorization", new { TenantCode = Tenant, EmployeeCode = "E001", RoleId = roleId });
+            Assert.Equal(System.Net.HttpStatusCode.Unauthorized, await app.StatusWithoutToken("api/Role/RoleAuthorization", new { TenantCode = Tenant, EmployeeCode = "E001", RoleId = roleId }));
             var addEquipment = rights.Single(r => (string)r["RoleMenuCode"] == "AddEquipment");
             Assert.Equal("Checks equipment", (string)addEquipment["RoleDescription"]);
             Assert.True((bool)addEquipment["Authorize"]);

@@ -69,6 +69,8 @@ namespace fentaZo.Web.Areas.Admin.Controllers
             return View(keyVaultInfo);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Update(KeyVaultInfo keyVaultInfo)
         {
             if (keyVaultInfo != null)
@@ -114,6 +116,8 @@ namespace fentaZo.Web.Areas.Admin.Controllers
 
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Save(KeyVaultInfo keyVaultInfo)
         {
             if (keyVaultInfo != null)
