@@ -456,11 +456,12 @@ namespace eInspectionPlus.Data.Local
         public int DeleteJobCode(List<string> delKeys, string insertedBy, string tenantCode)
         {
             int iRecords = 0;
+            this.SetContext(tenantCode);
             for (int i = 0; i < delKeys.Count; i++)
             {
                 string strKey = string.Empty;
                 strKey = delKeys[i].ToString().Replace("/", "_");
-                var removeAppConfig = _context.MstApplicationConfiguration.Where(x => x.Key.Contains(strKey)).ToList();
+                var removeAppConfig = _context.MstApplicationConfiguration.Where(x => x.Key == strKey + "_ChargeableJobCodeId" || x.Key == strKey + "_NonChargeableJobCodeId").ToList();
                 if (removeAppConfig != null)
                 {
                     _context.Set<MstApplicationConfiguration>().RemoveRange(removeAppConfig);

@@ -58,6 +58,7 @@ namespace eInspectionPlus.Data.Local
                         }
                         _context.Set<MstCompanyAndServiceCenterDetail>().Add(insertCompSer);
                         _context.SaveChanges();
+                        dbCompSer = insertCompSer;
                     }
                     return dbCompSer;
                 }
@@ -199,6 +200,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
+                SetContext(tenantCode);
                 return _context.Set<MstCompanyAndServiceCenterDetail>().Where(p => p.UserId == userId &&  p.IsDelete == false);
             }
             catch (Exception)

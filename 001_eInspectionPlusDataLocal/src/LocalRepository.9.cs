@@ -196,7 +196,7 @@ namespace eInspectionPlus.Data.Local
                 if (delKeys[i] != null)
                 {
                     string strKey = delKeys[i].ToString();
-                    List<MstOTPUserDetails> mstOTPUserDetails = _context.MstOTPUserDetails.Where(x => x.Email.Contains(strKey))?.ToList();
+                    List<MstOTPUserDetails> mstOTPUserDetails = _context.MstOTPUserDetails.Where(x => x.Email == strKey)?.ToList();
                     if (mstOTPUserDetails != null)
                     {
                         _context.Set<MstOTPUserDetails>().RemoveRange(mstOTPUserDetails);

@@ -55,6 +55,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
+                SetContext(tenantCode);
                 return _context.Set<MstApplicationImages>().Where(x => x.AppImageId.ToString() == key).FirstOrDefault();
             }
             catch (Exception)
@@ -335,6 +336,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
+                SetContext(tenantCode);
                 return _context.Set<MstCompanyAndServiceCenterDetail>().Where(p => p.UserId.Equals(userId) && p.IsDelete == false).Select(m => new Model.Common.Company()
                 {
                     CompanyId = m.Company,
@@ -358,6 +360,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
+                SetContext(tenantCode);
                 return _context.Set<MstCompanyAndServiceCenterDetail>().Where(p => p.UserId.Equals(userId) && p.Company.Equals(company) && p.IsDelete == false).Select(m => new Model.Common.ServiceCenter()
                 {
                     Company = m.Company,
@@ -381,6 +384,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
+                SetContext(tenantCode);
                 return _context.Set<MstCompanyAndServiceCenterDetail>().Where(p => p.UserId.Equals(userId) && p.IsDelete == true).Select(m => new Model.Common.ServiceCenter()
                 {
                     Company = m.Company,
@@ -428,6 +432,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
+                SetContext(tenantCode);
                 return _context.Set<MstCompanyAndServiceCenterDetail>().Where(p => p.UserId.Equals(userId) && p.IsDelete == false).Select(m => new ComServCentr()
                 {
                     Company = m.Company,

@@ -141,6 +141,9 @@ namespace eInspectionPlus.Tests
 
             Assert.Equal("0|1|0", (string)await Call("UpdateSOKeys", Keys(none, none, new[] { new { Key = "C02/Inspection", Value = "RR-NCH/202/RR-CHG/201" } }, new string[0])));
             Assert.Equal("202", Setting("C02_Inspection_ChargeableJobCodeId"));
+            Assert.Equal("1|0|0", (string)await Call("UpdateSOKeys", Keys(none, new[] { new { Key = "2/Inspection", Value = "RR-CHG/201/RR-NCH/202" } }, none, new string[0])));
+            Assert.Equal("0|0|2", (string)await Call("UpdateSOKeys", Keys(none, none, none, new[] { "2/Inspection" })));
+            Assert.Equal("202", Setting("C02_Inspection_ChargeableJobCodeId"));
 
             Assert.Equal("0|0|2", (string)await Call("UpdateSOKeys", Keys(new[] { new { Key = "SOCreationInERP", Value = "true" } }, none, none, new[] { "C02/Inspection" })));
             Assert.Null(Setting("C02_Inspection_ChargeableJobCodeId"));
