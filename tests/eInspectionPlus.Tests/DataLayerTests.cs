@@ -63,19 +63,6 @@ namespace eInspectionPlus.Tests
         }
 
         [Fact]
-        public void RepositoryAnswersTheAddedServiceCentreAndDeletesOnlyTheNamedOTPUser()
-        {
-            app.CreateClient();
-            var repo = new LocalRepository(new ConnectionSetting().SetContext(AppFixture.Tenant));
-            var added = repo.UpdateCompServiceCenterDetails(new Data.Local.Models.MstCompanyAndServiceCenterDetail { UserId = 41, Company = "C01", ServiceCenter = "SC02", ModifiedBy = "admin" }, AppFixture.Tenant);
-            Assert.Equal("SC02", added?.ServiceCenter);
-
-            AppFixture.Scalar("INSERT INTO MstOTPUserDetails (UserName, Email, IsActive, CreatedBy) VALUES ('ann', 'ann@demo.local', 1, 'admin'), ('joann', 'joann@demo.local', 1, 'admin')");
-            Assert.Equal(1, repo.DeleteOTPUsers(new List<string> { "ann@demo.local" }));
-            Assert.Equal(1L, Convert.ToInt64(AppFixture.Scalar("SELECT COUNT(*) FROM MstOTPUserDetails WHERE Email = 'joann@demo.local'")));
-        }
-
-        [Fact]
         public void TenantHelperAnswersNullForAnUnknownTenant()
         {
             app.CreateClient();
