@@ -207,10 +207,10 @@ namespace eInspectionPlus.Master
                 string localFolderPath = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "/CustomerImages/Thumbnail/";
                 string defaultFile = localFolderPath + "default.png";
 
-                string[] files = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ThumbSource").Value == "none" ? new string[0] : Directory.GetFiles(localFolderPath);
+                string thumbSrc = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ThumbSource").Value;
+                string[] files = thumbSrc == "none" ? new string[0] : Directory.GetFiles(localFolderPath);
                 string[] fileWOext = files.Select(filename => Path.GetFileNameWithoutExtension(filename)).ToArray();
                 string WebAPIBase = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "WebAPIBase").Value;
-                string thumbSrc = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "ThumbSource").Value;
                 thumbSrc = thumbSrc == "none" ? thumbSrc : "local";
 
                 tenantHelper = new TenantHelper();
