@@ -107,10 +107,9 @@ namespace eInspectionPlus.Tests
         {
             AppFixture.Scalar("INSERT INTO MstUser (UserName, EmployeeCode, EmployeeName, PrincipalName, Email, RoleId, Culture, TimeZone, EmpCompany, EditionID, IsAzureADUser, IsActive, CreatedBy) " +
                 "VALUES ('ssite', 'E004', 'Sam Site', 'Sam.Site@demo.local', 'sam.site@demo.local', 1, 'en-US', 'W. Europe Standard Time', 'C01', 1, 1, 1, 'test')");
-            AppFixture.Scalar("UPDATE MstApplicationConfiguration SET `Value` = 'true' WHERE `Key` = 'EnableAzureADAuthentication'");
+            EquipmentApi.Setting("EnableAzureADAuthentication", "true");
             try
             {
-                LocalRepository.Appconfigs.Clear();
                 var issued = await new HttpClient().PostAsync(AppFixture.StubUrl + "azure/demo-tenant/oauth2/v2.0/token", new FormUrlEncodedContent(new Dictionary<string, string>
                     { ["grant_type"] = "password", ["client_id"] = "11111111-2222-3333-4444-555555555555", ["username"] = "Sam.Site@demo.local", ["password"] = "Azure@123" }));
                 string azureToken = (string)JObject.Parse(await issued.Content.ReadAsStringAsync())["access_token"];
@@ -119,8 +118,7 @@ namespace eInspectionPlus.Tests
             }
             finally
             {
-                AppFixture.Scalar("UPDATE MstApplicationConfiguration SET `Value` = 'false' WHERE `Key` = 'EnableAzureADAuthentication'");
-                LocalRepository.Appconfigs.Clear();
+                EquipmentApi.Setting("EnableAzureADAuthentication", "false");
             }
         }
 
