@@ -98,7 +98,7 @@ namespace eInspectionPlus.Data.Local
         }
 
 
-        public IList Add(string tenantCode)
+        public IList GetActiveRoleMenus(string tenantCode)
         {
             try
             {

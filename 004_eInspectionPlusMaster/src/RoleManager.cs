@@ -126,7 +126,7 @@ namespace eInspectionPlus.Master
             try
             {
                 var result = new LocalRepository(cs.SetContext(tenantCode))
-                    .Add(tenantCode);
+                    .GetActiveRoleMenus(tenantCode);
                 return result;
             }
             catch (Exception ex)
