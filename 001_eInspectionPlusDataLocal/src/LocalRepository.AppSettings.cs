@@ -335,7 +335,7 @@ namespace eInspectionPlus.Data.Local
         #region Job Code Configuration
         public string InsertJobCode(List<ApplicationConfiguration> lisSOAppConfig, List<ApplicationConfiguration> lisAppConfig, List<ApplicationConfiguration> lisExistAppConfig, string insertedBy, string tenantCode)
         {
-            int iChrngCnt = 0, iNonChrngCnt = 0;
+            int newJobCodeCount = 0, updatedJobCodeCount = 0;
 
             this.SetContext(tenantCode);
 
@@ -406,7 +406,7 @@ namespace eInspectionPlus.Data.Local
 
                         lisAppConfigOfNewModule.Add(objMstAppConfig);
                     }
-                    iChrngCnt = iChrngCnt + 1;
+                    newJobCodeCount = newJobCodeCount + 1;
                 }
                 _context.Set<MstApplicationConfiguration>().AddRange(lisAppConfigOfNewModule);
                 _context.SaveChanges();
@@ -442,13 +442,13 @@ namespace eInspectionPlus.Data.Local
                         }
 
                     }
-                    iNonChrngCnt = iNonChrngCnt + 1;
+                    updatedJobCodeCount = updatedJobCodeCount + 1;
                 }
                 _context.Set<MstApplicationConfiguration>().UpdateRange(lisExistAppConfigOfCurModule);
                 _context.SaveChanges();
             }
 
-            string inseretRecord = iChrngCnt.ToString() + "|" + iNonChrngCnt.ToString();
+            string inseretRecord = newJobCodeCount.ToString() + "|" + updatedJobCodeCount.ToString();
 
             return inseretRecord;
         }
@@ -468,12 +468,12 @@ namespace eInspectionPlus.Data.Local
                     _context.SaveChanges();
 
                     #region Mark the service order creation in ERP setting as modified
-                    var strSOInERP = _context.MstApplicationConfiguration.FirstOrDefault(x => x.Key.ToLower() == "socreationinerp");
-                    if (strSOInERP != null)
+                    var soInERPConfig = _context.MstApplicationConfiguration.FirstOrDefault(x => x.Key.ToLower() == "socreationinerp");
+                    if (soInERPConfig != null)
                     {
-                        strSOInERP.ModifiedBy = insertedBy;
-                        strSOInERP.ModifiedOn = DateTime.UtcNow;
-                        _context.Set<MstApplicationConfiguration>().Update(strSOInERP);
+                        soInERPConfig.ModifiedBy = insertedBy;
+                        soInERPConfig.ModifiedOn = DateTime.UtcNow;
+                        _context.Set<MstApplicationConfiguration>().Update(soInERPConfig);
                         _context.SaveChanges();
                     }
                     #endregion

@@ -98,7 +98,7 @@ namespace eInspectionPlus.Data.Local
         public TrnOTPHistory GetOTPUserByEmailAndOTP(string email, string OTP, string tenantCode, int otpUserDetailId)
         {
             SetContext(tenantCode);
-            var sqloptusers = from c in _context.MstOTPUserDetails
+            var otpHistoryQuery = from c in _context.MstOTPUserDetails
                               join b in _context.TrnOTPHistory
                               on c.OTPUserDetailId equals b.OTPUserDetailId
                               where c.Email == email && b.OTP == OTP && b.OTPUserDetailId == otpUserDetailId
@@ -108,7 +108,7 @@ namespace eInspectionPlus.Data.Local
                                   trnOTPHistoryId = b.TrnOTPHistoryId,
                                   createdOn = b.CreatedOn
                               };
-            return sqloptusers.Select(b => new TrnOTPHistory
+            return otpHistoryQuery.Select(b => new TrnOTPHistory
             {
                 TrnOTPHistoryId = b.trnOTPHistoryId,
                 CreatedOn = b.createdOn,

@@ -19,12 +19,12 @@ namespace eInspectionPlus.Data.Local
             try
             {
                 this.SetContext(tenantCode);
-                var r1 = (from RA in this._context.MstRoleAuthorization
+                var roleAuthWithMenus = (from RA in this._context.MstRoleAuthorization
                           join RM in this._context.MstRoleMenu on RA.RoleMenuId equals RM.RoleMenuId
                           select new { RoleAuth = RA, RoleMenu = RM }).
                           Where(a => a.RoleAuth.RoleId == roleId && a.RoleAuth.IsDelete == false).ToList();
 
-                var roleAuthorizations = r1.Select(x => new RoleAuthorization()
+                var roleAuthorizations = roleAuthWithMenus.Select(x => new RoleAuthorization()
                 {
                     RoleAuthorizationId = x.RoleAuth.RoleAuthorizationId,
                     RoleId = x.RoleAuth.RoleId,

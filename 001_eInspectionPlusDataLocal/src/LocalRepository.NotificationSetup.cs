@@ -147,18 +147,18 @@ namespace eInspectionPlus.Data.Local
             try
             {
                 SetContext(tempSetUp.TenantCode);
-                var testResult = _context.TrnNotifSetup.Where(w => (w.NotifSetupId == tempSetUp.NotifSetUpId)).FirstOrDefault();
-                if (testResult != null)
+                var notifSetup = _context.TrnNotifSetup.Where(w => (w.NotifSetupId == tempSetUp.NotifSetUpId)).FirstOrDefault();
+                if (notifSetup != null)
                 {
-                    testResult.EmailGenTo = tempSetUp.EmailGenTo;
-                    testResult.EmailGenCc = tempSetUp.EmailGenCc;
-                    testResult.SmsgenTo = tempSetUp.SMSGenTo;
-                    testResult.SmsgenCc = tempSetUp.SMSGenCc;
-                    testResult.ModifiedBy = tempSetUp.ModifiedBy;
-                    testResult.ModifiedOn = tempSetUp.ModifiedOn;
+                    notifSetup.EmailGenTo = tempSetUp.EmailGenTo;
+                    notifSetup.EmailGenCc = tempSetUp.EmailGenCc;
+                    notifSetup.SmsgenTo = tempSetUp.SMSGenTo;
+                    notifSetup.SmsgenCc = tempSetUp.SMSGenCc;
+                    notifSetup.ModifiedBy = tempSetUp.ModifiedBy;
+                    notifSetup.ModifiedOn = tempSetUp.ModifiedOn;
                     _context.SaveChanges();
                 }
-                return testResult;
+                return notifSetup;
 
             }
             catch (Exception)

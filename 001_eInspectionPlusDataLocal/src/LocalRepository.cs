@@ -81,11 +81,11 @@ namespace eInspectionPlus.Data.Local
                 }
                 lstApp = _context.MstApplicationConfiguration.Select(x => x).ToList();
 
-                KeyVaultSetup kv = new KeyVaultSetup();
-                var isAllowKeyVault = kv.EnableKeyVault(tenantCode, "");
+                KeyVaultSetup keyVault = new KeyVaultSetup();
+                var isAllowKeyVault = keyVault.EnableKeyVault(tenantCode, "");
                 if (isAllowKeyVault)
                 {
-                    var dict = kv.GetKeyVaultAppConfig(tenantCode, currentUser);
+                    var dict = keyVault.GetKeyVaultAppConfig(tenantCode, currentUser);
                     if (lstApp != null && lstApp.Count > 0 && dict != null && dict.Count > 0)
                     {
                         foreach (MstApplicationConfiguration mstApplicationConfiguration in lstApp.Where(n => n.IsKeyVault == true))
@@ -100,7 +100,7 @@ namespace eInspectionPlus.Data.Local
                             }
                             else
                             {
-                                kv.ClearDictionary(tenantCode);
+                                keyVault.ClearDictionary(tenantCode);
                                 throw new Exception("KeyVaultError|Secret " + mstApplicationConfiguration.Key + " is missing on Azure key vault.");
                             }
                         }
@@ -221,15 +221,15 @@ namespace eInspectionPlus.Data.Local
                 {
                     return null;
                 }
-                var trancount = _context.MstApplicationConfiguration.FirstOrDefault(b => b.Key == appConfig.Key);
-                if (trancount != null)
+                var appConfigRow = _context.MstApplicationConfiguration.FirstOrDefault(b => b.Key == appConfig.Key);
+                if (appConfigRow != null)
                 {
-                    trancount.Value = appConfig.Value;
-                    trancount.ModifiedBy = appConfig.ModifiedBy;
-                    trancount.ModifiedOn = appConfig.ModifiedOn;
+                    appConfigRow.Value = appConfig.Value;
+                    appConfigRow.ModifiedBy = appConfig.ModifiedBy;
+                    appConfigRow.ModifiedOn = appConfig.ModifiedOn;
                     _context.SaveChanges();
                 }
-                return trancount;
+                return appConfigRow;
             }
             catch (Exception)
             {
