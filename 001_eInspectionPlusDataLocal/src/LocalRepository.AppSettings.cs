@@ -302,7 +302,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
-                this.SetContext(Convert.ToString(dictionary["TenantCode"]));
+                this.SetContext(dictionary["TenantCode"]);
 
                 var user = this._context.Set<MstUser>().Find(Convert.ToInt32(dictionary["UserId"]));
                 if (user != null)
@@ -382,8 +382,8 @@ namespace eInspectionPlus.Data.Local
                             strKey = lisAppConfig[iRow].Key.Replace("/", "_") + "_NonChargeableJobCodeId";
                         }
                         objMstAppConfig.Key = strKey;
-                        objMstAppConfig.Value = strChrAndNChr[i + 1].ToString();
-                        objMstAppConfig.Description = strChrAndNChr[i].ToString();
+                        objMstAppConfig.Value = strChrAndNChr[i + 1];
+                        objMstAppConfig.Description = strChrAndNChr[i];
                         #endregion
 
                         #region Set Known Fields
@@ -399,7 +399,7 @@ namespace eInspectionPlus.Data.Local
                         objMstAppConfig.ConfigurationType = 1;
                         objMstAppConfig.IsVisible = true;
                         objMstAppConfig.IsEditable = true;
-                        objMstAppConfig.DefaultValue = strChrAndNChr[i + 1].ToString();
+                        objMstAppConfig.DefaultValue = strChrAndNChr[i + 1];
                         objMstAppConfig.IsMELNELINSettings = false;
                         objMstAppConfig.OrderSequence = 0;
                         #endregion
@@ -434,8 +434,8 @@ namespace eInspectionPlus.Data.Local
                         MstApplicationConfiguration objExistRecord = _context.MstApplicationConfiguration.Where(x => x.Key == strKey).FirstOrDefault();
                         if (objExistRecord != null)
                         {
-                            objExistRecord.Value = strChrAndNChr[i + 1].ToString();
-                            objExistRecord.Description = strChrAndNChr[i].ToString();
+                            objExistRecord.Value = strChrAndNChr[i + 1];
+                            objExistRecord.Description = strChrAndNChr[i];
                             objExistRecord.ModifiedBy = insertedBy;
                             objExistRecord.ModifiedOn = DateTime.UtcNow;
                             lisExistAppConfigOfCurModule.Add(objExistRecord);
@@ -460,7 +460,7 @@ namespace eInspectionPlus.Data.Local
             for (int i = 0; i < delKeys.Count; i++)
             {
                 string strKey = string.Empty;
-                strKey = delKeys[i].ToString().Replace("/", "_");
+                strKey = delKeys[i].Replace("/", "_");
                 var removeAppConfig = _context.MstApplicationConfiguration.Where(x => x.Key == strKey + "_ChargeableJobCodeId" || x.Key == strKey + "_NonChargeableJobCodeId").ToList();
                 if (removeAppConfig != null)
                 {

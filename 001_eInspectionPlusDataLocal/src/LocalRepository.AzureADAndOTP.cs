@@ -195,7 +195,7 @@ namespace eInspectionPlus.Data.Local
             {
                 if (delKeys[i] != null)
                 {
-                    string strKey = delKeys[i].ToString();
+                    string strKey = delKeys[i];
                     List<MstOTPUserDetails> mstOTPUserDetails = _context.MstOTPUserDetails.Where(x => x.Email == strKey)?.ToList();
                     if (mstOTPUserDetails != null)
                     {
