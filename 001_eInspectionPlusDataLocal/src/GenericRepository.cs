@@ -39,8 +39,7 @@ namespace eInspectionPlus.Data.Local
 
                 DbContextOptionsBuilder<LocalDbContext> options = new DbContextOptionsBuilder<LocalDbContext>();
                 options.UseMySql(connectionString, ConnectionSetting.MariaDb);
-                LocalDbContext localContext = new LocalDbContext(options.Options);
-                _context = localContext;
+                _context = new LocalDbContext(options.Options);
             }
             catch (Exception ex)
             {

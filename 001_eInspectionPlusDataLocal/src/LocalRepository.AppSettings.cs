@@ -448,9 +448,7 @@ namespace eInspectionPlus.Data.Local
                 _context.SaveChanges();
             }
 
-            string inseretRecord = newJobCodeCount.ToString() + "|" + updatedJobCodeCount.ToString();
-
-            return inseretRecord;
+            return newJobCodeCount.ToString() + "|" + updatedJobCodeCount.ToString();
         }
 
         public int DeleteJobCode(List<string> delKeys, string insertedBy, string tenantCode)

@@ -10,7 +10,7 @@ public partial class LocalRepository
 {
     private EmployeeSCDetails ConstructEmployeeSCDetails(MstUser userDetails, string? company)
     {
-        EmployeeSCDetails employeeSCDetails = new()
+        return new()
         {
             EmployeeCode = userDetails.EmployeeCode,
             EmployeeName = userDetails.EmployeeName ?? string.Empty,
@@ -28,7 +28,6 @@ public partial class LocalRepository
                 DefaultServiceCenter = sc.DefaultServiceCenter
             }).ToList()
         };
-        return employeeSCDetails;
     }
 
     #region Private Methods

@@ -116,14 +116,12 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
-                var attrlst = _context.Set<MstNotifTemplateAttribute>().Where(m => m.FunctionalPointNo == functPtId && m.Type == type && m.IsSummarized == isSumarrized).Select(m => new TemplateAttribute()
+                return _context.Set<MstNotifTemplateAttribute>().Where(m => m.FunctionalPointNo == functPtId && m.Type == type && m.IsSummarized == isSumarrized).Select(m => new TemplateAttribute()
                 {
                     TemplateAttributeId = m.TemplateAttributeId,
                     AttributeValue = m.AttributeValue,
                     AttributeText = m.AttributeText
                 }).ToList();
-
-                return attrlst;
             }
             catch (Exception)
             {

@@ -93,9 +93,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
-                var notifStup = _context.Set<TrnNotifSetup>().Where(p => p.FunctionalPointId == functionalNo && p.ModuleId == moduleId && !p.IsDelete == true).ToList();
-
-                return notifStup;
+                return _context.Set<TrnNotifSetup>().Where(p => p.FunctionalPointId == functionalNo && p.ModuleId == moduleId && !p.IsDelete == true).ToList();
             }
             catch (Exception)
             {
@@ -107,8 +105,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
-                var notifAdvStup = _context.Set<TrnNotifSetupAdvanced>().Where(p => p.NotifSetupId == notifSetupId && !p.IsDelete == true).ToList();
-                return notifAdvStup;
+                return _context.Set<TrnNotifSetupAdvanced>().Where(p => p.NotifSetupId == notifSetupId && !p.IsDelete == true).ToList();
             }
             catch (Exception)
             {
@@ -120,9 +117,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
-                var notifTempSetup = _context.Set<TrnNotifTemplateSetup>().Where(p => p.FunctionalPointNo == functionalNo && p.ModuleId == moduleId && !p.IsDelete == true).ToList();
-
-                return notifTempSetup;
+                return _context.Set<TrnNotifTemplateSetup>().Where(p => p.FunctionalPointNo == functionalNo && p.ModuleId == moduleId && !p.IsDelete == true).ToList();
             }
             catch (Exception)
             {
@@ -133,8 +128,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
-                var notifTempSetup = _context.Set<TrnNotifTemplateSetup>().Where(p => p.TemplateSetupId == templateSetupId && !p.IsDelete == true).ToList();
-                return notifTempSetup;
+                return _context.Set<TrnNotifTemplateSetup>().Where(p => p.TemplateSetupId == templateSetupId && !p.IsDelete == true).ToList();
             }
             catch (Exception)
             {
@@ -247,8 +241,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
-                var result = _context.Set<TrnNotifSetup>().Where(d => d.IsDelete == false).FirstOrDefault(p => p.ModuleId == moduleId && p.FunctionalPointId == funcPtId && p.Company == company && p.IsDefault == isDefault && p.ServiceCenter == serviceCen);
-                return result;
+                return _context.Set<TrnNotifSetup>().Where(d => d.IsDelete == false).FirstOrDefault(p => p.ModuleId == moduleId && p.FunctionalPointId == funcPtId && p.Company == company && p.IsDefault == isDefault && p.ServiceCenter == serviceCen);
             }
             catch (Exception)
             {
@@ -260,8 +253,7 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
-                var result = _context.Set<TrnFormsTransaction>().FirstOrDefault(p => p.eFormsTransactionId == transactionId && p.IsDelete != true);
-                return result;
+                return _context.Set<TrnFormsTransaction>().FirstOrDefault(p => p.eFormsTransactionId == transactionId && p.IsDelete != true);
             }
             catch (Exception)
             {

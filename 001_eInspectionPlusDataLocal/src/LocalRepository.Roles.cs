@@ -103,8 +103,7 @@ namespace eInspectionPlus.Data.Local
             try
             {
                 SetContext(tenantCode);
-                var result = _context.MstRoleMenu.Where(c => c.IsActive == true).Select(c => new { c.RoleMenuId, c.ParentId, c.RoleMenuCode, c.RoleMenuDescription, c.View,c.New,c.Edit,c.Delete,c.Authorize,c.SortOrder,c.ViewSelect,c.NewSelect,c.EditSelect,c.DeleteSelect,c.AuthorizeSelect }).OrderBy(x => x.SortOrder).ToList();
-              return result;
+                return _context.MstRoleMenu.Where(c => c.IsActive == true).Select(c => new { c.RoleMenuId, c.ParentId, c.RoleMenuCode, c.RoleMenuDescription, c.View,c.New,c.Edit,c.Delete,c.Authorize,c.SortOrder,c.ViewSelect,c.NewSelect,c.EditSelect,c.DeleteSelect,c.AuthorizeSelect }).OrderBy(x => x.SortOrder).ToList();
             }
             catch (Exception)
             {

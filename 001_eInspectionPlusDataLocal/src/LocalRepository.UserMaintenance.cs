@@ -213,14 +213,13 @@ namespace eInspectionPlus.Data.Local
         {
             try
             {
-                var result = _context.MstCompanyAndServiceCenterDetail.Where(c => c.UserId == userId && c.IsDelete == false).Select(c => new MstCompanyAndServiceCenterDetail
+                return _context.MstCompanyAndServiceCenterDetail.Where(c => c.UserId == userId && c.IsDelete == false).Select(c => new MstCompanyAndServiceCenterDetail
                 {
                     Company = c.Company,
                     ServiceCenter = c.ServiceCenter,
                     DefaultCompany = c.DefaultCompany,
                     DefaultServiceCenter = c.DefaultServiceCenter
                 }).ToList();
-                return result;
             }
             catch (Exception)
             {

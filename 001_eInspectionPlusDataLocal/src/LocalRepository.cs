@@ -36,8 +36,7 @@ namespace eInspectionPlus.Data.Local
                 string connString = tenantConfig.eInspectionPlusConnString;
                 DbContextOptionsBuilder<LocalDbContext> options = new DbContextOptionsBuilder<LocalDbContext>();
                 options.UseMySql(connString, ConnectionSetting.MariaDb);
-                LocalDbContext obj = new LocalDbContext(options.Options);
-                _context = obj;
+                _context = new LocalDbContext(options.Options);
             }
             catch (Exception)
             {
