@@ -117,8 +117,7 @@ namespace eInspectionPlus.Data.Local
             {
                 SetContext(tenantCode);
                 List<RoleAuthorization> lstRoleAuth = new List<RoleAuthorization>();
-                TenantHelper Tenanthelper = new TenantHelper();
-                DBHelper dbHelper = new DBHelper(Tenanthelper.GetTenantData(tenantCode), DBHelper.DatabaseType.local);
+                DBHelper dbHelper = new DBHelper(new TenantHelper().GetTenantData(tenantCode), DBHelper.DatabaseType.local);
                 List<System.Data.Common.DbParameter> parameters = new List<System.Data.Common.DbParameter>();
                 parameters.Add(dbHelper.GetParameter(DBParameterLocal.RoleId, roleId));
 
