@@ -167,7 +167,7 @@ namespace eInspectionPlus.Equipment
                     dbHelper.GetParameter(DBParameter.EmpCode, employeeCode),
                     dbHelper.GetParameter(DBParameter.CompanyName, company)
                 };
-               int result =  Convert.ToInt32(dbHelper.ExecuteNonQuery(DBProperty.SaveCycleCountDeatils, parameters, CommandType.StoredProcedure));
+               int result =  dbHelper.ExecuteNonQuery(DBProperty.SaveCycleCountDeatils, parameters, CommandType.StoredProcedure);
                 return result == 1 ? true : false;
             }
             catch (Exception)
@@ -198,7 +198,7 @@ namespace eInspectionPlus.Equipment
                     dbHelper.GetParameter(DBParameter.EmpCode, barcodeList.EmployeeCode),
                     dbHelper.GetParameter(DBParameter.CompanyName, barcodeList.Company)
                 };
-                    result = Convert.ToInt32(dbHelper.ExecuteNonQuery(DBProperty.SaveCycleCountDeatils, parameters, CommandType.StoredProcedure));
+                    result = dbHelper.ExecuteNonQuery(DBProperty.SaveCycleCountDeatils, parameters, CommandType.StoredProcedure);
                     CC_Submit.key = bd.UnitNo;
                     CC_Submit.IsSubmitted = (result == 1 ? true : false);
                     CC_List.Add(CC_Submit);
