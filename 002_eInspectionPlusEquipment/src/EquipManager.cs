@@ -247,7 +247,7 @@ namespace eInspectionPlus.Equipment
                                 inspectionQueue queue = new inspectionQueue();
                                 CreateInspDetailRequest createInspDetailRequest = new CreateInspDetailRequest();
 
-                                EnspectionDetailsRequest Fleetdata = new EnspectionDetailsRequest();
+                                EnspectionDetailsRequest inspectionDetailsRequest = new EnspectionDetailsRequest();
                                 queue.unitNumber = bd.UnitNo;
                                 queue.sequence = Convert.ToInt32(dataReader["Sequence"]);
                                 queue.dateTime = DateTime.UtcNow;
@@ -273,8 +273,8 @@ namespace eInspectionPlus.Equipment
                                 queue.transferOrderProcessed = 2;
 
                                 createInspDetailRequest.inspectionQueue = queue;
-                                Fleetdata.createInspDetailRequest = createInspDetailRequest;
-                                var json = Newtonsoft.Json.JsonConvert.SerializeObject(Fleetdata);
+                                inspectionDetailsRequest.createInspDetailRequest = createInspDetailRequest;
+                                var json = Newtonsoft.Json.JsonConvert.SerializeObject(inspectionDetailsRequest);
                                 string BDEURL = objRepo.getBDEUrl(barcodeList.Company, "CreateInspDetail", barcodeList.TenantCode).URL;
                                 if (!string.IsNullOrEmpty(BDEURL) && !BDEURL.ToLower().Contains(("&company=" + barcodeList.Company).ToLower())) { BDEURL = BDEURL + "&Company=" + barcodeList.Company; }
                                 var response = RestClientAPI.MakeRequest(json, BDEURL, "", true);
