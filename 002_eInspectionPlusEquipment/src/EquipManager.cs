@@ -185,21 +185,21 @@ namespace eInspectionPlus.Equipment
                 LocalRepository objRepo = new LocalRepository(cs.SetContext(barcodeList.TenantCode));
                 tenantHelper = new TenantHelper();
                 var tenantData = tenantHelper.GetTenantData(barcodeList.TenantCode);
-                foreach (var bd in barcodeList.BarcodeReq)
+                foreach (var barcodeRequest in barcodeList.BarcodeReq)
                 {
                     EquipmentListCycleCount CC_Submit = new EquipmentListCycleCount();
                     var dbHelper = new DBHelper(tenantData, DBHelper.DatabaseType.SQLSERVER);
                     List<DbParameter> parameters = new List<DbParameter>
                 {
-                    dbHelper.GetParameter(DBParameter.UnitNo, bd.UnitNo),
-                    dbHelper.GetParameter(DBParameter.ErpOwnerOffice, bd.OwnerOffice),
-                    dbHelper.GetParameter(DBParameter.ErpCurrentOffice, bd.CurrentOffice),
-                    dbHelper.GetParameter(DBParameter.AppCurrentOffice, bd.AppCurrentOffice),
+                    dbHelper.GetParameter(DBParameter.UnitNo, barcodeRequest.UnitNo),
+                    dbHelper.GetParameter(DBParameter.ErpOwnerOffice, barcodeRequest.OwnerOffice),
+                    dbHelper.GetParameter(DBParameter.ErpCurrentOffice, barcodeRequest.CurrentOffice),
+                    dbHelper.GetParameter(DBParameter.AppCurrentOffice, barcodeRequest.AppCurrentOffice),
                     dbHelper.GetParameter(DBParameter.EmpCode, barcodeList.EmployeeCode),
                     dbHelper.GetParameter(DBParameter.CompanyName, barcodeList.Company)
                 };
                     result = dbHelper.ExecuteNonQuery(DBProperty.SaveCycleCountDeatils, parameters, CommandType.StoredProcedure);
-                    CC_Submit.key = bd.UnitNo;
+                    CC_Submit.key = barcodeRequest.UnitNo;
                     CC_Submit.IsSubmitted = (result == 1 ? true : false);
                     CC_List.Add(CC_Submit);
                 }
@@ -224,16 +224,16 @@ namespace eInspectionPlus.Equipment
                 MstUser objUser = new MstUser();
                 objUser = objRepo.GetUserByEmployeeCode(barcodeList.EmployeeCode, barcodeList.TenantCode);
                 if (objUser != null) { lang = objUser.Culture; }
-                foreach (var bd in barcodeList.BarcodeReq)
+                foreach (var barcodeRequest in barcodeList.BarcodeReq)
                 {
                     EquipmentListCycleCount CC_Submit = new EquipmentListCycleCount();
                     var dbHelper = new DBHelper(tenantData, DBHelper.DatabaseType.SQLSERVER);
                     List<DbParameter> parameters = new List<DbParameter>
                 {
-                    dbHelper.GetParameter(DBParameter.UnitNo, bd.UnitNo),
-                    dbHelper.GetParameter(DBParameter.ErpOwnerOffice, bd.OwnerOffice),
-                    dbHelper.GetParameter(DBParameter.ErpCurrentOffice, bd.CurrentOffice),
-                    dbHelper.GetParameter(DBParameter.AppCurrentOffice, bd.AppCurrentOffice),
+                    dbHelper.GetParameter(DBParameter.UnitNo, barcodeRequest.UnitNo),
+                    dbHelper.GetParameter(DBParameter.ErpOwnerOffice, barcodeRequest.OwnerOffice),
+                    dbHelper.GetParameter(DBParameter.ErpCurrentOffice, barcodeRequest.CurrentOffice),
+                    dbHelper.GetParameter(DBParameter.AppCurrentOffice, barcodeRequest.AppCurrentOffice),
                     dbHelper.GetParameter(DBParameter.EmpCode, barcodeList.EmployeeCode),
                     dbHelper.GetParameter(DBParameter.CompanyName, barcodeList.Company)
                 };
@@ -248,18 +248,18 @@ namespace eInspectionPlus.Equipment
                                 CreateInspDetailRequest createInspDetailRequest = new CreateInspDetailRequest();
 
                                 EnspectionDetailsRequest inspectionDetailsRequest = new EnspectionDetailsRequest();
-                                queue.unitNumber = bd.UnitNo;
+                                queue.unitNumber = barcodeRequest.UnitNo;
                                 queue.sequence = Convert.ToInt32(dataReader["Sequence"]);
                                 queue.dateTime = DateTime.UtcNow;
                                 queue.type = Convert.ToInt32(dataReader["TransactionType"]);
                                 queue.employee = barcodeList.EmployeeCode;
                                 queue.transactionNumber = "0";
-                                queue.currentOffice = bd.CurrentOffice;
+                                queue.currentOffice = barcodeRequest.CurrentOffice;
                                 queue.currentMeter = Convert.ToDouble(dataReader["MeterReading"]);
                                 queue.meterSequence = Convert.ToInt32(dataReader["MeterSequence"]);
                                 queue.rentReady = Convert.ToInt32(dataReader["RentReady"]);
-                                queue.ownerOffice = bd.OwnerOffice;
-                                queue.cycleCountOffice = bd.AppCurrentOffice;
+                                queue.ownerOffice = barcodeRequest.OwnerOffice;
+                                queue.cycleCountOffice = barcodeRequest.AppCurrentOffice;
                                 queue.countNumber = 0;
                                 queue.cycleOrderProcessed = 2;
                                 queue.message = "";
@@ -281,7 +281,7 @@ namespace eInspectionPlus.Equipment
                                 if (string.IsNullOrEmpty(response))
                                 {
                                     var ErroReponse = localizationMgr.GetLocalizationForKey("eInspectionDetails", lang, barcodeList.TenantCode) + ": " + localizationMgr.GetLocalizationForKey("lbl_BDE_response_is_null", lang, barcodeList.TenantCode);
-                                    CC_Submit.key = bd.UnitNo;
+                                    CC_Submit.key = barcodeRequest.UnitNo;
                                     CC_Submit.IsSubmitted = false;
                                     CC_Submit.Error = ErroReponse;
                                 }
@@ -290,7 +290,7 @@ namespace eInspectionPlus.Equipment
                                     ErpErrorMsg = localizationMgr.GetLocalizationForKey("eInspectionDetails", lang, barcodeList.TenantCode) + ": " + response.Replace("<exception>", string.Empty).Replace("</exception>", string.Empty).Replace("<Exception>", string.Empty).Replace("</Exception>", string.Empty);
                                     ErpErrorMsg = ErpErrorMsg.Trim().ToLower().Contains("internal server error") ? "GenericBDEerror" : ErpErrorMsg;
 
-                                    CC_Submit.key = bd.UnitNo;
+                                    CC_Submit.key = barcodeRequest.UnitNo;
                                     CC_Submit.IsSubmitted = false;
                                     CC_Submit.Error = ErpErrorMsg;
                                 }
@@ -299,7 +299,7 @@ namespace eInspectionPlus.Equipment
                                     ErpErrorMsg = localizationMgr.GetLocalizationForKey("eInspectionDetails", lang, barcodeList.TenantCode) + ": " + response.Replace("<error>", string.Empty).Replace("</error>", string.Empty).Replace("<Error>", string.Empty).Replace("</Error>", string.Empty);
                                     ErpErrorMsg = ErpErrorMsg.Trim().ToLower().Contains("internal server error") ? "GenericBDEerror" : ErpErrorMsg;
 
-                                    CC_Submit.key = bd.UnitNo;
+                                    CC_Submit.key = barcodeRequest.UnitNo;
                                     CC_Submit.IsSubmitted = false;
                                     CC_Submit.Error = ErpErrorMsg;
                                 }
@@ -310,7 +310,7 @@ namespace eInspectionPlus.Equipment
                                     {
                                         if (ResponseObj.createInspDetailResponse.inspectionQueue.processResult == 0)
                                         {
-                                            CC_Submit.key = bd.UnitNo;
+                                            CC_Submit.key = barcodeRequest.UnitNo;
                                             CC_Submit.IsSubmitted = false;
                                             var ErrorMsg = ResponseObj.createInspDetailResponse.inspectionQueue.error;
                                             var Resultvalue = "";
@@ -328,7 +328,7 @@ namespace eInspectionPlus.Equipment
                                         }
                                         else
                                         {
-                                            CC_Submit.key = bd.UnitNo;
+                                            CC_Submit.key = barcodeRequest.UnitNo;
                                             CC_Submit.IsSubmitted = true;
                                         }
                                     }
@@ -338,7 +338,7 @@ namespace eInspectionPlus.Equipment
                         }
                         else
                         {
-                            CC_Submit.key = bd.UnitNo;
+                            CC_Submit.key = barcodeRequest.UnitNo;
                             CC_Submit.IsSubmitted = false;
                             CC_List.Add(CC_Submit);
                         }
