@@ -221,8 +221,7 @@ namespace eInspectionPlus.Equipment
                 LocalRepository objRepo = new LocalRepository(cs.SetContext(barcodeList.TenantCode));
                 tenantHelper = new TenantHelper();
                 var tenantData = tenantHelper.GetTenantData(barcodeList.TenantCode);
-                MstUser objUser = new MstUser();
-                objUser = objRepo.GetUserByEmployeeCode(barcodeList.EmployeeCode, barcodeList.TenantCode);
+                MstUser objUser = objRepo.GetUserByEmployeeCode(barcodeList.EmployeeCode, barcodeList.TenantCode);
                 if (objUser != null) { lang = objUser.Culture; }
                 foreach (var barcodeRequest in barcodeList.BarcodeReq)
                 {
