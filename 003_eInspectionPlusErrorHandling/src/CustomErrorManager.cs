@@ -5,12 +5,12 @@ namespace eInspectionPlus.ErrorHandling
 {
     public class CustomErrorManager
     {
-        private eInspectionPlus.Data.Local.GenericRepository<eInspectionPlus.Data.Local.Models.MstCustomError> objError;
+        private eInspectionPlus.Data.Local.GenericRepository<eInspectionPlus.Data.Local.Models.MstCustomError> _repoError;
         public CustomErrorManager(eInspectionPlus.Data.Local.GenericRepository<eInspectionPlus.Data.Local.Models.MstCustomError> repoError)
         {
             try
             {
-                objError = repoError;
+                _repoError = repoError;
             }
             catch
             {
@@ -23,7 +23,7 @@ namespace eInspectionPlus.ErrorHandling
             try
             {
                 List<eInspectionPlus.Model.Master.CustomError> lst = new List<eInspectionPlus.Model.Master.CustomError>();
-                var allError = objError.GetAll(tenantCode);
+                var allError = _repoError.GetAll(tenantCode);
                 if (allError != null)
                 {
                     foreach (var item in allError)
