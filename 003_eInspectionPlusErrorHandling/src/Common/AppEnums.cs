@@ -1,7 +1,7 @@
 namespace eInspectionPlus.Common
 {
     /// <summary>
-    /// Codes shared by the parts: modules (MstModule.ModuleId), send-to kinds (MstNotifSendTo.SendToId), setting keys.
+    /// Codes shared by the managers: modules (MstModule.ModuleId), send-to kinds (MstNotifSendTo.SendToId), setting keys.
     /// </summary>
     public static class AppEnums
     {

@@ -1,7 +1,7 @@
 namespace eInspectionPlus.Common
 {
     /// <summary>
-    /// Localization helpers of the notification part (none of its members are used yet).
+    /// Localization helpers of the notifications (the class has no members; NotificationManager only creates one).
     /// </summary>
     public class LocalizationCommonManager
     {
