@@ -167,7 +167,7 @@ namespace eInspectionPlus.Equipment
                     dbHelper.GetParameter(DBParameter.EmpCode, employeeCode),
                     dbHelper.GetParameter(DBParameter.CompanyName, company)
                 };
-               int result =  Convert.ToInt32(dbHelper.ExecuteNonQuery(DBProperty.SaveCycleCountDeatils, parameters, CommandType.StoredProcedure));
+               int result =  dbHelper.ExecuteNonQuery(DBProperty.SaveCycleCountDeatils, parameters, CommandType.StoredProcedure);
                 return result == 1 ? true : false;
             }
             catch (Exception)
@@ -185,21 +185,21 @@ namespace eInspectionPlus.Equipment
                 LocalRepository objRepo = new LocalRepository(cs.SetContext(barcodeList.TenantCode));
                 tenantHelper = new TenantHelper();
                 var tenantData = tenantHelper.GetTenantData(barcodeList.TenantCode);
-                foreach (var bd in barcodeList.BarcodeReq)
+                foreach (var barcodeRequest in barcodeList.BarcodeReq)
                 {
                     EquipmentListCycleCount CC_Submit = new EquipmentListCycleCount();
                     var dbHelper = new DBHelper(tenantData, DBHelper.DatabaseType.SQLSERVER);
                     List<DbParameter> parameters = new List<DbParameter>
                 {
-                    dbHelper.GetParameter(DBParameter.UnitNo, bd.UnitNo),
-                    dbHelper.GetParameter(DBParameter.ErpOwnerOffice, bd.OwnerOffice),
-                    dbHelper.GetParameter(DBParameter.ErpCurrentOffice, bd.CurrentOffice),
-                    dbHelper.GetParameter(DBParameter.AppCurrentOffice, bd.AppCurrentOffice),
+                    dbHelper.GetParameter(DBParameter.UnitNo, barcodeRequest.UnitNo),
+                    dbHelper.GetParameter(DBParameter.ErpOwnerOffice, barcodeRequest.OwnerOffice),
+                    dbHelper.GetParameter(DBParameter.ErpCurrentOffice, barcodeRequest.CurrentOffice),
+                    dbHelper.GetParameter(DBParameter.AppCurrentOffice, barcodeRequest.AppCurrentOffice),
                     dbHelper.GetParameter(DBParameter.EmpCode, barcodeList.EmployeeCode),
                     dbHelper.GetParameter(DBParameter.CompanyName, barcodeList.Company)
                 };
-                    result = Convert.ToInt32(dbHelper.ExecuteNonQuery(DBProperty.SaveCycleCountDeatils, parameters, CommandType.StoredProcedure));
-                    CC_Submit.key = bd.UnitNo;
+                    result = dbHelper.ExecuteNonQuery(DBProperty.SaveCycleCountDeatils, parameters, CommandType.StoredProcedure);
+                    CC_Submit.key = barcodeRequest.UnitNo;
                     CC_Submit.IsSubmitted = (result == 1 ? true : false);
                     CC_List.Add(CC_Submit);
                 }
@@ -221,19 +221,18 @@ namespace eInspectionPlus.Equipment
                 LocalRepository objRepo = new LocalRepository(cs.SetContext(barcodeList.TenantCode));
                 tenantHelper = new TenantHelper();
                 var tenantData = tenantHelper.GetTenantData(barcodeList.TenantCode);
-                MstUser objUser = new MstUser();
-                objUser = objRepo.GetUserByEmployeeCode(barcodeList.EmployeeCode, barcodeList.TenantCode);
+                MstUser objUser = objRepo.GetUserByEmployeeCode(barcodeList.EmployeeCode, barcodeList.TenantCode);
                 if (objUser != null) { lang = objUser.Culture; }
-                foreach (var bd in barcodeList.BarcodeReq)
+                foreach (var barcodeRequest in barcodeList.BarcodeReq)
                 {
                     EquipmentListCycleCount CC_Submit = new EquipmentListCycleCount();
                     var dbHelper = new DBHelper(tenantData, DBHelper.DatabaseType.SQLSERVER);
                     List<DbParameter> parameters = new List<DbParameter>
                 {
-                    dbHelper.GetParameter(DBParameter.UnitNo, bd.UnitNo),
-                    dbHelper.GetParameter(DBParameter.ErpOwnerOffice, bd.OwnerOffice),
-                    dbHelper.GetParameter(DBParameter.ErpCurrentOffice, bd.CurrentOffice),
-                    dbHelper.GetParameter(DBParameter.AppCurrentOffice, bd.AppCurrentOffice),
+                    dbHelper.GetParameter(DBParameter.UnitNo, barcodeRequest.UnitNo),
+                    dbHelper.GetParameter(DBParameter.ErpOwnerOffice, barcodeRequest.OwnerOffice),
+                    dbHelper.GetParameter(DBParameter.ErpCurrentOffice, barcodeRequest.CurrentOffice),
+                    dbHelper.GetParameter(DBParameter.AppCurrentOffice, barcodeRequest.AppCurrentOffice),
                     dbHelper.GetParameter(DBParameter.EmpCode, barcodeList.EmployeeCode),
                     dbHelper.GetParameter(DBParameter.CompanyName, barcodeList.Company)
                 };
@@ -247,19 +246,19 @@ namespace eInspectionPlus.Equipment
                                 inspectionQueue queue = new inspectionQueue();
                                 CreateInspDetailRequest createInspDetailRequest = new CreateInspDetailRequest();
 
-                                EnspectionDetailsRequest Fleetdata = new EnspectionDetailsRequest();
-                                queue.unitNumber = bd.UnitNo;
+                                EnspectionDetailsRequest inspectionDetailsRequest = new EnspectionDetailsRequest();
+                                queue.unitNumber = barcodeRequest.UnitNo;
                                 queue.sequence = Convert.ToInt32(dataReader["Sequence"]);
                                 queue.dateTime = DateTime.UtcNow;
                                 queue.type = Convert.ToInt32(dataReader["TransactionType"]);
                                 queue.employee = barcodeList.EmployeeCode;
                                 queue.transactionNumber = "0";
-                                queue.currentOffice = bd.CurrentOffice;
+                                queue.currentOffice = barcodeRequest.CurrentOffice;
                                 queue.currentMeter = Convert.ToDouble(dataReader["MeterReading"]);
                                 queue.meterSequence = Convert.ToInt32(dataReader["MeterSequence"]);
                                 queue.rentReady = Convert.ToInt32(dataReader["RentReady"]);
-                                queue.ownerOffice = bd.OwnerOffice;
-                                queue.cycleCountOffice = bd.AppCurrentOffice;
+                                queue.ownerOffice = barcodeRequest.OwnerOffice;
+                                queue.cycleCountOffice = barcodeRequest.AppCurrentOffice;
                                 queue.countNumber = 0;
                                 queue.cycleOrderProcessed = 2;
                                 queue.message = "";
@@ -273,15 +272,15 @@ namespace eInspectionPlus.Equipment
                                 queue.transferOrderProcessed = 2;
 
                                 createInspDetailRequest.inspectionQueue = queue;
-                                Fleetdata.createInspDetailRequest = createInspDetailRequest;
-                                var json = Newtonsoft.Json.JsonConvert.SerializeObject(Fleetdata);
+                                inspectionDetailsRequest.createInspDetailRequest = createInspDetailRequest;
+                                var json = Newtonsoft.Json.JsonConvert.SerializeObject(inspectionDetailsRequest);
                                 string BDEURL = objRepo.getBDEUrl(barcodeList.Company, "CreateInspDetail", barcodeList.TenantCode).URL;
                                 if (!string.IsNullOrEmpty(BDEURL) && !BDEURL.ToLower().Contains(("&company=" + barcodeList.Company).ToLower())) { BDEURL = BDEURL + "&Company=" + barcodeList.Company; }
                                 var response = RestClientAPI.MakeRequest(json, BDEURL, "", true);
                                 if (string.IsNullOrEmpty(response))
                                 {
                                     var ErroReponse = localizationMgr.GetLocalizationForKey("eInspectionDetails", lang, barcodeList.TenantCode) + ": " + localizationMgr.GetLocalizationForKey("lbl_BDE_response_is_null", lang, barcodeList.TenantCode);
-                                    CC_Submit.key = bd.UnitNo;
+                                    CC_Submit.key = barcodeRequest.UnitNo;
                                     CC_Submit.IsSubmitted = false;
                                     CC_Submit.Error = ErroReponse;
                                 }
@@ -290,7 +289,7 @@ namespace eInspectionPlus.Equipment
                                     ErpErrorMsg = localizationMgr.GetLocalizationForKey("eInspectionDetails", lang, barcodeList.TenantCode) + ": " + response.Replace("<exception>", string.Empty).Replace("</exception>", string.Empty).Replace("<Exception>", string.Empty).Replace("</Exception>", string.Empty);
                                     ErpErrorMsg = ErpErrorMsg.Trim().ToLower().Contains("internal server error") ? "GenericBDEerror" : ErpErrorMsg;
 
-                                    CC_Submit.key = bd.UnitNo;
+                                    CC_Submit.key = barcodeRequest.UnitNo;
                                     CC_Submit.IsSubmitted = false;
                                     CC_Submit.Error = ErpErrorMsg;
                                 }
@@ -299,7 +298,7 @@ namespace eInspectionPlus.Equipment
                                     ErpErrorMsg = localizationMgr.GetLocalizationForKey("eInspectionDetails", lang, barcodeList.TenantCode) + ": " + response.Replace("<error>", string.Empty).Replace("</error>", string.Empty).Replace("<Error>", string.Empty).Replace("</Error>", string.Empty);
                                     ErpErrorMsg = ErpErrorMsg.Trim().ToLower().Contains("internal server error") ? "GenericBDEerror" : ErpErrorMsg;
 
-                                    CC_Submit.key = bd.UnitNo;
+                                    CC_Submit.key = barcodeRequest.UnitNo;
                                     CC_Submit.IsSubmitted = false;
                                     CC_Submit.Error = ErpErrorMsg;
                                 }
@@ -310,7 +309,7 @@ namespace eInspectionPlus.Equipment
                                     {
                                         if (ResponseObj.createInspDetailResponse.inspectionQueue.processResult == 0)
                                         {
-                                            CC_Submit.key = bd.UnitNo;
+                                            CC_Submit.key = barcodeRequest.UnitNo;
                                             CC_Submit.IsSubmitted = false;
                                             var ErrorMsg = ResponseObj.createInspDetailResponse.inspectionQueue.error;
                                             var Resultvalue = "";
@@ -328,7 +327,7 @@ namespace eInspectionPlus.Equipment
                                         }
                                         else
                                         {
-                                            CC_Submit.key = bd.UnitNo;
+                                            CC_Submit.key = barcodeRequest.UnitNo;
                                             CC_Submit.IsSubmitted = true;
                                         }
                                     }
@@ -338,7 +337,7 @@ namespace eInspectionPlus.Equipment
                         }
                         else
                         {
-                            CC_Submit.key = bd.UnitNo;
+                            CC_Submit.key = barcodeRequest.UnitNo;
                             CC_Submit.IsSubmitted = false;
                             CC_List.Add(CC_Submit);
                         }
