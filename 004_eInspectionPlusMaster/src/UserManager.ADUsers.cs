@@ -119,19 +119,19 @@ namespace eInspectionPlus.Master
 
                 try
                 {
-                    string val = string.Empty;
+                    string searchCriteria = string.Empty;
                     string searchUser = EscapeLdapSearchValue(dictionary["SearchUser"].ToString());
                     if (dictionary["SearchUser"].ToString() != string.Empty && ValidationType.ToLower() == "userprincipalname")
                     {
-                        val = "(|" + "(name=*" + searchUser + "*)" + "(userPrincipalName=*" + searchUser + "*)" + ")";
+                        searchCriteria = "(|" + "(name=*" + searchUser + "*)" + "(userPrincipalName=*" + searchUser + "*)" + ")";
                     }
                     else if (dictionary["SearchUser"].ToString() != string.Empty)
                     {
-                        val = "(|" + "(name=*" + searchUser + "*)" + "(sAMAccountName=*" + searchUser + "*)" + ")";
+                        searchCriteria = "(|" + "(name=*" + searchUser + "*)" + "(sAMAccountName=*" + searchUser + "*)" + ")";
                     }
                     else
                     {
-                        val = "";
+                        searchCriteria = "";
                     }
 
                     LDAPManager lDAPManager = new LDAPManager()
@@ -140,7 +140,7 @@ namespace eInspectionPlus.Master
                     };
 
 
-                    aDUsers = lDAPManager.getAllAdUsers(dictionary.ContainsKey("FilterByRoot") ? dictionary["FilterByRoot"].ToString() : "false", ADUserlimit, val, dictionary.ContainsKey("VerifyADSetUp"), ValidationType);
+                    aDUsers = lDAPManager.getAllAdUsers(dictionary.ContainsKey("FilterByRoot") ? dictionary["FilterByRoot"].ToString() : "false", ADUserlimit, searchCriteria, dictionary.ContainsKey("VerifyADSetUp"), ValidationType);
                 }
                 catch (Exception ex)
                 {

@@ -241,9 +241,9 @@ namespace eInspectionPlus.Master
 
                             if (login.LastConfigSyncDate != null)
                             {
-                                int c = ApplicationConfigs.Where(x => ((x.ModifiedOn != null ? x.ModifiedOn : x.CreatedOn) > login.LastConfigSyncDate)).Count();
+                                int changedConfigCount = ApplicationConfigs.Where(x => ((x.ModifiedOn != null ? x.ModifiedOn : x.CreatedOn) > login.LastConfigSyncDate)).Count();
                                 List<ServiceOrder> serviceOrders = new List<ServiceOrder>();
-                                if (c > 0) // Check if any Application Configuratation have changed since the last sync
+                                if (changedConfigCount > 0) // Check if any Application Configuratation have changed since the last sync
                                 {
                                     List<MstApplicationConfiguration> visibleConfigs = ApplicationConfigs.Where(x => x.IsVisible == true).ToList();
                                     List<Company> employeeCompany = _repo.GetCompanyByUser(Convert.ToInt32(appUser.UserId), login.TenantCode);

@@ -152,13 +152,13 @@ namespace eInspectionPlus.Master
             try
             {
                 var otp = System.Security.Cryptography.RandomNumberGenerator.GetInt32(100000, 999999).ToString();
-                GeneratePassword decodeStr = new GeneratePassword();
+                GeneratePassword generatePassword = new GeneratePassword();
                 LocalRepository _localRepo = new LocalRepository(cs.SetContext(dictionary["TenantCode"].ToString()));
-                List<MstOTPUserDetails> lstOTPUserDetails = _localRepo.GetOTPUserByEmail(dictionary["UserName"].ToString(), decodeStr.Encrypt(dictionary["Email"].ToString()), dictionary["TenantCode"].ToString());
+                List<MstOTPUserDetails> lstOTPUserDetails = _localRepo.GetOTPUserByEmail(dictionary["UserName"].ToString(), generatePassword.Encrypt(dictionary["Email"].ToString()), dictionary["TenantCode"].ToString());
                 if (lstOTPUserDetails.Count > 0)
                 {
 
-                    _localRepo.InsertTrnOTPHistory(dictionary["Email"].ToString(), lstOTPUserDetails[0].OTPUserDetailId, dictionary["TenantCode"].ToString(), decodeStr.Encrypt(otp));
+                    _localRepo.InsertTrnOTPHistory(dictionary["Email"].ToString(), lstOTPUserDetails[0].OTPUserDetailId, dictionary["TenantCode"].ToString(), generatePassword.Encrypt(otp));
                     List<MstApplicationConfiguration> lstAppConfigs = _localRepo.GetAllAppConfigDetails(dictionary["TenantCode"].ToString(), string.Empty);
                     string adminEmailAddress = lstAppConfigs.Where(x => x.Key == "AdminEmailId").FirstOrDefault().Value;
                     List<string> lstTo = new List<string>();

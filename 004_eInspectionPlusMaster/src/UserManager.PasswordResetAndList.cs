@@ -63,8 +63,8 @@ namespace eInspectionPlus.Master
         {
             try
             {
-                LocalRepository lclrepo1 = new LocalRepository(cs.SetContext(dictionary["TenantCode"].ToString()));
-                MstUser lstUser = lclrepo1.GetUserByUserName(dictionary["UserName"].ToString(), dictionary["TenantCode"].ToString()).FirstOrDefault(x => x.IsADUser == false && x.IsAzureADUser == false);
+                LocalRepository lclrepo = new LocalRepository(cs.SetContext(dictionary["TenantCode"].ToString()));
+                MstUser lstUser = lclrepo.GetUserByUserName(dictionary["UserName"].ToString(), dictionary["TenantCode"].ToString()).FirstOrDefault(x => x.IsADUser == false && x.IsAzureADUser == false);
                 var generatePassword = new GeneratePassword();
                 var userRes = new UserDetails();
                 userRes.UserExists = true;
@@ -74,27 +74,27 @@ namespace eInspectionPlus.Master
                     userRes.UserName = lstUser.UserName;
                     userRes.EmployeeCode = lstUser.EmployeeCode;
                     userRes.EmployeeName = lstUser.EmployeeName;
-                    var lstUserDetails = lclrepo1.GetComServByUser(lstUser.UserId, dictionary["TenantCode"].ToString()).ToList();
+                    var lstUserDetails = lclrepo.GetComServByUser(lstUser.UserId, dictionary["TenantCode"].ToString()).ToList();
                     var DefaultCompany = lstUserDetails.Count < 1 ? "" : lstUserDetails[0].DefaultCompany;
                     var DefaultServCenter = lstUserDetails.Count < 1 ? "" : lstUserDetails[0].DefaultServiceCenter;
                     userRes.DefaultCompany = DefaultCompany;
                     userRes.DefaultServCenter = DefaultServCenter;
                     userRes.Email = lstUser.Email;
                     userRes.TimeZone = lstUser.TimeZone;   
-                    var examSheetBaseUrl = lclrepo1.GetAllAppConfigDetails(dictionary["TenantCode"].ToString(), lstUser.UserName);
-                    var salesUrl = examSheetBaseUrl.Where(x => x.Key == "ForgetPasswordUrl").FirstOrDefault().Value;
+                    var appConfigDetails = lclrepo.GetAllAppConfigDetails(dictionary["TenantCode"].ToString(), lstUser.UserName);
+                    var forgetPasswordUrl = appConfigDetails.Where(x => x.Key == "ForgetPasswordUrl").FirstOrDefault().Value;
 
-                    string url = salesUrl + "?userId=" + HttpUtility.UrlEncode(generatePassword.Encrypt(lstUser.UserId.ToString())) +
+                    string url = forgetPasswordUrl + "?userId=" + HttpUtility.UrlEncode(generatePassword.Encrypt(lstUser.UserId.ToString())) +
                             "&customerCode=" + HttpUtility.UrlEncode(generatePassword.Encrypt(dictionary["TenantCode"].ToString()));
-                    AzureConfiguration ac = new AzureConfiguration();
-                    if (examSheetBaseUrl.Where(x => x.Key == "IsSMTPModernAuth").FirstOrDefault().Value.ToLower() == "true")
+                    AzureConfiguration azureConfig = new AzureConfiguration();
+                    if (appConfigDetails.Where(x => x.Key == "IsSMTPModernAuth").FirstOrDefault().Value.ToLower() == "true")
                     { 
                         var azureconfigmgr = new fentaZo.Master.AzureADConfigurationManager();
-                        ac = azureconfigmgr.GetAzureConfguration(dictionary["TenantCode"].ToString(), dictionary["Email"].ToString(), AppEnums.DefaultSMTPService);
+                        azureConfig = azureconfigmgr.GetAzureConfguration(dictionary["TenantCode"].ToString(), dictionary["Email"].ToString(), AppEnums.DefaultSMTPService);
                     }
                     
-                    userRes = new NotificationManager().SendUserNotification(dictionary["UserName"].ToString(), UserEvents.ForgetPassword, UserSubEvents.NONE, DefaultCompany, DefaultServCenter, dictionary["TenantCode"].ToString(),ac.ClientID,ac.TenantID, ac.ClientSecretValue, userRes, url, "", examSheetBaseUrl.Where(x => x.Key == "ForgotLinkExpHrs").FirstOrDefault().Value);
-                    lclrepo1.UpdateForgotPwdLinkDate(dictionary["UserName"].ToString(), dictionary["TenantCode"].ToString());
+                    userRes = new NotificationManager().SendUserNotification(dictionary["UserName"].ToString(), UserEvents.ForgetPassword, UserSubEvents.NONE, DefaultCompany, DefaultServCenter, dictionary["TenantCode"].ToString(),azureConfig.ClientID,azureConfig.TenantID, azureConfig.ClientSecretValue, userRes, url, "", appConfigDetails.Where(x => x.Key == "ForgotLinkExpHrs").FirstOrDefault().Value);
+                    lclrepo.UpdateForgotPwdLinkDate(dictionary["UserName"].ToString(), dictionary["TenantCode"].ToString());
                     userRes.ErrorMsg = "";
                     userRes.UserId = lstUser.UserId;
                     
@@ -121,13 +121,13 @@ namespace eInspectionPlus.Master
                 LocalRepository lclrepo = new LocalRepository(cs.SetContext(tenantCode));
                 MstUser lstUser = new MstUser();
                 lstUser = _repoUser.GetbyId(userId, tenantCode);
-                var examSheetBaseUrl = lclrepo.GetAllAppConfigDetails(tenantCode, lstUser?.UserName);
+                var appConfigDetails = lclrepo.GetAllAppConfigDetails(tenantCode, lstUser?.UserName);
                 User userDetails = new User();
                 var result = new UserDetails();
                 
                 if (lstUser != null)
                 {
-                    if (lclrepo.ValidateResetPasswordLink(lstUser.UserName.Trim(), examSheetBaseUrl.Where(x => x.Key == "ForgotLinkExpHrs").FirstOrDefault().Value, tenantCode))
+                    if (lclrepo.ValidateResetPasswordLink(lstUser.UserName.Trim(), appConfigDetails.Where(x => x.Key == "ForgotLinkExpHrs").FirstOrDefault().Value, tenantCode))
                     {
                         result.ValidateLnk = false;
                     }
@@ -160,8 +160,8 @@ namespace eInspectionPlus.Master
                 
 
                 LocalRepository lclrepo = new LocalRepository(cs.SetContext(dictionary["TenantCode"].ToString()));
-                GeneratePassword gp = new GeneratePassword();
-                var encryptedpwd = gp.Encrypt(dictionary["NewPassword"]);
+                GeneratePassword generatePassword = new GeneratePassword();
+                var encryptedpwd = generatePassword.Encrypt(dictionary["NewPassword"]);
                 dictionary["NewPassword"] = encryptedpwd;
                 lclrepo.UpdateNewPassword(dictionary);
 

@@ -61,7 +61,7 @@ namespace eInspectionPlus.Master
                 IEnumerable<MstUser> list = null;
                 User user = null;
                 list = this._repoUser.GetWithFilter(login.TenantCode, where);
-                string IsSudeAdmin = "false";
+                string isSuperAdmin = "false";
 
                 MstUser mstUser = null;
                 if (list != null)
@@ -71,7 +71,7 @@ namespace eInspectionPlus.Master
                     {
                         if ((Convert.ToString(mstUser.UserName).Equals(login.UserName)))
                         {
-                            IsSudeAdmin = (Convert.ToString(mstUser.IsSuperAdmin) == "True") ? "true" : "false";
+                            isSuperAdmin = (Convert.ToString(mstUser.IsSuperAdmin) == "True") ? "true" : "false";
                         }
                     }
                 }
@@ -116,7 +116,7 @@ namespace eInspectionPlus.Master
                             UserId = list.Where(x =>( x.EmployeeCode.ToLower().Equals(login.UserName.ToLower()) || x.UserName.ToLower().Equals(login.UserName.ToLower()) ) ).Select(x => x.UserId).FirstOrDefault();
                         }
 
-                        if ((IslDAPEnable == "true" || IslDAPEnable == "1") && UserId != 0 && Convert.ToString(IsSudeAdmin ?? "false").ToLower() != "true")
+                        if ((IslDAPEnable == "true" || IslDAPEnable == "1") && UserId != 0 && Convert.ToString(isSuperAdmin ?? "false").ToLower() != "true")
                         {
                             #region AD Login existence
                             try
@@ -137,7 +137,7 @@ namespace eInspectionPlus.Master
                             }
                             #endregion
                         }
-                        else if (isEnableAzureADAuthentication.ToLower() == "true" && Convert.ToString(IsSudeAdmin ?? "false").ToLower() != "true")
+                        else if (isEnableAzureADAuthentication.ToLower() == "true" && Convert.ToString(isSuperAdmin ?? "false").ToLower() != "true")
                         {
                             #region Azure AD Login existence
 
@@ -179,7 +179,7 @@ namespace eInspectionPlus.Master
 
                     #region Load Data from DB
 
-                    CommonManager _cm = new CommonManager();
+                    CommonManager commonManager = new CommonManager();
                     Dictionary<string, string> parameterValues = new Dictionary<string, string>();
                     if (list != null)
                     {
@@ -239,7 +239,7 @@ namespace eInspectionPlus.Master
                                     parameterValues.Add("Company", CompanyAndServiceCenterDefault.DefaultCompany);
                                     parameterValues.Add("TenantCode", login.TenantCode);
                                     parameterValues.Add("ServiceCenterList", "'" + CompanyAndServiceCenterDefault.DefaultServiceCenter + "'");
-                                    var serviceCenterData = _cm.GetServiceCenterList(parameterValues);
+                                    var serviceCenterData = commonManager.GetServiceCenterList(parameterValues);
 
                                     user.DefaultCompany = CompanyAndServiceCenterDefault.DefaultCompany;
                                     user.DefaultServCenter = CompanyAndServiceCenterDefault.DefaultServiceCenter;

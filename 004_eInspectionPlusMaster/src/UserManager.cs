@@ -102,8 +102,8 @@ namespace eInspectionPlus.Master
                     UserId = userid,
                     CreatedDate = DateTime.Now
                 };
-                eInspectionPlus.Data.Local.LocalRepository lr = new eInspectionPlus.Data.Local.LocalRepository(cs.SetContext(tenantCode));
-                userToken = lr.InsertJwtToken(userToken, tenantCode);
+                eInspectionPlus.Data.Local.LocalRepository localRepo = new eInspectionPlus.Data.Local.LocalRepository(cs.SetContext(tenantCode));
+                userToken = localRepo.InsertJwtToken(userToken, tenantCode);
                 return tokenString;
             }
             catch (Exception)
