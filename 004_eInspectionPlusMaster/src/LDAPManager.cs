@@ -18,7 +18,7 @@ namespace eInspectionPlus.Master
         public string password { get; set; }
         public string adRoot { get; set; }
         public string adFilter { get; set; }
-        public IEnumerable<MstUser> getLDAPUser(IEnumerable<MstUser> mstUser, string userPrincipleName)
+        public IEnumerable<MstUser> getLDAPUser(IEnumerable<MstUser> mstUser, string validationType)
         {
             try
             {
@@ -27,7 +27,7 @@ namespace eInspectionPlus.Master
                     AuthenticationType = AuthenticationTypes.Secure
                 };
                 var directorySearcherObj = new DirectorySearcher(ldapDirectoryEntryObj);
-                if (userPrincipleName.ToLower() == "userprincipalname")
+                if (validationType.ToLower() == "userprincipalname")
                 {
                     directorySearcherObj.Filter = "(userPrincipalName=" + EscapeLdapFilterValue(userName) + ")";
                 }
@@ -53,30 +53,30 @@ namespace eInspectionPlus.Master
         public List<ADUsers> getAllAdUsers(string FilterByRoot, string adUserLimit, string searchcriteria,bool isVerfiyAdSetup,string validationType)
         {
             List<ADUsers> lstADUsers = new List<ADUsers>();
-            DirectoryEntry de = null;
+            DirectoryEntry directoryEntry = null;
             try
             {
                 if (FilterByRoot == "true" && string.IsNullOrEmpty(adFilter))
                 {
-                    de = new DirectoryEntry(ldapPath + adRoot, userName, password);
+                    directoryEntry = new DirectoryEntry(ldapPath + adRoot, userName, password);
                 }
                 else if (FilterByRoot == "true" && !string.IsNullOrEmpty(adFilter))
                 {
-                    de = new DirectoryEntry(ldapPath + adFilter + adRoot, userName, password);
+                    directoryEntry = new DirectoryEntry(ldapPath + adFilter + adRoot, userName, password);
                 }
                 else if (FilterByRoot != "true" && !string.IsNullOrEmpty(adFilter))
                 {
-                    de = new DirectoryEntry(ldapPath + adFilter, userName, password);
+                    directoryEntry = new DirectoryEntry(ldapPath + adFilter, userName, password);
                 }
                 else
                 {
-                    de = new DirectoryEntry(ldapPath.Trim('/'), userName, password);
+                    directoryEntry = new DirectoryEntry(ldapPath.Trim('/'), userName, password);
                 }
                 string criteria = "(&(objectClass=user)(objectCategory=person)" + searchcriteria + "(!userAccountControl:1.2.840.113556.1.4.803:=2))";
                 DirectorySearcher dsLDAP = new DirectorySearcher()
                 {
                     Filter = criteria,
-                    SearchRoot = de,
+                    SearchRoot = directoryEntry,
                     SearchScope = SearchScope.Subtree,
                     PageSize = Convert.ToInt32(adUserLimit)
                 };
@@ -114,7 +114,7 @@ namespace eInspectionPlus.Master
 
                 searchResult.Dispose();
                 dsLDAP.Dispose();
-                de.Dispose();
+                directoryEntry.Dispose();
             }
             catch (Exception)
             {
