@@ -88,10 +88,10 @@ namespace eInspectionPlus.Master
                     {
                         while (dtreader.Read())
                         {
-                            Localization lc = new();
-                            lc.ResourceKey = dtreader["ResourceKey"].ToString();
-                            lc.ResourceValue = dtreader["ResourceValue"].ToString();
-                            _localisation.Add(lc);
+                            Localization localization = new();
+                            localization.ResourceKey = dtreader["ResourceKey"].ToString();
+                            localization.ResourceValue = dtreader["ResourceValue"].ToString();
+                            _localisation.Add(localization);
                         }
                     }
                 }
@@ -166,14 +166,14 @@ namespace eInspectionPlus.Master
 
                         if (idx >= 0 && SOAuthorization.FindIndex(x => x.ActivityName == arrValue[1].ToString() && x.Company == arrValue[0].ToString()) < 0)
                         {
-                            Model.Common.ServiceOrder SO = new Model.Common.ServiceOrder();
-                            SO.Company = arrValue[0].ToString();
-                            SO.ActivityName = arrValue[1].ToString();
+                            Model.Common.ServiceOrder serviceOrder = new Model.Common.ServiceOrder();
+                            serviceOrder.Company = arrValue[0].ToString();
+                            serviceOrder.ActivityName = arrValue[1].ToString();
 
-                            SO.ActivityNo = activityList.Where(a => a.FunctionalPointDescription.ToLower().Replace(" ", "") == arrValue[1].ToLower().ToString()).FirstOrDefault()?.FunctionalPointNo ?? 0;
-                            SO.IsAuthorized = true;
+                            serviceOrder.ActivityNo = activityList.Where(a => a.FunctionalPointDescription.ToLower().Replace(" ", "") == arrValue[1].ToLower().ToString()).FirstOrDefault()?.FunctionalPointNo ?? 0;
+                            serviceOrder.IsAuthorized = true;
 
-                            SOAuthorization.Add(SO);
+                            SOAuthorization.Add(serviceOrder);
                         }
                     }
                     else
@@ -234,13 +234,13 @@ namespace eInspectionPlus.Master
             try
             {
                 IList<Model.Master.ApplicationConfiguration> list = JsonConvert.DeserializeObject<IList<Model.Master.ApplicationConfiguration>>(dict["AppConfig"].ToString());
-                string path = dict["TenantCode"].ToString();
+                string tenantCode = dict["TenantCode"].ToString();
                 Model.Master.ApplicationConfiguration UpdateAppConfig = new Model.Master.ApplicationConfiguration();
                 IList<MstApplicationConfiguration> ListApplicationConfigurations = new List<MstApplicationConfiguration>();
 
                 List<Model.Master.ApplicationConfiguration> ApplicationConfigurations = new List<Model.Master.ApplicationConfiguration>();
                 ConnectionSetting setting = new ConnectionSetting();
-                LocalRepository rep = new LocalRepository(setting.SetContext(path));
+                LocalRepository rep = new LocalRepository(setting.SetContext(tenantCode));
 
                 string notifyBy = string.Empty;
                 var adConfig = list.Where(a => a.Key.ToLower() == "enableadauthentication").SingleOrDefault();
@@ -248,7 +248,7 @@ namespace eInspectionPlus.Master
                 if ((adConfig != null && adConfig.Value == "true"))
                 {
                     var Input = new Dictionary<string, string>();
-                    Input.Add("TenantCode", path);
+                    Input.Add("TenantCode", tenantCode);
                     Input.Add("EmployeeCode", dict["EmployeeCode"].ToString());
                     Input.Add("VerifyADSetUp", list.Where(a => a.Key.ToLower() == "enableadauthentication").Select(a => a.Value).SingleOrDefault());
                     Input.Add("ADLDAPPath", list.Where(a => a.Key.ToLower() == "adldappath").Select(a => a.Value).SingleOrDefault());
@@ -316,22 +316,22 @@ namespace eInspectionPlus.Master
                         UpdateAppConfig.Value = obj.Value ?? string.Empty;
                         UpdateAppConfig.ModifiedBy = obj.ModifiedBy;
                         UpdateAppConfig.ModifiedOn = obj.ModifiedOn;
-                        rep.UpdateAppConfig(UpdateAppConfig, path);
+                        rep.UpdateAppConfig(UpdateAppConfig, tenantCode);
 
                         if (obj.Key.ToLower() == "versioncode")
                         {
                             if (obj.Value != null && obj.Value != "")
-                                rep.UpdateAppversion(UpdateAppConfig, path);
+                                rep.UpdateAppversion(UpdateAppConfig, tenantCode);
                         }
                         else if (obj.Key.ToLower() == "androidversioncode")
                         {
                             if (obj.Value != null && obj.Value != "")
-                                rep.UpdateAppversion(UpdateAppConfig, path);
+                                rep.UpdateAppversion(UpdateAppConfig, tenantCode);
                         }
                     }
-                    rep.FillAppconfigsDictionary(path, dict["EmployeeCode"].ToString());
+                    rep.FillAppconfigsDictionary(tenantCode, dict["EmployeeCode"].ToString());
 
-                    foreach (MstApplicationConfiguration item in _repoAppConfig.GetAll(path))
+                    foreach (MstApplicationConfiguration item in _repoAppConfig.GetAll(tenantCode))
                     {
                         var ac = new Model.Master.ApplicationConfiguration();
                         ac.ConfigurationId = item.ConfigurationId;
@@ -351,7 +351,7 @@ namespace eInspectionPlus.Master
                         }
                         else
                         {
-                            ac.EnumData = JsonConvert.SerializeObject((_repoEnumData.GetWithFilter(path, a => a.IsActive && a.Key == item.Key).OrderBy(a => a.DisplayOrder).ToList()));
+                            ac.EnumData = JsonConvert.SerializeObject((_repoEnumData.GetWithFilter(tenantCode, a => a.IsActive && a.Key == item.Key).OrderBy(a => a.DisplayOrder).ToList()));
                         }
                         ApplicationConfigurations.Add(ac);
                     }
@@ -376,7 +376,7 @@ namespace eInspectionPlus.Master
                 EmailManager _email = new EmailManager();
                 ConnectionSetting setting = new ConnectionSetting();
                 LocalRepository rep = new LocalRepository(setting.SetContext(tenantCode));
-                var common = new GeneratePassword();
+                var generatePassword = new GeneratePassword();
 
                 List<String> listTo = new List<string>();
                 List<String> listcc = new List<string>();
@@ -589,9 +589,9 @@ namespace eInspectionPlus.Master
                 ConnectionSetting setting = new ConnectionSetting();
 
                 IEnumerable<MstAppVersions> AppVersions = null;
-                Expression<Func<MstAppVersions, bool>> fil = x => true;
-                Expression<Func<MstAppVersions, bool>> fil1 = x => x.IsActive == Convert.ToBoolean(isActive);
-                Expression<Func<MstAppVersions, bool>> fil2 = x => x.AppPlatform == appPlatform;
+                Expression<Func<MstAppVersions, bool>> noFilter = x => true;
+                Expression<Func<MstAppVersions, bool>> activeFilter = x => x.IsActive == Convert.ToBoolean(isActive);
+                Expression<Func<MstAppVersions, bool>> platformFilter = x => x.AppPlatform == appPlatform;
 
 
 
@@ -642,14 +642,14 @@ namespace eInspectionPlus.Master
 
                 if (AppConfigs != null)
                 {
-                    string host = string.Empty;
-                    string fileData = string.Empty;
+                    string analyticsHeadScript = string.Empty;
+                    string analyticsBodyScript = string.Empty;
                     KeyVaultSetup keyVaultSetup = new KeyVaultSetup();
-                    bool IsKeyv = keyVaultSetup.EnableKeyVault(tenantCode);
-                    if (IsKeyv)
+                    bool isKeyVaultEnabled = keyVaultSetup.EnableKeyVault(tenantCode);
+                    if (isKeyVaultEnabled)
                     {
-                        host = keyVaultSetup.GetKeyVaultAppConfigByKey(AppEnumsConfiguration.APPKeyEnums.AnalyticsHeadScript.ToString(), tenantCode, currentUser);
-                        fileData = keyVaultSetup.GetKeyVaultAppConfigByKey(AppEnumsConfiguration.APPKeyEnums.AnalyticsBodyScript.ToString(), tenantCode, currentUser);
+                        analyticsHeadScript = keyVaultSetup.GetKeyVaultAppConfigByKey(AppEnumsConfiguration.APPKeyEnums.AnalyticsHeadScript.ToString(), tenantCode, currentUser);
+                        analyticsBodyScript = keyVaultSetup.GetKeyVaultAppConfigByKey(AppEnumsConfiguration.APPKeyEnums.AnalyticsBodyScript.ToString(), tenantCode, currentUser);
                     }
 
 
@@ -670,15 +670,15 @@ namespace eInspectionPlus.Master
                         ac.ModifiedOn = item.ModifiedOn;
                         ac.IsKeyVault = item.IsKeyVault;
 
-                        if (IsKeyv)
+                        if (isKeyVaultEnabled)
                         {
                             if (item.Key == AppEnumsConfiguration.APPKeyEnums.AnalyticsHeadScript.ToString())
                             {
-                                ac.Value = host;
+                                ac.Value = analyticsHeadScript;
                             }
                             if (item.Key == AppEnumsConfiguration.APPKeyEnums.AnalyticsBodyScript.ToString())
                             {
-                                ac.Value = fileData;
+                                ac.Value = analyticsBodyScript;
                             }
                         }
                         ApplicationConfigurations.Add(ac);
