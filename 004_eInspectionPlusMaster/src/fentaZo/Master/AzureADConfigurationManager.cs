@@ -47,19 +47,19 @@ namespace fentaZo.Master
         }
         public AzureConfiguration GetAzureConfguration(string tenantCode, string currentUser, string serviceID=null)
         {
-            AzureConfiguration appCofiguration = new AzureConfiguration();
+            AzureConfiguration azureConfiguration = new AzureConfiguration();
             try
             {
                 LocalRepository localrepos = new LocalRepository(cs.SetContext(tenantCode));
                 if (serviceID != null)
                 {
-                    appCofiguration = localrepos.GetAzureADSetupByServiceID(tenantCode, currentUser, serviceID);
+                    azureConfiguration = localrepos.GetAzureADSetupByServiceID(tenantCode, currentUser, serviceID);
                 }
                 else
                 {
-                    appCofiguration = localrepos.GetAzureADSetup(tenantCode, currentUser);
+                    azureConfiguration = localrepos.GetAzureADSetup(tenantCode, currentUser);
                 }                
-                return appCofiguration;
+                return azureConfiguration;
             }
             catch (Exception ex)
             {
