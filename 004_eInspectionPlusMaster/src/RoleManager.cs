@@ -94,8 +94,8 @@ namespace eInspectionPlus.Master
                     expressionWhere = u => (u.RoleName.Contains(filter) || u.RoleDescription.Contains(filter)) && u.IsDelete == false && (isSuperAdmin ? true : u.RoleId > 0);
                 }
 
-                int row;
-                roleDataList = _repoRole.Get(tenantCode, sortExpression, out row, expressionWhere, pageNumber, pageSize).ToList();
+                int totalCount;
+                roleDataList = _repoRole.Get(tenantCode, sortExpression, out totalCount, expressionWhere, pageNumber, pageSize).ToList();
                 foreach(MstRole roleData in roleDataList)
                 {
                     Role role = new Role()
@@ -107,7 +107,7 @@ namespace eInspectionPlus.Master
                         CreatedOn = roleData.CreatedOn,
                         ModifiedBy = roleData.ModifiedBy,
                         ModifiedOn = roleData.ModifiedOn,
-                        TotalCount = row,
+                        TotalCount = totalCount,
                         IsSysRole=roleData.IsSysRole
                     };
 
