@@ -37,7 +37,7 @@ namespace eInspectionPlus.Master
 
         public List<OTPUserDetails> GetOTPUsers(string tenantCode, string currentUser)
         {
-            List<OTPUserDetails> ouList = new List<OTPUserDetails>();
+            List<OTPUserDetails> otpUserList = new List<OTPUserDetails>();
             IEnumerable<MstOTPUserDetails> otpUserDetails = new List<MstOTPUserDetails>();
             try
             {
@@ -45,22 +45,22 @@ namespace eInspectionPlus.Master
                 if (otpUserDetails != null && otpUserDetails.Count() > 0)
                 {
                     GeneratePassword generatePassword = new GeneratePassword();
-                    foreach (MstOTPUserDetails ou in otpUserDetails)
+                    foreach (MstOTPUserDetails mstOTPUser in otpUserDetails)
                     {
                         OTPUserDetails oTPUser = new OTPUserDetails()
                         {
-                            OTPUserDetailId = ou.OTPUserDetailId,
-                            Email = generatePassword.Decrypt(ou.Email),
-                            Phone = ou.Phone != null ? generatePassword.Decrypt(ou.Phone) : string.Empty,
-                            IsActive = ou.IsActive,
-                            CreatedOn = ou.CreatedOn,
-                            CreatedBy = ou.CreatedBy,
+                            OTPUserDetailId = mstOTPUser.OTPUserDetailId,
+                            Email = generatePassword.Decrypt(mstOTPUser.Email),
+                            Phone = mstOTPUser.Phone != null ? generatePassword.Decrypt(mstOTPUser.Phone) : string.Empty,
+                            IsActive = mstOTPUser.IsActive,
+                            CreatedOn = mstOTPUser.CreatedOn,
+                            CreatedBy = mstOTPUser.CreatedBy,
                             TenantCode = tenantCode,
-                            UserName = ou.UserName,
+                            UserName = mstOTPUser.UserName,
                             SuperUsers = new List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem>()
                         };
 
-                        ouList.Add(oTPUser);
+                        otpUserList.Add(oTPUser);
                     }
                 }
                 else
@@ -69,7 +69,7 @@ namespace eInspectionPlus.Master
                     {
                         SuperUsers = new List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem>()
                     };
-                    ouList.Add(oTPUser);
+                    otpUserList.Add(oTPUser);
                 }
 
                 Expression<Func<MstUser, bool>> filter = c => true;
@@ -80,9 +80,9 @@ namespace eInspectionPlus.Master
                     Value = u.UserName
                 }).ToList();
 
-                ouList.FirstOrDefault().SuperUsers.AddRange(superUsers);
+                otpUserList.FirstOrDefault().SuperUsers.AddRange(superUsers);
 
-                return ouList;
+                return otpUserList;
             }
             catch
             {
