@@ -130,7 +130,7 @@ namespace eInspectionPlus.Master
                 {
                     userId = 0;
                 }
-                List<Company> companyList = _rep.GetCompanyByUser((Convert.ToInt32(userId)), dictionary["TenantCode"]);
+                List<Company> companyList = _rep.GetCompanyByUser(userId, dictionary["TenantCode"]);
 
                 List<FunctionalPoint> FunctionalPoints = new List<FunctionalPoint>();
                 List<MstNotifFunctionalPoint> activityList = new List<MstNotifFunctionalPoint>();
@@ -164,13 +164,13 @@ namespace eInspectionPlus.Master
 
                         string[] arrValue = item.Key.Split('_');
 
-                        if (idx >= 0 && SOAuthorization.FindIndex(x => x.ActivityName == arrValue[1].ToString() && x.Company == arrValue[0].ToString()) < 0)
+                        if (idx >= 0 && SOAuthorization.FindIndex(x => x.ActivityName == arrValue[1] && x.Company == arrValue[0]) < 0)
                         {
                             Model.Common.ServiceOrder serviceOrder = new Model.Common.ServiceOrder();
-                            serviceOrder.Company = arrValue[0].ToString();
-                            serviceOrder.ActivityName = arrValue[1].ToString();
+                            serviceOrder.Company = arrValue[0];
+                            serviceOrder.ActivityName = arrValue[1];
 
-                            serviceOrder.ActivityNo = activityList.Where(a => a.FunctionalPointDescription.ToLower().Replace(" ", "") == arrValue[1].ToLower().ToString()).FirstOrDefault()?.FunctionalPointNo ?? 0;
+                            serviceOrder.ActivityNo = activityList.Where(a => a.FunctionalPointDescription.ToLower().Replace(" ", "") == arrValue[1].ToLower()).FirstOrDefault()?.FunctionalPointNo ?? 0;
                             serviceOrder.IsAuthorized = true;
 
                             SOAuthorization.Add(serviceOrder);

@@ -121,7 +121,7 @@ namespace eInspectionPlus.Master
                 for (int i = 0; i < otpuserList.Count; i++)
                 {
                     string[] users = otpuserList[i].Split('|');
-                    var otpUsers = _repoOTPUserDetails.Get(tenantcode).Where(x => x.Email.Contains(generatePassword.Encrypt(users[0].ToString())) && x.UserName == users[1]).ToList();
+                    var otpUsers = _repoOTPUserDetails.Get(tenantcode).Where(x => x.Email.Contains(generatePassword.Encrypt(users[0])) && x.UserName == users[1]).ToList();
                     if (otpUsers != null)
                     {
                         _repoOTPUserDetails.DeleteRange(otpUsers, tenantcode);

@@ -202,7 +202,7 @@ namespace eInspectionPlus.Master
                                 _repoUser.Update(user, user.UserId, login.TenantCode);
 
 
-                                appUser.UnMappedServiceCenter = _repo.GetUnMappedServiceCentersByUser(Convert.ToInt32(appUser.UserId), login.TenantCode);
+                                appUser.UnMappedServiceCenter = _repo.GetUnMappedServiceCentersByUser(appUser.UserId, login.TenantCode);
 
                             }
 
@@ -246,7 +246,7 @@ namespace eInspectionPlus.Master
                                 if (changedConfigCount > 0) // Check if any Application Configuratation have changed since the last sync
                                 {
                                     List<MstApplicationConfiguration> visibleConfigs = ApplicationConfigs.Where(x => x.IsVisible == true).ToList();
-                                    List<Company> employeeCompany = _repo.GetCompanyByUser(Convert.ToInt32(appUser.UserId), login.TenantCode);
+                                    List<Company> employeeCompany = _repo.GetCompanyByUser(appUser.UserId, login.TenantCode);
                                     List<MstNotifFunctionalPoint> lstFuncPointsOfWO = new List<MstNotifFunctionalPoint>();
                                     lstFuncPointsOfWO = _repo.GetActions(Convert.ToInt16(Module.WO));
                                     foreach (var item in visibleConfigs)
@@ -283,12 +283,12 @@ namespace eInspectionPlus.Master
                                         {
                                             int SOCompanyIndex = employeeCompany.FindIndex(x => x.CompanyId == item.Key.Substring(0, item.Key.IndexOf('_')));
                                             string[] arrValue = item.Key.Split("_");
-                                            if (SOCompanyIndex >= 0 && serviceOrders.FindIndex(x => (x.ActivityName == arrValue[1].ToString() && x.Company == arrValue[0].ToString())) < 0)
+                                            if (SOCompanyIndex >= 0 && serviceOrders.FindIndex(x => (x.ActivityName == arrValue[1] && x.Company == arrValue[0])) < 0)
                                             {
                                                 ServiceOrder serviceOrder = new ServiceOrder();
-                                                serviceOrder.Company = arrValue[0].ToString();
-                                                serviceOrder.ActivityName = arrValue[1].ToString();
-                                                serviceOrder.ActivityNo = (lstFuncPointsOfWO.Where(a => (a.FunctionalPointDescription.ToLower().Replace(" ", "") == (arrValue[1].ToLower().ToString())))).FirstOrDefault()?.FunctionalPointNo ?? 0;
+                                                serviceOrder.Company = arrValue[0];
+                                                serviceOrder.ActivityName = arrValue[1];
+                                                serviceOrder.ActivityNo = (lstFuncPointsOfWO.Where(a => (a.FunctionalPointDescription.ToLower().Replace(" ", "") == (arrValue[1].ToLower())))).FirstOrDefault()?.FunctionalPointNo ?? 0;
                                                 serviceOrder.IsAuthorized = true;
                                                 serviceOrders.Add(serviceOrder);
                                             }

@@ -32,7 +32,7 @@ namespace eInspectionPlus.Master
 
                 var getAllAppConfigDetails = localRepo.GetAllAppConfigDetails(login.TenantCode, string.Empty);
                 var IslDAPEnable = getAllAppConfigDetails.SingleOrDefault(x => x.Key.Trim() == "EnableADAuthentication").Value;
-                var ADLoginMethod = Convert.ToString(getAllAppConfigDetails.SingleOrDefault(x => x.Key.ToLower().Trim() == "validationtype").Value.ToLower());
+                var ADLoginMethod = getAllAppConfigDetails.SingleOrDefault(x => x.Key.ToLower().Trim() == "validationtype").Value.ToLower();
                 var isEnableAzureADAuthentication = Convert.ToString(getAllAppConfigDetails.Where(x => x.Key == "EnableAzureADAuthentication").FirstOrDefault().Value);
 
                 System.Linq.Expressions.Expression<Func<MstUser, bool>> where = c => true;
@@ -116,7 +116,7 @@ namespace eInspectionPlus.Master
                             UserId = list.Where(x =>( x.EmployeeCode.ToLower().Equals(login.UserName.ToLower()) || x.UserName.ToLower().Equals(login.UserName.ToLower()) ) ).Select(x => x.UserId).FirstOrDefault();
                         }
 
-                        if ((IslDAPEnable == "true" || IslDAPEnable == "1") && UserId != 0 && Convert.ToString(isSuperAdmin ?? "false").ToLower() != "true")
+                        if ((IslDAPEnable == "true" || IslDAPEnable == "1") && UserId != 0 && (isSuperAdmin ?? "false").ToLower() != "true")
                         {
                             #region AD Login existence
                             try
@@ -137,7 +137,7 @@ namespace eInspectionPlus.Master
                             }
                             #endregion
                         }
-                        else if (isEnableAzureADAuthentication.ToLower() == "true" && Convert.ToString(isSuperAdmin ?? "false").ToLower() != "true")
+                        else if (isEnableAzureADAuthentication.ToLower() == "true" && (isSuperAdmin ?? "false").ToLower() != "true")
                         {
                             #region Azure AD Login existence
 

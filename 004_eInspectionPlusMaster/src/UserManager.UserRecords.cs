@@ -38,7 +38,7 @@ namespace eInspectionPlus.Master
                     UserId = objUser.UserId,
                     UserName = objUser.UserName.Trim(),
                     EmployeeCode = objUser.EmployeeCode.Trim(),
-                    RoleId = (int)objUser.RoleId,
+                    RoleId = objUser.RoleId,
                     Culture = objUser.Culture,
                     TimeZone = objUser.TimeZone,
                     TechnicianType = objUser.TechnicianType,
@@ -166,7 +166,7 @@ namespace eInspectionPlus.Master
                     userDetails.PrincipalName = mstuser.PrincipalName;
                     userDetails.EmployeeCode = mstuser.EmployeeCode;
                     userDetails.EmployeeName = mstuser.EmployeeName;
-                    userDetails.RoleId = (int)mstuser.RoleId;
+                    userDetails.RoleId = mstuser.RoleId;
                     userDetails.Culture = mstuser.Culture;
                     userDetails.TimeZone = mstuser.TimeZone;
                     userDetails.EmpCompany = mstuser.EmpCompany;
@@ -189,7 +189,7 @@ namespace eInspectionPlus.Master
                     userDetails.IsSuperAdmin = mstuser.IsSuperAdmin;
                     List<ComServCentr> lstObject = new List<ComServCentr>();
                     LocalRepository repoLocal = new LocalRepository(cs.SetContext(tenantCode));
-                    var lstComServ = repoLocal.GetComServByUser((Int32)mstuser.UserId, tenantCode);
+                    var lstComServ = repoLocal.GetComServByUser(mstuser.UserId, tenantCode);
                     if (lstComServ != null && lstComServ.Count() > 0)
                     {
                         foreach (var item in lstComServ)
@@ -352,7 +352,7 @@ namespace eInspectionPlus.Master
                 {
                     foreach (var item in getUser)
                     {
-                        MstRole mstRole = repoLocal.GetRoleOnlyById(Convert.ToInt32(item.RoleId), _login.TenantCode);
+                        MstRole mstRole = repoLocal.GetRoleOnlyById(item.RoleId, _login.TenantCode);
                         var DefaultCompany = repoLocal.GetbyParameters(item.UserId, _login.TenantCode);
                         if (item.UserName != null)
                         {
@@ -361,7 +361,7 @@ namespace eInspectionPlus.Master
                                 UserId = item.UserId,
                                 UserName = item.UserName,
                                 EmployeeCode = item.EmployeeCode,
-                                RoleId = Convert.ToInt32(item.RoleId),
+                                RoleId = item.RoleId,
                                 Culture = item.Culture,
                                 TimeZone = item.TimeZone,
                                 TenantCode = _login.TenantCode,

@@ -98,7 +98,7 @@ namespace eInspectionPlus.Master
                 string tokenString = new JwtSecurityTokenHandler().WriteToken(jwtSecurityToken);
                 TrnUserToken userToken = new TrnUserToken
                 {
-                    JwtToken = tokenString.ToString(),
+                    JwtToken = tokenString,
                     UserId = userid,
                     CreatedDate = DateTime.Now
                 };
