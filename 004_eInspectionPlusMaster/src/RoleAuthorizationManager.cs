@@ -38,7 +38,7 @@ namespace eInspectionPlus.Master
             {
                 List<RoleAuthorization> roleAuthorizations = new List<RoleAuthorization>();
                  
-                var roleAuthList = (from rauth in _repoRoleAuth.GetWithFilter(dictionary["TenantCode"], x=>x.RoleId == Convert.ToInt32(dictionary["RoleId"]))
+                return (from rauth in _repoRoleAuth.GetWithFilter(dictionary["TenantCode"], x=>x.RoleId == Convert.ToInt32(dictionary["RoleId"]))
                                     join rmenu in _roleMenu.GetWithFilter(dictionary["TenantCode"], null) on rauth.RoleMenuId equals rmenu.RoleMenuId
                                     select new { roleAuth = rauth, roleMenu = rmenu }).ToList()
                                     .Join(_role.GetWithFilter(dictionary["TenantCode"], x => x.IsActive == true), rauth => rauth.roleAuth.RoleId, r => r.RoleId,
@@ -62,7 +62,6 @@ namespace eInspectionPlus.Master
                                         RoleMenuDescription = x.roleMenu.RoleMenuDescription,
                                         ParentId = x.roleMenu.ParentId
                                     }).ToList();
-                return roleAuthList;
             }
             catch (Exception)
             {

@@ -125,9 +125,8 @@ namespace eInspectionPlus.Master
         {
             try
             {
-                var result = new LocalRepository(cs.SetContext(tenantCode))
+                return new LocalRepository(cs.SetContext(tenantCode))
                     .Add(tenantCode);
-                return result;
             }
             catch (Exception ex)
             {
@@ -138,8 +137,7 @@ namespace eInspectionPlus.Master
         {
             try
             {
-                var result = new LocalRepository(cs.SetContext(tenantCode)).GetRoleById(roleId, tenantCode);
-                return result;
+                return new LocalRepository(cs.SetContext(tenantCode)).GetRoleById(roleId, tenantCode);
             }
             catch (Exception ex)
             {
@@ -152,9 +150,8 @@ namespace eInspectionPlus.Master
             {
                 var tenantCode = dictionary["TenantCode"].ToString();
 
-                var result = new LocalRepository(cs.SetContext(tenantCode))
+                return new LocalRepository(cs.SetContext(tenantCode))
                     .InsertRole(dictionary);
-                return result;
             }
             catch (Exception ex)
             {
@@ -167,9 +164,8 @@ namespace eInspectionPlus.Master
             {
                 var tenantCode = dictionary["TenantCode"].ToString();
 
-                var result = new LocalRepository(cs.SetContext(tenantCode))
+                return new LocalRepository(cs.SetContext(tenantCode))
                     .UpdateRole(dictionary);
-                return result;
             }
             catch (Exception ex)
             {
@@ -205,9 +201,8 @@ namespace eInspectionPlus.Master
         {
             try
             {
-                var result = new LocalRepository(cs.SetContext(dictionary["TenantCode"].ToString()))
+                return new LocalRepository(cs.SetContext(dictionary["TenantCode"].ToString()))
                     .GetDependantValues(dictionary["Action"].ToString(), dictionary["RoleMenuId"].ToString(), dictionary["TenantCode"].ToString(),dictionary["Chk"].ToString());
-                return result;
             }
             catch (Exception ex)
             {

@@ -22,8 +22,7 @@ namespace eInspectionPlus.Master
             {
                 User User = new User();
                 GeneratePassword generatePassword = new GeneratePassword();
-                string newPwd = generatePassword.Encrypt(dictionary["NewPassword"]);
-                dictionary["NewPassword"] = newPwd;
+                dictionary["NewPassword"] = generatePassword.Encrypt(dictionary["NewPassword"]);
 
                 LocalRepository local = new LocalRepository(cs.SetContext(dictionary["TenantCode"].ToString()));
                 local.UpdateNewPassword(dictionary);

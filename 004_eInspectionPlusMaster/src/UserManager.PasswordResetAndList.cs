@@ -161,8 +161,7 @@ namespace eInspectionPlus.Master
 
                 LocalRepository lclrepo = new LocalRepository(cs.SetContext(dictionary["TenantCode"].ToString()));
                 GeneratePassword generatePassword = new GeneratePassword();
-                var encryptedpwd = generatePassword.Encrypt(dictionary["NewPassword"]);
-                dictionary["NewPassword"] = encryptedpwd;
+                dictionary["NewPassword"] = generatePassword.Encrypt(dictionary["NewPassword"]);
                 lclrepo.UpdateNewPassword(dictionary);
 
             }

@@ -271,8 +271,7 @@ namespace eInspectionPlus.Master
                 {
                     //calling Azure configuration manager
                     fentaZo.Master.AzureADConfigurationManager azManager = new fentaZo.Master.AzureADConfigurationManager();
-                    var azuredata = azManager.GetAzureConfguration(tenantCode, string.Empty);
-                    login.azureConfiguration = azuredata;
+                    login.azureConfiguration = azManager.GetAzureConfguration(tenantCode, string.Empty);
                 }
                 return login;
             }
@@ -449,8 +448,7 @@ namespace eInspectionPlus.Master
                 String tenantCode = dictionary["TenantCode"].ToString();
                 String UserName = dictionary["UserName"].ToString();
                 LocalRepository repoLocal = new LocalRepository(cs.SetContext(tenantCode));
-                var Login = repoLocal.CheckLoginExist(UserName, tenantCode);
-                return Login;
+                return repoLocal.CheckLoginExist(UserName, tenantCode);
             }
             catch (Exception)
             {
