@@ -31,7 +31,7 @@ namespace eInspectionPlus.Master
                 LocalRepository localRepo = new LocalRepository(cs.SetContext(login.TenantCode));
 
                 var getAllAppConfigDetails = localRepo.GetAllAppConfigDetails(login.TenantCode, string.Empty);
-                var IslDAPEnable = getAllAppConfigDetails.SingleOrDefault(x => x.Key.Trim() == "EnableADAuthentication").Value;
+                var isLDAPEnabled = getAllAppConfigDetails.SingleOrDefault(x => x.Key.Trim() == "EnableADAuthentication").Value;
                 var ADLoginMethod = getAllAppConfigDetails.SingleOrDefault(x => x.Key.ToLower().Trim() == "validationtype").Value.ToLower();
                 var isEnableAzureADAuthentication = Convert.ToString(getAllAppConfigDetails.Where(x => x.Key == "EnableAzureADAuthentication").FirstOrDefault().Value);
 
@@ -42,7 +42,7 @@ namespace eInspectionPlus.Master
                 {
                     predicate = predicate.And(d => d.IsDelete == false && d.IsAzureADUser != null && d.IsAzureADUser == true && (d.UserName == login.UserName || d.PrincipalName == login.UserName));
                 }
-                else if (IslDAPEnable == "true" || IslDAPEnable == "1")
+                else if (isLDAPEnabled == "true" || isLDAPEnabled == "1")
                 {
                     if (getAllAppConfigDetails.SingleOrDefault(x => x.Key.ToLower().Trim() == "validationtype").Value.ToLower() == "userprincipalname")
                     {
@@ -107,7 +107,7 @@ namespace eInspectionPlus.Master
                         }
 
                         int UserId;
-                        if ((IslDAPEnable == "true" || IslDAPEnable == "1") && ADLoginMethod == "userprincipalname")
+                        if ((isLDAPEnabled == "true" || isLDAPEnabled == "1") && ADLoginMethod == "userprincipalname")
                         {
                             UserId = list.Where(x =>  x.PrincipalName.Equals(login.UserName)).Select(x => x.UserId).FirstOrDefault();
                         }
@@ -116,7 +116,7 @@ namespace eInspectionPlus.Master
                             UserId = list.Where(x =>( x.EmployeeCode.ToLower().Equals(login.UserName.ToLower()) || x.UserName.ToLower().Equals(login.UserName.ToLower()) ) ).Select(x => x.UserId).FirstOrDefault();
                         }
 
-                        if ((IslDAPEnable == "true" || IslDAPEnable == "1") && UserId != 0 && (isSuperAdmin ?? "false").ToLower() != "true")
+                        if ((isLDAPEnabled == "true" || isLDAPEnabled == "1") && UserId != 0 && (isSuperAdmin ?? "false").ToLower() != "true")
                         {
                             #region AD Login existence
                             try

@@ -352,7 +352,7 @@ namespace eInspectionPlus.Master
                     foreach (var item in getUser)
                     {
                         MstRole mstRole = repoLocal.GetRoleOnlyById(item.RoleId, _login.TenantCode);
-                        var DefaultCompany = repoLocal.GetbyParameters(item.UserId, _login.TenantCode);
+                        var companyAndServiceCenter = repoLocal.GetbyParameters(item.UserId, _login.TenantCode);
                         if (item.UserName != null)
                         {
                             result = new User
@@ -369,15 +369,15 @@ namespace eInspectionPlus.Master
                                 IsActive = item.IsActive,
                                 RoleName = mstRole.RoleName
                             };                            
-                            if (DefaultCompany == null)
+                            if (companyAndServiceCenter == null)
                             {
                                 result.DefaultCompany = "";
                                 result.DefaultServCenter = "";
                             }
                             else
                             {
-                                result.DefaultCompany = DefaultCompany.DefaultCompany;
-                                result.DefaultServCenter = DefaultCompany.DefaultServiceCenter;
+                                result.DefaultCompany = companyAndServiceCenter.DefaultCompany;
+                                result.DefaultServCenter = companyAndServiceCenter.DefaultServiceCenter;
                             }
                             result.JwtToken = GenerateJwtToken(result, defaultSetting);
                             item.LastActivityDate = DateTime.UtcNow;
