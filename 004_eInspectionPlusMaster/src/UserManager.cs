@@ -98,12 +98,12 @@ namespace eInspectionPlus.Master
                 string tokenString = new JwtSecurityTokenHandler().WriteToken(jwtSecurityToken);
                 TrnUserToken userToken = new TrnUserToken
                 {
-                    JwtToken = tokenString.ToString(),
+                    JwtToken = tokenString,
                     UserId = userid,
                     CreatedDate = DateTime.Now
                 };
-                eInspectionPlus.Data.Local.LocalRepository lr = new eInspectionPlus.Data.Local.LocalRepository(cs.SetContext(tenantCode));
-                userToken = lr.InsertJwtToken(userToken, tenantCode);
+                eInspectionPlus.Data.Local.LocalRepository localRepo = new eInspectionPlus.Data.Local.LocalRepository(cs.SetContext(tenantCode));
+                userToken = localRepo.InsertJwtToken(userToken, tenantCode);
                 return tokenString;
             }
             catch (Exception)

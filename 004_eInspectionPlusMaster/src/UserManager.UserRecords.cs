@@ -38,7 +38,7 @@ namespace eInspectionPlus.Master
                     UserId = objUser.UserId,
                     UserName = objUser.UserName.Trim(),
                     EmployeeCode = objUser.EmployeeCode.Trim(),
-                    RoleId = (int)objUser.RoleId,
+                    RoleId = objUser.RoleId,
                     Culture = objUser.Culture,
                     TimeZone = objUser.TimeZone,
                     TechnicianType = objUser.TechnicianType,
@@ -166,7 +166,7 @@ namespace eInspectionPlus.Master
                     userDetails.PrincipalName = mstuser.PrincipalName;
                     userDetails.EmployeeCode = mstuser.EmployeeCode;
                     userDetails.EmployeeName = mstuser.EmployeeName;
-                    userDetails.RoleId = (int)mstuser.RoleId;
+                    userDetails.RoleId = mstuser.RoleId;
                     userDetails.Culture = mstuser.Culture;
                     userDetails.TimeZone = mstuser.TimeZone;
                     userDetails.EmpCompany = mstuser.EmpCompany;
@@ -189,7 +189,7 @@ namespace eInspectionPlus.Master
                     userDetails.IsSuperAdmin = mstuser.IsSuperAdmin;
                     List<ComServCentr> lstObject = new List<ComServCentr>();
                     LocalRepository repoLocal = new LocalRepository(cs.SetContext(tenantCode));
-                    var lstComServ = repoLocal.GetComServByUser((Int32)mstuser.UserId, tenantCode);
+                    var lstComServ = repoLocal.GetComServByUser(mstuser.UserId, tenantCode);
                     if (lstComServ != null && lstComServ.Count() > 0)
                     {
                         foreach (var item in lstComServ)
@@ -271,8 +271,7 @@ namespace eInspectionPlus.Master
                 {
                     //calling Azure configuration manager
                     fentaZo.Master.AzureADConfigurationManager azManager = new fentaZo.Master.AzureADConfigurationManager();
-                    var azuredata = azManager.GetAzureConfguration(tenantCode, string.Empty);
-                    login.azureConfiguration = azuredata;
+                    login.azureConfiguration = azManager.GetAzureConfguration(tenantCode, string.Empty);
                 }
                 return login;
             }
@@ -352,8 +351,8 @@ namespace eInspectionPlus.Master
                 {
                     foreach (var item in getUser)
                     {
-                        MstRole mstRole = repoLocal.GetRoleOnlyById(Convert.ToInt32(item.RoleId), _login.TenantCode);
-                        var DefaultCompany = repoLocal.GetbyParameters(item.UserId, _login.TenantCode);
+                        MstRole mstRole = repoLocal.GetRoleOnlyById(item.RoleId, _login.TenantCode);
+                        var companyAndServiceCenter = repoLocal.GetbyParameters(item.UserId, _login.TenantCode);
                         if (item.UserName != null)
                         {
                             result = new User
@@ -361,7 +360,7 @@ namespace eInspectionPlus.Master
                                 UserId = item.UserId,
                                 UserName = item.UserName,
                                 EmployeeCode = item.EmployeeCode,
-                                RoleId = Convert.ToInt32(item.RoleId),
+                                RoleId = item.RoleId,
                                 Culture = item.Culture,
                                 TimeZone = item.TimeZone,
                                 TenantCode = _login.TenantCode,
@@ -370,15 +369,15 @@ namespace eInspectionPlus.Master
                                 IsActive = item.IsActive,
                                 RoleName = mstRole.RoleName
                             };                            
-                            if (DefaultCompany == null)
+                            if (companyAndServiceCenter == null)
                             {
                                 result.DefaultCompany = "";
                                 result.DefaultServCenter = "";
                             }
                             else
                             {
-                                result.DefaultCompany = DefaultCompany.DefaultCompany;
-                                result.DefaultServCenter = DefaultCompany.DefaultServiceCenter;
+                                result.DefaultCompany = companyAndServiceCenter.DefaultCompany;
+                                result.DefaultServCenter = companyAndServiceCenter.DefaultServiceCenter;
                             }
                             result.JwtToken = GenerateJwtToken(result, defaultSetting);
                             item.LastActivityDate = DateTime.UtcNow;
@@ -449,8 +448,7 @@ namespace eInspectionPlus.Master
                 String tenantCode = dictionary["TenantCode"].ToString();
                 String UserName = dictionary["UserName"].ToString();
                 LocalRepository repoLocal = new LocalRepository(cs.SetContext(tenantCode));
-                var Login = repoLocal.CheckLoginExist(UserName, tenantCode);
-                return Login;
+                return repoLocal.CheckLoginExist(UserName, tenantCode);
             }
             catch (Exception)
             {
