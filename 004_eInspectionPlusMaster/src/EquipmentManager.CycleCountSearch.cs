@@ -43,31 +43,31 @@ namespace eInspectionPlus.Master
                     files = Directory.GetFiles(eqThumbDefaultImgPath);
                     fileNames = files.Select(p => Path.GetFileNameWithoutExtension(p)).ToArray();
                 }
-                string listFiles = "";
-                string listFilesDesc = "";
-                bool showIDMApprovedDocsOnly = false;
+                string idmServiceUrl = "";
+                string idmTokenServiceUrl = "";
+                bool idmEnabled = false;
                 if (eqThumbProvider.Trim().ToLower() == "idm")
                 {
-                    listFiles = appConfig.SingleOrDefault(x => x.Key == "IDMService").Value;
-                    listFilesDesc = appConfig.SingleOrDefault(x => x.Key == "IDMTokenService").Value;
-                    showIDMApprovedDocsOnly = Convert.ToBoolean(appConfig.SingleOrDefault(x => x.Key == "IDMEnabled").Value);
+                    idmServiceUrl = appConfig.SingleOrDefault(x => x.Key == "IDMService").Value;
+                    idmTokenServiceUrl = appConfig.SingleOrDefault(x => x.Key == "IDMTokenService").Value;
+                    idmEnabled = Convert.ToBoolean(appConfig.SingleOrDefault(x => x.Key == "IDMEnabled").Value);
                 }
-                string bhlDevId = "";
+                string bhlDomain = "";
                 string bhlUser = "";
                 string bhlpass = "";
                 string path = "";
                 if (eqThumbProvider.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword generatePassword = new GeneratePassword();
-                    bhlDevId = appConfig.SingleOrDefault(x => x.Key == "BHLDomainName").Value;
+                    bhlDomain = appConfig.SingleOrDefault(x => x.Key == "BHLDomainName").Value;
                     bhlUser = appConfig.SingleOrDefault(x => x.Key == "BHLUsername").Value;
                     bhlpass = generatePassword.Decrypt(appConfig.SingleOrDefault(x => x.Key == "BHLPassword").Value);
-                    string programID = "eInspectionPlus_Search_" + valuePairs["Company"];
-                    path = localRepository.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.EquipmentImages).ToString(), "0", programID);
+                    string kioskId = "eInspectionPlus_Search_" + valuePairs["Company"];
+                    path = localRepository.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.EquipmentImages).ToString(), "0", kioskId);
                     if (string.IsNullOrEmpty(path))
                     {
-                        programID = "eInspectionPlus_Search"; //GeneralProgram
-                        path = localRepository.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.EquipmentImages).ToString(), "0", programID);
+                        kioskId = "eInspectionPlus_Search"; //GeneralProgram
+                        path = localRepository.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.EquipmentImages).ToString(), "0", kioskId);
                     }
                 }
                 tenantHelper = new TenantHelper();
@@ -92,7 +92,7 @@ namespace eInspectionPlus.Master
 
                         while (dataReader.Read())
                         {
-                            string xunitNo = dataReader["UNITNO"].ToString().Trim();
+                            string unitNo = dataReader["UNITNO"].ToString().Trim();
                             Model.Application.Equipment eq = new Model.Application.Equipment()
                             {
                                 UnitNo = dataReader["UNITNO"].ToString().Trim(),
@@ -110,7 +110,7 @@ namespace eInspectionPlus.Master
 
                             if (eqThumbProvider.Trim().ToLower() == "local")
                             {
-                                eq.Thumbnail = getThumbAPI(fileNames, files, xunitNo, eqThumbDefaultApiImgPath, eqThumbProvider);
+                                eq.Thumbnail = getThumbAPI(fileNames, files, unitNo, eqThumbDefaultApiImgPath, eqThumbProvider);
                             }
                             else if (eqThumbProvider.Trim().ToLower() == "none")
                             {
@@ -118,7 +118,7 @@ namespace eInspectionPlus.Master
                             }
                             else
                             {
-                                unitNos.Add(xunitNo);
+                                unitNos.Add(unitNo);
                             }
 
                             searchResult.EquipmentsList.Add(eq);
@@ -133,9 +133,9 @@ namespace eInspectionPlus.Master
                     {
                         DocumentManager documentManager = new DocumentManager();
                         List<DownloadUrl> downloadThumbUrls = null;
-                        if(showIDMApprovedDocsOnly)
+                        if(idmEnabled)
                         {
-                            downloadThumbUrls = documentManager.GetThumbUrls(unitNos, listFilesDesc, listFiles, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+                            downloadThumbUrls = documentManager.GetThumbUrls(unitNos, idmTokenServiceUrl, idmServiceUrl, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
                         }
                         
                         if (downloadThumbUrls != null && downloadThumbUrls.Count > 0)
@@ -163,7 +163,7 @@ namespace eInspectionPlus.Master
                     }
                     else if (eqThumbProvider.Trim().ToLower() == "bhl")
                     {
-                        List<string> thumbnails = getBHLShare(path, valuePairs["Company"], unitNos, bhlDevId, bhlUser, bhlpass, eqThumbDefaultApiImgPath, eqThumbDefaultFilePath, valuePairs["TenantCode"]);
+                        List<string> thumbnails = getBHLShare(path, valuePairs["Company"], unitNos, bhlDomain, bhlUser, bhlpass, eqThumbDefaultApiImgPath, eqThumbDefaultFilePath, valuePairs["TenantCode"]);
                         for (int j = 0; j < unitNos.Count; j++)
                         {
                             searchResult.EquipmentsList[j].Thumbnail = thumbnails[j];
