@@ -51,25 +51,25 @@ namespace eInspectionPlus.Master
                     localFilePaths = Directory.GetFiles(localURL);
                     localFileName = localFilePaths.Select(s => Path.GetFileNameWithoutExtension(s)).ToArray();
                 }
-                string idmURLTenant = "";
-                string idmURLDevice = "";
-                bool deviceToken = false;
+                string idmServiceUrl = "";
+                string idmTokenServiceUrl = "";
+                bool idmEnabled = false;
                 if (bhlDownload.Trim().ToLower() == "idm")
                 {
-                    idmURLTenant = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMService").Value;
-                    idmURLDevice = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMTokenService").Value;
-                    deviceToken = Convert.ToBoolean(myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMEnabled").Value);
+                    idmServiceUrl = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMService").Value;
+                    idmTokenServiceUrl = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMTokenService").Value;
+                    idmEnabled = Convert.ToBoolean(myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMEnabled").Value);
                 }
-                string BHLUrl = "";
+                string BHLDomain = "";
+                string BHLUsername = "";
                 string BHLPassword = "";
-                string BHLAuthentication = "";
                 string BHLEquipmentPath = "";
                 if (bhlDownload.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword _gp = new GeneratePassword();
-                    BHLUrl = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLDomainName").Value;
-                    BHLPassword = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLUsername").Value;
-                    BHLAuthentication = _gp.Decrypt(myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLPassword").Value);
+                    BHLDomain = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLDomainName").Value;
+                    BHLUsername = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLUsername").Value;
+                    BHLPassword = _gp.Decrypt(myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLPassword").Value);
                     string kioskID = "eInspectionPlus_Search_" + valuePairs["Company"];
                     BHLEquipmentPath = objPr.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.MasterEquipment).ToString(), "0", kioskID);
                     if (string.IsNullOrEmpty(BHLEquipmentPath))
@@ -152,9 +152,9 @@ namespace eInspectionPlus.Master
                         // call IDM API
                         DocumentManager documentManager = new DocumentManager();
                         List<DownloadUrl> getThumbURL = null;
-                        if (deviceToken == true)
+                        if (idmEnabled == true)
                         {
-                            getThumbURL = documentManager.GetThumbUrls(unitNos, idmURLDevice, idmURLTenant, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+                            getThumbURL = documentManager.GetThumbUrls(unitNos, idmTokenServiceUrl, idmServiceUrl, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
                         }
                         // set thumbnails
                         if (getThumbURL != null && getThumbURL.Count > 0)
@@ -183,7 +183,7 @@ namespace eInspectionPlus.Master
                     }
                     else if (bhlDownload.Trim().ToLower() == "bhl")
                     {
-                        List<string> getEquFileName = getBHLShare(BHLEquipmentPath, valuePairs["Company"], unitNos, BHLUrl, BHLPassword, BHLAuthentication, localThumbDefaultPath, localDefaultImage, valuePairs["TenantCode"]);
+                        List<string> getEquFileName = getBHLShare(BHLEquipmentPath, valuePairs["Company"], unitNos, BHLDomain, BHLUsername, BHLPassword, localThumbDefaultPath, localDefaultImage, valuePairs["TenantCode"]);
                         for (int i = 0; i < unitNos.Count; i++)
                         {
                             obj.EquipmentsList[i].Thumbnail = getEquFileName[i];
