@@ -42,14 +42,14 @@ namespace eInspectionPlus.Master
                     fileNames = files.Select(Path.GetFileNameWithoutExtension).ToArray();
                 }
 
-                string rootPath = "";
-                string itemPath = "";
-                bool enableIndexSearch = false;
+                string idmServiceUrl = "";
+                string idmTokenServiceUrl = "";
+                bool idmEnabled = false;
                 if (searchStoragePath.Trim().ToLower() == "idm")
                 {
-                    rootPath = lstAppConfigs.SingleOrDefault(x => x.Key == "IDMService").Value;
-                    itemPath = lstAppConfigs.SingleOrDefault(x => x.Key == "IDMTokenService").Value;
-                    enableIndexSearch = Convert.ToBoolean(lstAppConfigs.SingleOrDefault(x => x.Key == "IDMEnabled").Value);
+                    idmServiceUrl = lstAppConfigs.SingleOrDefault(x => x.Key == "IDMService").Value;
+                    idmTokenServiceUrl = lstAppConfigs.SingleOrDefault(x => x.Key == "IDMTokenService").Value;
+                    idmEnabled = Convert.ToBoolean(lstAppConfigs.SingleOrDefault(x => x.Key == "IDMEnabled").Value);
                 }
 
                 string username = "";
@@ -63,13 +63,13 @@ namespace eInspectionPlus.Master
                     username = lstAppConfigs.SingleOrDefault(x => x.Key == "BHLUsername").Value;
                     passwd = lstAppConfigs.SingleOrDefault(x => x.Key == "BHLPassword").Value;
                     decryptedPasswd = objGeneratePassword.Decrypt(lstAppConfigs.SingleOrDefault(x => x.Key == "BHLPassword").Value);
-                    string filehost = "eInspectionPlus_Search_" + valuePairs["Company"];
-                    sharePath = objLocalRepository.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", filehost);
+                    string kioskId = "eInspectionPlus_Search_" + valuePairs["Company"];
+                    sharePath = objLocalRepository.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", kioskId);
                     
                     if (string.IsNullOrEmpty(sharePath))
                     {
-                        filehost = "eInspectionPlus_Search";
-                        sharePath = objLocalRepository.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", filehost);
+                        kioskId = "eInspectionPlus_Search";
+                        sharePath = objLocalRepository.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", kioskId);
                     }
                 }
 
@@ -143,9 +143,9 @@ namespace eInspectionPlus.Master
                     {
                         DocumentManager objDocumentManager = new DocumentManager();
                         List<DownloadUrl> lstdlUrl = null;
-                        if (enableIndexSearch)
+                        if (idmEnabled)
                         {
-                            lstdlUrl = objDocumentManager.GetThumbUrls(unitNos, itemPath, rootPath, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+                            lstdlUrl = objDocumentManager.GetThumbUrls(unitNos, idmTokenServiceUrl, idmServiceUrl, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
                         }
                         if (lstdlUrl != null && lstdlUrl.Count > 0)
                         {
