@@ -46,14 +46,14 @@ namespace eInspectionPlus.Master
                 }
 
 
-                string IDMUser = "";
-                string IDMPw = "";
-                bool IDMSSL = false;
+                string idmServiceUrl = "";
+                string idmTokenServiceUrl = "";
+                bool idmEnabled = false;
                 if (thumbSrc.Trim().ToLower() == "idm")
                 {
-                    IDMUser = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "IDMService").Value;
-                    IDMPw = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "IDMTokenService").Value;
-                    IDMSSL = Convert.ToBoolean(appConfigdata.SingleOrDefault(x => x.Key.Trim() == "IDMEnabled").Value);
+                    idmServiceUrl = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "IDMService").Value;
+                    idmTokenServiceUrl = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "IDMTokenService").Value;
+                    idmEnabled = Convert.ToBoolean(appConfigdata.SingleOrDefault(x => x.Key.Trim() == "IDMEnabled").Value);
                 }
 
                 string BHLDomain = "";
@@ -68,12 +68,12 @@ namespace eInspectionPlus.Master
                     BHLUser = appConfigdata.SingleOrDefault(x => x.Key.Trim() == "BHLUsername").Value;
                     BHLPass = objGeneratePassword.Decrypt(appConfigdata.SingleOrDefault(x => x.Key.Trim() == "BHLPassword").Value);
 
-                    var category = "eInspectionPlus_Search_" + valuePairs["Company"];
-                    BHLPath = objLocalRepository.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", category);
+                    var kioskId = "eInspectionPlus_Search_" + valuePairs["Company"];
+                    BHLPath = objLocalRepository.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", kioskId);
                     if(string.IsNullOrEmpty(BHLPath))
                     {
-                        category = "eInspectionPlus_Search";
-                        BHLPath = objLocalRepository.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", category);
+                        kioskId = "eInspectionPlus_Search";
+                        BHLPath = objLocalRepository.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", kioskId);
                     }
                 }
 
@@ -149,10 +149,10 @@ namespace eInspectionPlus.Master
 
                         DocumentManager objDocMgr = new DocumentManager();
                         List<DownloadUrl> response = null;
-                        if (IDMSSL)
+                        if (idmEnabled)
                         {
                             //Get all share url links based on file name
-                            response = objDocMgr.GetThumbUrls(unitNos, IDMPw, IDMUser, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+                            response = objDocMgr.GetThumbUrls(unitNos, idmTokenServiceUrl, idmServiceUrl, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
                         }
 
                         if (response != null && response.Count() > 0)
@@ -181,11 +181,11 @@ namespace eInspectionPlus.Master
                     //BHL Integration
                     else if (thumbSrc.Trim().ToLower() == "bhl")
                     {
-                        var getBHLCount = getBHLShare(BHLPath, valuePairs["Company"], unitNos, BHLDomain, BHLUser, BHLPass, WebAPIBase, defaultFile, valuePairs["TenantCode"]);
+                        var bhlThumbnails = getBHLShare(BHLPath, valuePairs["Company"], unitNos, BHLDomain, BHLUser, BHLPass, WebAPIBase, defaultFile, valuePairs["TenantCode"]);
 
                         for (int i = 0; i < unitNos.Count; i++)
                         {
-                            equipmentList.EquipmentsList[i].Thumbnail = getBHLCount[i];
+                            equipmentList.EquipmentsList[i].Thumbnail = bhlThumbnails[i];
                         }
                     }
                 }
