@@ -90,8 +90,8 @@ namespace eInspectionPlus.Master
                 var cloudName = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "ThumbSource").Value;
                 var localimagepath = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "ThumbLocalUrl").Value;
                 var imageLink = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "WebAPIBase").Value;
-                var defaultThumbnail = localimagepath + "/EquipmentImages/Thumbnail/";
-                var DefaultImage = defaultThumbnail + "default.png";
+                var thumbnailFolder = localimagepath + "/EquipmentImages/Thumbnail/";
+                var DefaultImage = thumbnailFolder + "default.png";
             
 
                 string[] files = null;
@@ -99,24 +99,24 @@ namespace eInspectionPlus.Master
 
                 if (cloudName.Trim().ToLower() == "local")
                 {
-                    files = System.IO.Directory.GetFiles(defaultThumbnail);
+                    files = System.IO.Directory.GetFiles(thumbnailFolder);
                     unitnoimages = files.Select(m => Path.GetFileName(m).Split('.')[0]).ToArray();
                 }
 
                 string idmApiURL = "";
-                string subscriptionKey = "";
+                string idmTokenServiceUrl = "";
                 bool enableIDM = false;
 
                 if (cloudName.Trim().ToLower() == "idm")
                 {
                     idmApiURL = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMService").Value;
-                    subscriptionKey = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMTokenService").Value;
+                    idmTokenServiceUrl = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMTokenService").Value;
                     enableIDM = Convert.ToBoolean(mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMEnabled").Value);
                 }
 
-                var TenantValue = "";
-                var CompanyCode = "";
-                var BHLKey = "";
+                var bhlDomain = "";
+                var bhlUsername = "";
+                var bhlPassword = "";
                 var BHLPath = "";
                 
 
@@ -125,15 +125,15 @@ namespace eInspectionPlus.Master
                 {
                     GeneratePassword decrypt = new GeneratePassword();
 
-                    TenantValue = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLDomainName").Value;
-                    CompanyCode = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLUsername").Value;
-                    BHLKey = decrypt.Decrypt(mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLPassword").Value);
-                    var Search = "eInspectionPlus_Search_" + valuePairs["Company"];
-                    BHLPath = objLocal.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Search).ToString(), "0", Search);
+                    bhlDomain = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLDomainName").Value;
+                    bhlUsername = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLUsername").Value;
+                    bhlPassword = decrypt.Decrypt(mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLPassword").Value);
+                    var kioskId = "eInspectionPlus_Search_" + valuePairs["Company"];
+                    BHLPath = objLocal.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Search).ToString(), "0", kioskId);
                     if(string.IsNullOrEmpty(BHLPath))
                     {
-                        Search = "eInspectionPlus_Search";
-                        BHLPath = objLocal.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Search).ToString(), "0", Search);
+                        kioskId = "eInspectionPlus_Search";
+                        BHLPath = objLocal.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Search).ToString(), "0", kioskId);
                     }
                 }
 
@@ -216,7 +216,7 @@ namespace eInspectionPlus.Master
                     var getDownloadUrl = new List<Model.IDM.DownloadUrl>(); 
                     if (enableIDM)
                     {
-                        getDownloadUrl =  documentManager.GetThumbUrls(unitNos,subscriptionKey,idmApiURL, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+                        getDownloadUrl =  documentManager.GetThumbUrls(unitNos,idmTokenServiceUrl,idmApiURL, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
                     }
                     if(getDownloadUrl!=null && getDownloadUrl.Count > 0)
                     {
@@ -246,7 +246,7 @@ namespace eInspectionPlus.Master
                 else if (cloudName.Trim().ToLower() == "bhl" && unitNos.Count > 0)
                 {
 
-                    List<string> urlList = getBHLShare(BHLPath, valuePairs["Company"], unitNos, TenantValue, CompanyCode, BHLKey, imageLink, DefaultImage, valuePairs["TenantCode"]);
+                    List<string> urlList = getBHLShare(BHLPath, valuePairs["Company"], unitNos, bhlDomain, bhlUsername, bhlPassword, imageLink, DefaultImage, valuePairs["TenantCode"]);
                     for (int i = 0; i < unitNos.Count; i++)
                     {
                         equipmentDetailList.EquipmentDetailedList[i].Thumbnail = urlList[i];
