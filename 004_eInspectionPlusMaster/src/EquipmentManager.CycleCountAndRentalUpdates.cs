@@ -32,46 +32,46 @@ namespace eInspectionPlus.Master
                 Data.Local.Models.MstUser currentUser = null;
 
                 List<eInspectionPlus.Data.Local.Models.MstApplicationConfiguration> configKeysList = localRepo.GetAllAppConfigDetails(barcodeList.TenantCode.ToString(), string.Empty);
-                string webIntegration = configKeysList.SingleOrDefault(x => x.Key.Trim() == "ThumbSource").Value;
+                string thumbSource = configKeysList.SingleOrDefault(x => x.Key.Trim() == "ThumbSource").Value;
                 string imgFilePath = configKeysList.SingleOrDefault(x => x.Key.Trim() == "ThumbLocalUrl").Value + "/EquipmentImages/Thumbnail/";
-                string ipAddress = configKeysList.SingleOrDefault(x => x.Key.Trim() == "WebAPIBase").Value;
-                string rootUrl = imgFilePath + "default.png";
+                string webApiBase = configKeysList.SingleOrDefault(x => x.Key.Trim() == "WebAPIBase").Value;
+                string defaultThumbnail = imgFilePath + "default.png";
                 string[] locFiles = null;
                 string[] locFileNames = null;
-                if (webIntegration.Trim().ToLower() == "local")
+                if (thumbSource.Trim().ToLower() == "local")
                 {
                     locFiles = System.IO.Directory.GetFiles(imgFilePath);
                     locFileNames = locFiles.Select(f => System.IO.Path.GetFileName(f).Split('.')[0].ToLower()).ToArray();
                 }
 
-                string urlStart = "";
-                string urlEnd = "";
-                bool validSsl = false;
+                string idmServiceUrl = "";
+                string idmTokenServiceUrl = "";
+                bool idmEnabled = false;
 
-                if (webIntegration.Trim().ToLower() == "idm")
+                if (thumbSource.Trim().ToLower() == "idm")
                 {
-                    urlStart = configKeysList.SingleOrDefault(x => x.Key.Trim() == "IDMService").Value;
-                    urlEnd = configKeysList.SingleOrDefault(x => x.Key.Trim() == "IDMTokenService").Value;
-                    validSsl = System.Convert.ToBoolean(configKeysList.SingleOrDefault(x => x.Key.Trim() == "IDMEnabled").Value);
+                    idmServiceUrl = configKeysList.SingleOrDefault(x => x.Key.Trim() == "IDMService").Value;
+                    idmTokenServiceUrl = configKeysList.SingleOrDefault(x => x.Key.Trim() == "IDMTokenService").Value;
+                    idmEnabled = System.Convert.ToBoolean(configKeysList.SingleOrDefault(x => x.Key.Trim() == "IDMEnabled").Value);
                 }
 
                 string userName = "";
                 string password = "";
                 string domain = "";
-                string siteRootFolder = "";
+                string bhlPath = "";
 
-                if (webIntegration.Trim().ToLower() == "bhl")
+                if (thumbSource.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword generatePassword = new GeneratePassword();
                     userName = configKeysList.SingleOrDefault(x => x.Key.Trim() == "BHLUsername").Value;
                     domain = configKeysList.SingleOrDefault(x => x.Key.Trim() == "BHLDomainName").Value;
                     password = generatePassword.Decrypt(configKeysList.SingleOrDefault(x => x.Key.Trim() == "BHLPassword").Value);
-                    string bhlHostUrl = "eInspectionPlus_Search_" + barcodeList.Company;
-                    siteRootFolder = localRepo.getBHLPathByComp(barcodeList.Company, Convert.ToInt16(AppEnums.Module.CycleCount).ToString(), "0", bhlHostUrl);
-                    if (string.IsNullOrEmpty(siteRootFolder))
+                    string kioskId = "eInspectionPlus_Search_" + barcodeList.Company;
+                    bhlPath = localRepo.getBHLPathByComp(barcodeList.Company, Convert.ToInt16(AppEnums.Module.CycleCount).ToString(), "0", kioskId);
+                    if (string.IsNullOrEmpty(bhlPath))
                     {
-                        bhlHostUrl = "eInspectionPlus_Search";
-                        siteRootFolder = localRepo.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.CycleCount).ToString(), "0", bhlHostUrl);
+                        kioskId = "eInspectionPlus_Search";
+                        bhlPath = localRepo.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.CycleCount).ToString(), "0", kioskId);
                     }
                 }
 
@@ -129,11 +129,11 @@ namespace eInspectionPlus.Master
                                     ProductCategoryDesc = dataReader["PRODUCTCATEGORYDESC"].ToString().Trim()
                                 };
 
-                                if (webIntegration.Trim().ToLower() == "local")
+                                if (thumbSource.Trim().ToLower() == "local")
                                 {
-                                    equipment.Thumbnail = getThumbAPI(locFileNames,locFiles,unitNo.ToLower(), ipAddress, webIntegration);
+                                    equipment.Thumbnail = getThumbAPI(locFileNames,locFiles,unitNo.ToLower(), webApiBase, thumbSource);
                                 }
-                                else if (webIntegration.Trim().ToLower() == "none")
+                                else if (thumbSource.Trim().ToLower() == "none")
                                 {
                                     equipment.Thumbnail = "";
                                 }
@@ -150,13 +150,13 @@ namespace eInspectionPlus.Master
 
                     if (equipmentListForCycleCountSearch.TotalCount > 0)
                     {
-                        if (webIntegration.Trim().ToLower() == "idm")
+                        if (thumbSource.Trim().ToLower() == "idm")
                         {
-                            DocumentManager docExt = new DocumentManager();
+                            DocumentManager documentManager = new DocumentManager();
                             List<DownloadUrl> downUrls = null;
-                            if (validSsl)
+                            if (idmEnabled)
                             {
-                                downUrls = docExt.GetThumbUrls(unitNos, urlEnd, urlStart, barcodeList.TenantCode.ToString(), barcodeList.Company.ToString());
+                                downUrls = documentManager.GetThumbUrls(unitNos, idmTokenServiceUrl, idmServiceUrl, barcodeList.TenantCode.ToString(), barcodeList.Company.ToString());
                             }
 
                             if (downUrls != null && downUrls.Count > 0)
@@ -166,7 +166,7 @@ namespace eInspectionPlus.Master
                                     var durl = downUrls.FirstOrDefault(x => x.filename == unitNos[i]);
                                     if (durl == null)
                                     {
-                                        equipmentListForCycleCountSearch.EquipmentsList[i].Thumbnail = ipAddress + "api/Equipment/GetThumbnailByLink?filePath=" + rootUrl;
+                                        equipmentListForCycleCountSearch.EquipmentsList[i].Thumbnail = webApiBase + "api/Equipment/GetThumbnailByLink?filePath=" + defaultThumbnail;
                                     }
                                     else
                                     {
@@ -178,13 +178,13 @@ namespace eInspectionPlus.Master
                             {
                                 for (int i = 0; i < unitNos.Count; i++)
                                 {
-                                    equipmentListForCycleCountSearch.EquipmentsList[i].Thumbnail = ipAddress + "api/Equipment/GetThumbnailByLink?filePath=" + rootUrl;
+                                    equipmentListForCycleCountSearch.EquipmentsList[i].Thumbnail = webApiBase + "api/Equipment/GetThumbnailByLink?filePath=" + defaultThumbnail;
                                 }
                             }
                         }
-                        else if (webIntegration.Trim().ToLower() == "bhl")
+                        else if (thumbSource.Trim().ToLower() == "bhl")
                         {
-                            List<string> fileUrls = this.getBHLShare(siteRootFolder, barcodeList.Company, unitNos, domain, userName, password, ipAddress, rootUrl, barcodeList.TenantCode);
+                            List<string> fileUrls = this.getBHLShare(bhlPath, barcodeList.Company, unitNos, domain, userName, password, webApiBase, defaultThumbnail, barcodeList.TenantCode);
                             for (int i = 0; i < unitNos.Count; i++)
                             {
                                 equipmentListForCycleCountSearch.EquipmentsList[i].Thumbnail = fileUrls[i];
