@@ -120,32 +120,32 @@ namespace eInspectionPlus.Master
                 }
 
                 //get IDM Parameters
-                string idmURL = "", paramValue="";
-				bool isActive = false;
+                string idmURL = "", idmTokenServiceUrl="";
+				bool idmEnabled = false;
                 if (thumbSource.Trim().ToLower() == "idm")
                 {
                     idmURL = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.IDM_URL).Value;
-					paramValue = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.IDM_PARAM_VALUE).Value;
-					isActive = Convert.ToBoolean(appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BUSISNESSDOCUMENT_FETCH).Value);
+					idmTokenServiceUrl = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.IDM_PARAM_VALUE).Value;
+					idmEnabled = Convert.ToBoolean(appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BUSISNESSDOCUMENT_FETCH).Value);
                 }
 
                 //get BHL Parameters
-                string userName = "", password = "", token = "", bhlPath = "";
+                string userName = "", password = "", bhlDomain = "", bhlPath = "";
 
                 if (thumbSource.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword generatePassword = new GeneratePassword();
                     userName = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BHL_USERNAME).Value;
-                    token = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BHL_TOKEN).Value;
+                    bhlDomain = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BHL_TOKEN).Value;
                     password = generatePassword.Decrypt(appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BHL_PASSWORD).Value);
 
-                    string BHLInstance = "eInspectionPlus_Search_" + valuePairs["Company"];                   
-                    bhlPath = _localRepository.getBHLPathByComp(valuePairs["Company"],Convert.ToInt16(AppEnums.Module.Serial).ToString(), "0", BHLInstance);
+                    string kioskId = "eInspectionPlus_Search_" + valuePairs["Company"];                   
+                    bhlPath = _localRepository.getBHLPathByComp(valuePairs["Company"],Convert.ToInt16(AppEnums.Module.Serial).ToString(), "0", kioskId);
 
                     if (string.IsNullOrEmpty(bhlPath))
                     {
-                        BHLInstance = "eInspectionPlus_Search";
-                        bhlPath = _localRepository.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Serial).ToString(), "0", BHLInstance);
+                        kioskId = "eInspectionPlus_Search";
+                        bhlPath = _localRepository.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Serial).ToString(), "0", kioskId);
                     }
                 }
 
@@ -225,9 +225,9 @@ namespace eInspectionPlus.Master
                     {
                         DocumentManager documentManager = new DocumentManager();
                         List<DownloadUrl> getIDMUrls = null;
-						if (isActive)
+						if (idmEnabled)
 						{
-							getIDMUrls = documentManager.GetThumbUrls(unitNos, paramValue, idmURL, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+							getIDMUrls = documentManager.GetThumbUrls(unitNos, idmTokenServiceUrl, idmURL, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
                         }						
                         if (getIDMUrls != null && getIDMUrls.Count > 0)
                         {
@@ -256,7 +256,7 @@ namespace eInspectionPlus.Master
                     //for BHL
                     else if (thumbSource.Trim().ToLower() == "bhl")
                     {
-                        List<String> getBHLUrls = getBHLShare(bhlPath, valuePairs["Company"], unitNos, token, userName, password, webApiBase, defaultThumbPath, valuePairs["TenantCode"]);
+                        List<String> getBHLUrls = getBHLShare(bhlPath, valuePairs["Company"], unitNos, bhlDomain, userName, password, webApiBase, defaultThumbPath, valuePairs["TenantCode"]);
 
                         for (int i = 0; i < unitNos.Count; i++)
                         {

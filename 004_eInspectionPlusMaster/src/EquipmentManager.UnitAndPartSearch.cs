@@ -66,13 +66,13 @@ namespace eInspectionPlus.Master
                     BHLUsername = allSettings.SingleOrDefault(x => x.Key.Trim() == "BHLUsername").Value;
                     BHLPassword = gp.Decrypt(allSettings.SingleOrDefault(x => x.Key.Trim() == "BHLPassword").Value);
 
-                    var application = "eInspectionPlus_Search_" + valuePairs["Company"];
-                    BHLPath = localRepo.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", application);
+                    var kioskId = "eInspectionPlus_Search_" + valuePairs["Company"];
+                    BHLPath = localRepo.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", kioskId);
 
                     if (string.IsNullOrEmpty(BHLPath))
                     {
-                        application = "eInspectionPlus_Search";
-                        BHLPath = localRepo.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", application);
+                        kioskId = "eInspectionPlus_Search";
+                        BHLPath = localRepo.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", kioskId);
                     }
                 }
 
@@ -228,13 +228,13 @@ namespace eInspectionPlus.Master
                     BHLUsername = allSettings.SingleOrDefault(x => x.Key.Trim() == "BHLUsername").Value;
                     BHLPassword = gp.Decrypt(allSettings.SingleOrDefault(x => x.Key.Trim() == "BHLPassword").Value);
 
-                    var application = "eInspectionPlus_Search_" + valuePairs["Company"];
-                    BHLPath = localRepo.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", application);
+                    var kioskId = "eInspectionPlus_Search_" + valuePairs["Company"];
+                    BHLPath = localRepo.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", kioskId);
 
                     if (string.IsNullOrEmpty(BHLPath))
                     {
-                        application = "eInspectionPlus_Search";
-                        BHLPath = localRepo.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", application);
+                        kioskId = "eInspectionPlus_Search";
+                        BHLPath = localRepo.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", kioskId);
                     }
                 }
 
