@@ -120,10 +120,10 @@ namespace eInspectionPlus.Master
                         dictionary.Remove("Company");
                         dictionary.Add("ServiceCenterList", ser.TrimEnd(','));
                         dictionary.Add("Company", comp[i]);
-                        List<ServiceCenter> serCerDescripting = commonManager.GetServiceCenterList(dictionary);
-                        if (serCerDescripting != null && serCerDescripting.Count() > 0)
+                        List<ServiceCenter> serviceCenterDescriptions = commonManager.GetServiceCenterList(dictionary);
+                        if (serviceCenterDescriptions != null && serviceCenterDescriptions.Count() > 0)
                         {
-                            foreach (var item in serCerDescripting)
+                            foreach (var item in serviceCenterDescriptions)
                             {
                                 item.DefaultCompany = servCenter.Select(x => x.DefaultCompany).FirstOrDefault();
                                 item.DefaultServiceCenter = servCenter.Select(x => x.DefaultServiceCenter).FirstOrDefault();
@@ -133,7 +133,7 @@ namespace eInspectionPlus.Master
                                 }
                             }
                         }
-                        filteredCenters.AddRange(serCerDescripting);
+                        filteredCenters.AddRange(serviceCenterDescriptions);
                         ser = string.Empty;
                     }
                 }
@@ -198,13 +198,13 @@ namespace eInspectionPlus.Master
                 {
                     serviceCenterList = "'" + string.Join("','", serviceCenters.Select(m => m.ServCntr.Replace("'", "''")).ToList()) + "'";
                     dictionary.Add("ServiceCenterList", serviceCenterList);
-                    List<ServiceCenter> serCerDescripting = new CommonManager().GetServiceCenterList(dictionary);
-                    if (serCerDescripting != null && serCerDescripting.Count() > 0)
+                    List<ServiceCenter> serviceCenterDescriptions = new CommonManager().GetServiceCenterList(dictionary);
+                    if (serviceCenterDescriptions != null && serviceCenterDescriptions.Count() > 0)
                     {
                         foreach (var item in serviceCenters)
                         {
-                            List<ServiceCenter> serviceCenterList1 = serCerDescripting.Where(m => m.ServCntr.Trim() == item.ServCntr.Trim()).ToList();
-                            item.ServCntrDesc = serviceCenterList1.Count() > 0 ? serviceCenterList1[0].ServCntrDesc : string.Empty;
+                            List<ServiceCenter> matchingCenters = serviceCenterDescriptions.Where(m => m.ServCntr.Trim() == item.ServCntr.Trim()).ToList();
+                            item.ServCntrDesc = matchingCenters.Count() > 0 ? matchingCenters[0].ServCntrDesc : string.Empty;
                             item.Selected = (item.DefaultServiceCenter.Trim().Equals(item.ServCntr.Trim()));
                         }
                     }
@@ -341,13 +341,13 @@ namespace eInspectionPlus.Master
                 {
                     serviceCenterLists = "'" + string.Join("','", serviceCenterList.ServiceCenters.Select(m => m.ServCntr.Replace("'", "''")).ToList()) + "'";
                     dictionary.Add("ServiceCenterList", serviceCenterLists);
-                    List<ServiceCenter> serCerDescripting = new CommonManager().GetServiceCenterList(dictionary);
-                    if (serCerDescripting != null && serCerDescripting.Count() > 0)
+                    List<ServiceCenter> serviceCenterDescriptions = new CommonManager().GetServiceCenterList(dictionary);
+                    if (serviceCenterDescriptions != null && serviceCenterDescriptions.Count() > 0)
                     {
                         foreach (var item in serviceCenterList.ServiceCenters)
                         {
-                            List<ServiceCenter> serviceCenterList1 = serCerDescripting.Where(m => m.ServCntr.Trim() == item.ServCntr.Trim()).ToList();
-                            item.ServCntrDesc = serviceCenterList1.Count() > 0 ? serviceCenterList1[0].ServCntrDesc : string.Empty;
+                            List<ServiceCenter> matchingCenters = serviceCenterDescriptions.Where(m => m.ServCntr.Trim() == item.ServCntr.Trim()).ToList();
+                            item.ServCntrDesc = matchingCenters.Count() > 0 ? matchingCenters[0].ServCntrDesc : string.Empty;
                             item.Selected = (item.DefaultServiceCenter.Trim().Equals(item.ServCntr.Trim()));
                         }
                         if (mstSortingConfigration.Value.Trim().ToLower() == "desc")
