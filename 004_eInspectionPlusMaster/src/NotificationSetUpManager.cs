@@ -452,22 +452,22 @@ namespace eInspectionPlus.Master
                 List<MstCompanyAndServiceCenterDetail> listCompSC = new List<MstCompanyAndServiceCenterDetail>();
 
                 LocalRepository localRepository = new LocalRepository(cs.SetContext(dictionary["TenantCode"]));
-                var param_IncludeSC_ToSync = Convert.ToString(dictionary["Company"]);
+                var company = Convert.ToString(dictionary["Company"]);
 
                 if (Convert.ToString(dictionary["Company"]) != string.Empty && Convert.ToString(dictionary["Company"]) != null)
                 {
-                    listCompSC = localRepository.GetServiceCentersByUser(Convert.ToInt32(dictionary["UserId"]), param_IncludeSC_ToSync);
+                    listCompSC = localRepository.GetServiceCentersByUser(Convert.ToInt32(dictionary["UserId"]), company);
                 }
-                string serviceCenterBK = string.Empty;
+                string quotedServiceCenter = string.Empty;
                 if (listCompSC != null && listCompSC.Count() > 0)
                 {
                     for (int i = 0; i < listCompSC.Count; i++)
                     {
-                        serviceCenterBK = "'" + (listCompSC[i].ServiceCenter).Replace("'", "''") + "'";
+                        quotedServiceCenter = "'" + (listCompSC[i].ServiceCenter).Replace("'", "''") + "'";
                         dictionary.Remove("ServiceCenterList");
                         dictionary.Remove("Company");
-                        dictionary.Add("ServiceCenterList", serviceCenterBK);
-                        dictionary.Add("Company", param_IncludeSC_ToSync);
+                        dictionary.Add("ServiceCenterList", quotedServiceCenter);
+                        dictionary.Add("Company", company);
                         List<ServiceCenter> serviceCenterList = new eInspectionPlus.Common.CommonManager().GetServiceCenterList(dictionary);
                         if (serviceCenterList != null && serviceCenterList.Count > 0)
                         {
