@@ -56,7 +56,7 @@ namespace eInspectionPlus.Master
                 }
                 else
                 {
-                    conditions = conditions.And(d => d.ModuleId == 3);
+                    conditions = conditions.And(d => d.ModuleId == (int)AppEnums.Module.Rental);
                 }
 
                 if (Convert.ToInt16(dictionary["ActionId"].ToString()) != 0)
@@ -75,7 +75,7 @@ namespace eInspectionPlus.Master
                 if (Convert.ToString(dictionary["ServiceCenter"]) != string.Empty && Convert.ToString(dictionary["ServiceCenter"]) != "0" && Convert.ToString(dictionary["ServiceCenter"]) != null)
                     conditions = conditions.And(d => Convert.ToString(dictionary["ServiceCenter"]).ToLower().Contains(d.ServiceCenter.Trim().ToLower()));
 
-                var actions = localRepository.GetActions(Convert.ToInt16(dictionary["ModuleId"].ToString()) != 0 ? Convert.ToInt16(dictionary["ModuleId"].ToString()) : (short)3).Where(x => x.IsVisible).ToList();
+                var actions = localRepository.GetActions(Convert.ToInt16(dictionary["ModuleId"].ToString()) != 0 ? Convert.ToInt16(dictionary["ModuleId"].ToString()) : (short)AppEnums.Module.Rental).Where(x => x.IsVisible).ToList();
 
                 predicate = conditions;
 

@@ -91,7 +91,7 @@ namespace eInspectionPlus.Master
                 else
                 {
                     //default module i.e 2
-                    query = PredicateBuilder.And<TemplateSetUp>(query, d => d.ModuleId == 2);
+                    query = PredicateBuilder.And<TemplateSetUp>(query, d => d.ModuleId == (int)AppEnums.Module.Equipment);
                 }
 
                 if (Convert.ToInt16(dictionary["ActionId"].ToString()) != 0)
@@ -117,7 +117,7 @@ namespace eInspectionPlus.Master
                 {
                     query = PredicateBuilder.And<TemplateSetUp>(query, d => Convert.ToString(dictionary["ServiceCenter"]).ToLower().Contains(d.ServiceCenter.Trim().ToLower()));
                 }
-                List<MstNotifFunctionalPoint> lstActions = _repoGMR.GetActions(Convert.ToInt16(dictionary["ModuleId"].ToString()) != 0 ? Convert.ToInt16(dictionary["ModuleId"].ToString()) : (short)2).Where(x => x.IsVisible == true).ToList();
+                List<MstNotifFunctionalPoint> lstActions = _repoGMR.GetActions(Convert.ToInt16(dictionary["ModuleId"].ToString()) != 0 ? Convert.ToInt16(dictionary["ModuleId"].ToString()) : (short)AppEnums.Module.Equipment).Where(x => x.IsVisible == true).ToList();
 
                 // Predicating.
                 predicate = query;
@@ -420,7 +420,7 @@ namespace eInspectionPlus.Master
                     }
                 }
 
-				List<MstNotifSendTo> lstSendTo = _repoGMR.GetSendToList().Where(x => x.SendToId != 3 && x.SendToId != 4).ToList();
+				List<MstNotifSendTo> lstSendTo = _repoGMR.GetSendToList().Where(x => x.SendToId != (int)AppEnums.NotifSendTo.Admin && x.SendToId != (int)AppEnums.NotifSendTo.Administrator).ToList();
                 
 				if (lstSendTo != null && lstSendTo.Count() > 0)
                 {
@@ -526,7 +526,7 @@ namespace eInspectionPlus.Master
                         }
                     }
 
-					List<MstNotifSendTo> lstSendTo = _repoGMR.GetSendToList().Where(x => x.SendToId != 3 && x.SendToId != 4).ToList();
+					List<MstNotifSendTo> lstSendTo = _repoGMR.GetSendToList().Where(x => x.SendToId != (int)AppEnums.NotifSendTo.Admin && x.SendToId != (int)AppEnums.NotifSendTo.Administrator).ToList();
 
 					if (lstSendTo != null && lstSendTo.Count() > 0)
                     {
@@ -831,7 +831,7 @@ namespace eInspectionPlus.Master
                         }
                     }
 
-					List<MstNotifSendTo> lstSendTo = _repoGMR.GetSendToList().Where(x => x.SendToId != 3 && x.SendToId != 4).ToList();
+					List<MstNotifSendTo> lstSendTo = _repoGMR.GetSendToList().Where(x => x.SendToId != (int)AppEnums.NotifSendTo.Admin && x.SendToId != (int)AppEnums.NotifSendTo.Administrator).ToList();
 
 					if (lstSendTo != null && lstSendTo.Count() > 0)
                     {
