@@ -56,9 +56,9 @@ namespace eInspectionPlus.Master
                         RoleName = localrepo.GetRoleName(Convert.ToInt32(dictionary["RoleId"]),dictionary["TenantCode"]) ?? string.Empty;
                     }
                     List<Company> filtered = new List<Company>();
-                    if (Convert.ToString(dictionary["CallFrom"]) == "editUser")
+                    if (dictionary["CallFrom"] == "editUser")
                     {
-                        if (Convert.ToString(dictionary["IsSuperAdmin"]) == "true" || RoleName.ToLower() == "administrator" || RoleName.ToLower() == "admin") // check super admin or role administrator/admin
+                        if (dictionary["IsSuperAdmin"] == "true" || RoleName.ToLower() == "administrator" || RoleName.ToLower() == "admin") // check super admin or role administrator/admin
                         {
                             if (Convert.ToInt32(dictionary["UserId"]) == Convert.ToInt32(dictionary["LoggedInUserId"]))
                             {
@@ -73,9 +73,9 @@ namespace eInspectionPlus.Master
                             adminFiltered = true;
                         }
                     }
-                    if (!adminFiltered && (Convert.ToString(dictionary["CallFrom"]) == "editUser" || Convert.ToString(dictionary["CallFrom"]) == "editdpuser"))
+                    if (!adminFiltered && (dictionary["CallFrom"] == "editUser" || dictionary["CallFrom"] == "editdpuser"))
                     {
-                        if (Convert.ToString(dictionary["LoggedInUserId"]) != null)
+                        if (dictionary["LoggedInUserId"] != null)
                         {
                             filtered = localrepo.GetCompanyByUser(Convert.ToInt32(dictionary["LoggedInUserId"]), dictionary["TenantCode"]);
                         }
@@ -162,9 +162,9 @@ namespace eInspectionPlus.Master
                     {
                         RoleName = localRepository.GetRoleName(Convert.ToInt32(dictionary["RoleId"]), dictionary["TenantCode"]) ?? string.Empty;
                     }
-                    if (Convert.ToString(dictionary["CallFrom"]) == "editUser")
+                    if (dictionary["CallFrom"] == "editUser")
                     {
-                        if (Convert.ToString(dictionary["IsSuperAdmin"]) == "true" || RoleName.ToLower() == "administrator" || RoleName.ToLower() == "admin")
+                        if (dictionary["IsSuperAdmin"] == "true" || RoleName.ToLower() == "administrator" || RoleName.ToLower() == "admin")
                         {
                             int userId = 0;
                             if (Convert.ToInt32(dictionary["LoggedInUserId"]) == Convert.ToInt32(dictionary["UserId"]))
@@ -182,9 +182,9 @@ namespace eInspectionPlus.Master
                             adminFiltered = true;
                         }
                     }
-                    if (!adminFiltered && Convert.ToString(dictionary["CallFrom"]) == "editUser")
+                    if (!adminFiltered && dictionary["CallFrom"] == "editUser")
                     {
-                        if (Convert.ToString(dictionary["LoggedInUserId"]) != null)
+                        if (dictionary["LoggedInUserId"] != null)
                         {
                             List<ServiceCenter> filteredServiceCenters = localRepository.GetServiceCentersByUser(Convert.ToInt32(dictionary["LoggedInUserId"]), dictionary["Company"], dictionary["TenantCode"]);
                             var keys = serviceCenters.Select(x => new { x.ServCntr });

@@ -210,7 +210,7 @@ namespace eInspectionPlus.Master
                 string params_tenant = string.Empty;
                 short ModuleId = Convert.ToInt16(dictionary["ModuleId"]);
 
-                companies = localRepository.GetCompanyByUser(Convert.ToInt32(dictionary["UserId"]), Convert.ToString(dictionary["TenantCode"]));
+                companies = localRepository.GetCompanyByUser(Convert.ToInt32(dictionary["UserId"]), dictionary["TenantCode"]);
 
                 if (companies != null && companies.Count() > 0)
                 {
@@ -258,7 +258,7 @@ namespace eInspectionPlus.Master
                     }
                 }
 
-                var mapping = _repoMapping.Get(Convert.ToString(dictionary["TenantCode"])).ToList();
+                var mapping = _repoMapping.Get(dictionary["TenantCode"]).ToList();
                 notifTempSetups.FunctionalPointSendToMapping = JsonConvert.SerializeObject(mapping);
                
                 return notifTempSetups;
@@ -278,7 +278,7 @@ namespace eInspectionPlus.Master
                 List<Company> companies = new List<Company>();
                 NotificationSetUp notifsetup = new NotificationSetUp();
 
-                TrnNotifSetup trnNotifTempSetup = _repoNotifSetUp.GetbyId(Convert.ToInt32(dictionary["NotifSetUpId"]), (Convert.ToString(dictionary["TenantCode"])));
+                TrnNotifSetup trnNotifTempSetup = _repoNotifSetUp.GetbyId(Convert.ToInt32(dictionary["NotifSetUpId"]), dictionary["TenantCode"]);
                 if (trnNotifTempSetup != null)
                 {
                     notifsetup.NotifSetUpId = Convert.ToInt32(dictionary["NotifSetUpId"]);
@@ -307,7 +307,7 @@ namespace eInspectionPlus.Master
 
                     Expression<Func<MstFunctionalPointSendToMapping, bool>> conditions = PredicateBuilder.True<MstFunctionalPointSendToMapping>();
                     conditions = conditions.And(d => d.FunctionalPointNo == trnNotifTempSetup.FunctionalPointId);
-                    List<MstFunctionalPointSendToMapping> mapping = _repoMapping.GetWithFilter(Convert.ToString(dictionary["TenantCode"]), conditions).ToList();
+                    List<MstFunctionalPointSendToMapping> mapping = _repoMapping.GetWithFilter(dictionary["TenantCode"], conditions).ToList();
 
 
                     var sendTo = localRepository.GetSendToList();
@@ -329,7 +329,7 @@ namespace eInspectionPlus.Master
                     }
 
                     notifsetup.IsDefault = trnNotifTempSetup.IsDefault;
-                    companies = localRepository.GetCompanyByUser(Convert.ToInt32(dictionary["UserId"]), Convert.ToString(dictionary["TenantCode"]));
+                    companies = localRepository.GetCompanyByUser(Convert.ToInt32(dictionary["UserId"]), dictionary["TenantCode"]);
 
                     if (companies != null && companies.Count() > 0)
                     {
@@ -452,9 +452,9 @@ namespace eInspectionPlus.Master
                 List<MstCompanyAndServiceCenterDetail> listCompSC = new List<MstCompanyAndServiceCenterDetail>();
 
                 LocalRepository localRepository = new LocalRepository(cs.SetContext(dictionary["TenantCode"]));
-                var company = Convert.ToString(dictionary["Company"]);
+                var company = dictionary["Company"];
 
-                if (Convert.ToString(dictionary["Company"]) != string.Empty && Convert.ToString(dictionary["Company"]) != null)
+                if (dictionary["Company"] != string.Empty && dictionary["Company"] != null)
                 {
                     listCompSC = localRepository.GetServiceCentersByUser(Convert.ToInt32(dictionary["UserId"]), company);
                 }

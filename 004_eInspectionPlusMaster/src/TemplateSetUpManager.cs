@@ -359,7 +359,7 @@ namespace eInspectionPlus.Master
                 //To get the list of functional points and to check if they are act ions
                 short moduleId = Convert.ToInt16(dictionary["ModuleId"]);
 
-                lstCompany = _repoGMR.GetCompanyByUser(Convert.ToInt32(dictionary["UserId"]), Convert.ToString(dictionary["TenantCode"]));
+                lstCompany = _repoGMR.GetCompanyByUser(Convert.ToInt32(dictionary["UserId"]), dictionary["TenantCode"]);
 
                 if (lstCompany != null && lstCompany.Count() > 0)
                 {
@@ -430,7 +430,7 @@ namespace eInspectionPlus.Master
                     }
                 }
 
-                List<MstFunctionalPointSendToMapping> functionalPointSendToMappings = _repoMapping.Get(Convert.ToString(dictionary["TenantCode"])).ToList();
+                List<MstFunctionalPointSendToMapping> functionalPointSendToMappings = _repoMapping.Get(dictionary["TenantCode"]).ToList();
                 model.FunctionalPointSendToMapping = JsonConvert.SerializeObject(functionalPointSendToMappings);
 
                 return model;
@@ -455,7 +455,7 @@ namespace eInspectionPlus.Master
                 List<Company> lstCompany = new List<Company>();
 
                 TemplateSetUp model = new TemplateSetUp();
-                TrnNotifTemplateSetup templateSetUp = _repoTemplate.GetbyId(Convert.ToInt32(dictionary["TemplateSetUpId"]), Convert.ToString(dictionary["TenantCode"]));
+                TrnNotifTemplateSetup templateSetUp = _repoTemplate.GetbyId(Convert.ToInt32(dictionary["TemplateSetUpId"]), dictionary["TenantCode"]);
                 if (templateSetUp != null)
                 {
                     model.TemplateSetUpId = Convert.ToInt32(dictionary["TemplateSetUpId"]);
@@ -494,7 +494,7 @@ namespace eInspectionPlus.Master
                         }
                     }
 
-                    lstCompany = _repoGMR.GetCompanyByUser(Convert.ToInt32(dictionary["UserId"]), Convert.ToString(dictionary["TenantCode"]));
+                    lstCompany = _repoGMR.GetCompanyByUser(Convert.ToInt32(dictionary["UserId"]), dictionary["TenantCode"]);
 
                     if (lstCompany != null && lstCompany.Count() > 0)
                     {
@@ -637,8 +637,8 @@ namespace eInspectionPlus.Master
                 List<MstCompanyAndServiceCenterDetail> listCompSC = new List<MstCompanyAndServiceCenterDetail>();
                 Data.Local.LocalRepository _repoGMR = new Data.Local.LocalRepository(cs.SetContext(dictionary["TenantCode"]));
 
-                string CompanyId = Convert.ToString(dictionary["Company"]);
-                if (Convert.ToString(dictionary["Company"]) != string.Empty && Convert.ToString(dictionary["Company"]) != null)
+                string CompanyId = dictionary["Company"];
+                if (dictionary["Company"] != string.Empty && dictionary["Company"] != null)
                 {
                     listCompSC = _repoGMR.GetServiceCentersByUser(Convert.ToInt32(dictionary["UserId"]), CompanyId);
                 }
@@ -781,7 +781,7 @@ namespace eInspectionPlus.Master
                     List<MstCompanyAndServiceCenterDetail> listCompSC = new List<MstCompanyAndServiceCenterDetail>();
 
 
-                    string CompanyId = Convert.ToString(tempSetUp.Company);
+                    string CompanyId = tempSetUp.Company;
 
                     //Dropdown for companies 
                     lstCompany = _repoGMR.GetCompanyByUser(tempSetUp.UserId, tempSetUp.TenantCode);
