@@ -28,7 +28,7 @@ namespace eInspectionPlus.Master
                 MstUser objMstUser = null;
                 LocalRepository objLocalRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 List<MstApplicationConfiguration> lstAppConfigs = objLocalRepository.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
-				string searchStoragePath = lstAppConfigs.SingleOrDefault(x => x.Key == "ThumbSource").Value;
+				string thumbSource = lstAppConfigs.SingleOrDefault(x => x.Key == "ThumbSource").Value;
                 string searchPath = lstAppConfigs.SingleOrDefault(x => x.Key == "ThumbLocalUrl").Value + "/EquipmentImages/Thumbnail/";
                 string virtualPath = lstAppConfigs.SingleOrDefault(x => x.Key == "WebAPIBase").Value;
                 string defaultThumbnail = searchPath + "default.png";
@@ -36,7 +36,7 @@ namespace eInspectionPlus.Master
                 string[] files = null;
                 string[] fileNames = null;
 
-                if (searchStoragePath.Trim().ToLower() == "local")
+                if (thumbSource.Trim().ToLower() == "local")
                 {
                     files = Directory.GetFiles(searchPath);
                     fileNames = files.Select(Path.GetFileNameWithoutExtension).ToArray();
@@ -45,7 +45,7 @@ namespace eInspectionPlus.Master
                 string idmServiceUrl = "";
                 string idmTokenServiceUrl = "";
                 bool idmEnabled = false;
-                if (searchStoragePath.Trim().ToLower() == "idm")
+                if (thumbSource.Trim().ToLower() == "idm")
                 {
                     idmServiceUrl = lstAppConfigs.SingleOrDefault(x => x.Key == "IDMService").Value;
                     idmTokenServiceUrl = lstAppConfigs.SingleOrDefault(x => x.Key == "IDMTokenService").Value;
@@ -57,7 +57,7 @@ namespace eInspectionPlus.Master
                 string decryptedPasswd = "";
                 string sharePath = "";
                 
-                if (searchStoragePath.Trim().ToLower() == "bhl")
+                if (thumbSource.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword objGeneratePassword = new GeneratePassword();
                     username = lstAppConfigs.SingleOrDefault(x => x.Key == "BHLUsername").Value;
@@ -116,11 +116,11 @@ namespace eInspectionPlus.Master
                                     ModelDesc = reader["MODELDESC"].ToString().Trim()
                                 };
 
-                                if (searchStoragePath.Trim().ToLower() == "local")
+                                if (thumbSource.Trim().ToLower() == "local")
                                 {
-                                    equipment.Thumbnail = getThumbAPI(fileNames, files, unitNo, virtualPath, searchStoragePath);
+                                    equipment.Thumbnail = getThumbAPI(fileNames, files, unitNo, virtualPath, thumbSource);
                                 }
-                                else if(searchStoragePath.Trim().ToLower() == "none")
+                                else if(thumbSource.Trim().ToLower() == "none")
                                 {
                                     equipment.Thumbnail = "";
                                 }
@@ -139,7 +139,7 @@ namespace eInspectionPlus.Master
 
                 if (equipmentList.TotalCount > 0)
                 {
-                    if (searchStoragePath.Trim().ToLower() == "idm")
+                    if (thumbSource.Trim().ToLower() == "idm")
                     {
                         DocumentManager objDocumentManager = new DocumentManager();
                         List<DownloadUrl> lstdlUrl = null;
@@ -170,7 +170,7 @@ namespace eInspectionPlus.Master
                             }
                         }
                     }
-                    else if (searchStoragePath.Trim().ToLower() == "bhl")
+                    else if (thumbSource.Trim().ToLower() == "bhl")
                     {
                         var imgUrlList = getBHLShare(sharePath, valuePairs["Company"], unitNos, lstAppConfigs.SingleOrDefault(x => x.Key == "BHLDomainName").Value, username, decryptedPasswd, virtualPath, defaultThumbnail, valuePairs["TenantCode"]);
                         for (int i = 0; i < unitNos.Count; i++)

@@ -87,7 +87,7 @@ namespace eInspectionPlus.Master
                 LocalRepository objLocal = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
 
                 List<MstApplicationConfiguration> mstApplicationConfigurations = objLocal.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
-                var cloudName = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "ThumbSource").Value;
+                var thumbSource = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "ThumbSource").Value;
                 var localimagepath = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "ThumbLocalUrl").Value;
                 var imageLink = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "WebAPIBase").Value;
                 var thumbnailFolder = localimagepath + "/EquipmentImages/Thumbnail/";
@@ -97,7 +97,7 @@ namespace eInspectionPlus.Master
                 string[] files = null;
                 string[] unitnoimages = null;
 
-                if (cloudName.Trim().ToLower() == "local")
+                if (thumbSource.Trim().ToLower() == "local")
                 {
                     files = System.IO.Directory.GetFiles(thumbnailFolder);
                     unitnoimages = files.Select(m => Path.GetFileName(m).Split('.')[0]).ToArray();
@@ -107,7 +107,7 @@ namespace eInspectionPlus.Master
                 string idmTokenServiceUrl = "";
                 bool enableIDM = false;
 
-                if (cloudName.Trim().ToLower() == "idm")
+                if (thumbSource.Trim().ToLower() == "idm")
                 {
                     idmApiURL = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMService").Value;
                     idmTokenServiceUrl = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMTokenService").Value;
@@ -121,7 +121,7 @@ namespace eInspectionPlus.Master
                 
 
 
-                if (cloudName.Trim().ToLower() == "bhl")
+                if (thumbSource.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword decrypt = new GeneratePassword();
 
@@ -189,11 +189,11 @@ namespace eInspectionPlus.Master
                                 RCStatus = dataReader["RCSTATUS"].ToString().Trim(),
                                 LineStatus=dataReader["LINESTATUS"].ToString().Trim()                                       
                             };
-                            if (cloudName.Trim().ToLower() == "local")
+                            if (thumbSource.Trim().ToLower() == "local")
                             {
-                                equipmentdetail.Thumbnail = getThumbAPI(unitnoimages, files, unitno, imageLink, cloudName);
+                                equipmentdetail.Thumbnail = getThumbAPI(unitnoimages, files, unitno, imageLink, thumbSource);
                             }
-                            else if(cloudName.Trim().ToLower() == "none")
+                            else if(thumbSource.Trim().ToLower() == "none")
                             {
                                 equipmentdetail.Thumbnail = "";
                             }
@@ -210,7 +210,7 @@ namespace eInspectionPlus.Master
                     }
                 }
 
-                if (cloudName.Trim().ToLower() == "idm" && unitNos.Count>0)
+                if (thumbSource.Trim().ToLower() == "idm" && unitNos.Count>0)
                 {
                     DocumentManager documentManager = new DocumentManager();
                     var getDownloadUrl = new List<Model.IDM.DownloadUrl>(); 
@@ -243,7 +243,7 @@ namespace eInspectionPlus.Master
                     
                 }
 
-                else if (cloudName.Trim().ToLower() == "bhl" && unitNos.Count > 0)
+                else if (thumbSource.Trim().ToLower() == "bhl" && unitNos.Count > 0)
                 {
 
                     List<string> urlList = getBHLShare(BHLPath, valuePairs["Company"], unitNos, bhlDomain, bhlUsername, bhlPassword, imageLink, DefaultImage, valuePairs["TenantCode"]);

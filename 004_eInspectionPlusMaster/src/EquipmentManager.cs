@@ -37,16 +37,16 @@ namespace eInspectionPlus.Master
                 LocalRepository objPr = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 MstUser mstUser = null;
                 List<MstApplicationConfiguration> myAppConfigDetailList;
-                string bhlDownload;
+                string thumbSource;
                 myAppConfigDetailList = objPr.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
-                bhlDownload = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "ThumbSource").Value;
+                thumbSource = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "ThumbSource").Value;
                 string localURL = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "ThumbLocalUrl").Value + "/EquipmentImages/Thumbnail/";
                 string localThumbDefaultPath = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "WebAPIBase").Value;
                 string localDefaultImage = localURL + "default.png";
                 unitNos = new List<string>();
                 string[] localFilePaths = null;
                 string[] localFileName = null;
-                if (bhlDownload.Trim().ToLower() == "local")
+                if (thumbSource.Trim().ToLower() == "local")
                 {
                     localFilePaths = Directory.GetFiles(localURL);
                     localFileName = localFilePaths.Select(s => Path.GetFileNameWithoutExtension(s)).ToArray();
@@ -54,7 +54,7 @@ namespace eInspectionPlus.Master
                 string idmServiceUrl = "";
                 string idmTokenServiceUrl = "";
                 bool idmEnabled = false;
-                if (bhlDownload.Trim().ToLower() == "idm")
+                if (thumbSource.Trim().ToLower() == "idm")
                 {
                     idmServiceUrl = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMService").Value;
                     idmTokenServiceUrl = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMTokenService").Value;
@@ -64,7 +64,7 @@ namespace eInspectionPlus.Master
                 string BHLUsername = "";
                 string BHLPassword = "";
                 string BHLEquipmentPath = "";
-                if (bhlDownload.Trim().ToLower() == "bhl")
+                if (thumbSource.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword _gp = new GeneratePassword();
                     BHLDomain = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLDomainName").Value;
@@ -126,11 +126,11 @@ namespace eInspectionPlus.Master
                                 ModelDesc = reader["MODELDESC"].ToString().Trim(),
                             };
                             // function to get thumbnail path
-                            if (bhlDownload.Trim().ToLower() == "local")
+                            if (thumbSource.Trim().ToLower() == "local")
                             {
-                                equipment.Thumbnail = getThumbAPI(localFileName, localFilePaths, unitNo, localThumbDefaultPath, bhlDownload);
+                                equipment.Thumbnail = getThumbAPI(localFileName, localFilePaths, unitNo, localThumbDefaultPath, thumbSource);
                             }
-                            else if (bhlDownload.Trim().ToLower() == "none")
+                            else if (thumbSource.Trim().ToLower() == "none")
                             {
                                 equipment.Thumbnail = "";
                             }
@@ -147,7 +147,7 @@ namespace eInspectionPlus.Master
                 obj.TotalCount = obj.EquipmentsList.Count;
                 if (obj.TotalCount > 0)
                 {
-                    if (bhlDownload.Trim().ToLower() == "idm")
+                    if (thumbSource.Trim().ToLower() == "idm")
                     {
                         // call IDM API
                         DocumentManager documentManager = new DocumentManager();
@@ -181,7 +181,7 @@ namespace eInspectionPlus.Master
                             }
                         }
                     }
-                    else if (bhlDownload.Trim().ToLower() == "bhl")
+                    else if (thumbSource.Trim().ToLower() == "bhl")
                     {
                         List<string> getEquFileName = getBHLShare(BHLEquipmentPath, valuePairs["Company"], unitNos, BHLDomain, BHLUsername, BHLPassword, localThumbDefaultPath, localDefaultImage, valuePairs["TenantCode"]);
                         for (int i = 0; i < unitNos.Count; i++)
