@@ -28,8 +28,8 @@ namespace eInspectionPlus.Master
                 var repository = new LocalRepository(cs.SetContext(updateRequest.TenantCode));
                 var IsRentalContractUpdate = repository.GetAppConfigDetails("RentalContractUpdate", updateRequest.TenantCode, updateRequest.EmployeeCode);
 
-                LocalizationManager lc = new LocalizationManager();
-                string meterKey = lc.GetLocalizationForKey("Meter", updateRequest.Culture, updateRequest.TenantCode);
+                LocalizationManager localizationMgr = new LocalizationManager();
+                string meterKey = localizationMgr.GetLocalizationForKey("Meter", updateRequest.Culture, updateRequest.TenantCode);
                 if (!string.IsNullOrEmpty(updateRequest.RentalContractNo))
                 {
                     tenantHelper = new TenantHelper();
@@ -97,7 +97,7 @@ namespace eInspectionPlus.Master
                         if (string.IsNullOrEmpty(meterUpdate))
                         {
                             meterResponse.IsUpdated = false;
-                            string BDEError = meterKey + "_" + Convert.ToString(element.MeterNo) + ": " + lc.GetLocalizationForKey("lbl_BDE_response_is_null", updateRequest.Culture, updateRequest.TenantCode);
+                            string BDEError = meterKey + "_" + Convert.ToString(element.MeterNo) + ": " + localizationMgr.GetLocalizationForKey("lbl_BDE_response_is_null", updateRequest.Culture, updateRequest.TenantCode);
                             meterResponse.Message.Add(BDEError);
                         }
                         else if (meterUpdate.ToLower().Contains("<exception>") && meterUpdate.ToLower().Contains("</exception>"))
@@ -127,7 +127,7 @@ namespace eInspectionPlus.Master
                                     string ValidMessage = "";
                                     if (string.IsNullOrEmpty(QueueError))
                                     {
-                                        ValidMessage = lc.GetLocalizationForKey("SomethingWentWrong", updateRequest.Culture, updateRequest.TenantCode);
+                                        ValidMessage = localizationMgr.GetLocalizationForKey("SomethingWentWrong", updateRequest.Culture, updateRequest.TenantCode);
                                     }
                                     else
                                     {
@@ -163,8 +163,8 @@ namespace eInspectionPlus.Master
                 AddEquipmentResponse Response = new AddEquipmentResponse();
                 var repository = new LocalRepository(cs.SetContext(addEquipmentRequest.TenantCode));
                 var IsRentalContractUpdate = repository.GetAppConfigDetails("RentalContractUpdate", addEquipmentRequest.TenantCode, addEquipmentRequest.UserId);
-                LocalizationManager lc = new LocalizationManager();
-                string meterKey = lc.GetLocalizationForKey("QuickAddEquipment", addEquipmentRequest.Culture, addEquipmentRequest.TenantCode);
+                LocalizationManager localizationMgr = new LocalizationManager();
+                string meterKey = localizationMgr.GetLocalizationForKey("QuickAddEquipment", addEquipmentRequest.Culture, addEquipmentRequest.TenantCode);
                 quickAddEquipment quickAdd = new quickAddEquipment();
                 quickAddEquipmentRequest quickAddRequest = new quickAddEquipmentRequest();
                 DataArea dataArea = new DataArea();
@@ -190,7 +190,7 @@ namespace eInspectionPlus.Master
 
                 if (string.IsNullOrEmpty(QuickAdd))
                 {
-                    string BDEError = lc.GetLocalizationForKey("lbl_BDE_response_is_null", addEquipmentRequest.Culture, addEquipmentRequest.TenantCode);
+                    string BDEError = localizationMgr.GetLocalizationForKey("lbl_BDE_response_is_null", addEquipmentRequest.Culture, addEquipmentRequest.TenantCode);
                     Response.Message = BDEError;
                 }
                 else if (QuickAdd.ToLower().Contains("<exception>") && QuickAdd.ToLower().Contains("</exception>"))
