@@ -37,39 +37,39 @@ namespace eInspectionPlus.Master
                 LocalRepository objPr = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 MstUser mstUser = null;
                 List<MstApplicationConfiguration> myAppConfigDetailList;
-                string bhlDownload;
+                string thumbSource;
                 myAppConfigDetailList = objPr.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
-                bhlDownload = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "ThumbSource").Value;
+                thumbSource = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "ThumbSource").Value;
                 string localURL = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "ThumbLocalUrl").Value + "/EquipmentImages/Thumbnail/";
                 string localThumbDefaultPath = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "WebAPIBase").Value;
                 string localDefaultImage = localURL + "default.png";
                 unitNos = new List<string>();
                 string[] localFilePaths = null;
                 string[] localFileName = null;
-                if (bhlDownload.Trim().ToLower() == "local")
+                if (thumbSource.Trim().ToLower() == "local")
                 {
                     localFilePaths = Directory.GetFiles(localURL);
                     localFileName = localFilePaths.Select(s => Path.GetFileNameWithoutExtension(s)).ToArray();
                 }
-                string idmURLTenant = "";
-                string idmURLDevice = "";
-                bool deviceToken = false;
-                if (bhlDownload.Trim().ToLower() == "idm")
+                string idmServiceUrl = "";
+                string idmTokenServiceUrl = "";
+                bool idmEnabled = false;
+                if (thumbSource.Trim().ToLower() == "idm")
                 {
-                    idmURLTenant = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMService").Value;
-                    idmURLDevice = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMTokenService").Value;
-                    deviceToken = Convert.ToBoolean(myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMEnabled").Value);
+                    idmServiceUrl = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMService").Value;
+                    idmTokenServiceUrl = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMTokenService").Value;
+                    idmEnabled = Convert.ToBoolean(myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "IDMEnabled").Value);
                 }
-                string BHLUrl = "";
+                string BHLDomain = "";
+                string BHLUsername = "";
                 string BHLPassword = "";
-                string BHLAuthentication = "";
                 string BHLEquipmentPath = "";
-                if (bhlDownload.Trim().ToLower() == "bhl")
+                if (thumbSource.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword _gp = new GeneratePassword();
-                    BHLUrl = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLDomainName").Value;
-                    BHLPassword = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLUsername").Value;
-                    BHLAuthentication = _gp.Decrypt(myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLPassword").Value);
+                    BHLDomain = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLDomainName").Value;
+                    BHLUsername = myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLUsername").Value;
+                    BHLPassword = _gp.Decrypt(myAppConfigDetailList.SingleOrDefault(itm => itm.Key == "BHLPassword").Value);
                     string kioskID = "eInspectionPlus_Search_" + valuePairs["Company"];
                     BHLEquipmentPath = objPr.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.MasterEquipment).ToString(), "0", kioskID);
                     if (string.IsNullOrEmpty(BHLEquipmentPath))
@@ -126,11 +126,11 @@ namespace eInspectionPlus.Master
                                 ModelDesc = reader["MODELDESC"].ToString().Trim(),
                             };
                             // function to get thumbnail path
-                            if (bhlDownload.Trim().ToLower() == "local")
+                            if (thumbSource.Trim().ToLower() == "local")
                             {
-                                equipment.Thumbnail = getThumbAPI(localFileName, localFilePaths, unitNo, localThumbDefaultPath, bhlDownload);
+                                equipment.Thumbnail = getThumbAPI(localFileName, localFilePaths, unitNo, localThumbDefaultPath, thumbSource);
                             }
-                            else if (bhlDownload.Trim().ToLower() == "none")
+                            else if (thumbSource.Trim().ToLower() == "none")
                             {
                                 equipment.Thumbnail = "";
                             }
@@ -147,14 +147,14 @@ namespace eInspectionPlus.Master
                 obj.TotalCount = obj.EquipmentsList.Count;
                 if (obj.TotalCount > 0)
                 {
-                    if (bhlDownload.Trim().ToLower() == "idm")
+                    if (thumbSource.Trim().ToLower() == "idm")
                     {
                         // call IDM API
                         DocumentManager documentManager = new DocumentManager();
                         List<DownloadUrl> getThumbURL = null;
-                        if (deviceToken == true)
+                        if (idmEnabled == true)
                         {
-                            getThumbURL = documentManager.GetThumbUrls(unitNos, idmURLDevice, idmURLTenant, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+                            getThumbURL = documentManager.GetThumbUrls(unitNos, idmTokenServiceUrl, idmServiceUrl, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
                         }
                         // set thumbnails
                         if (getThumbURL != null && getThumbURL.Count > 0)
@@ -181,9 +181,9 @@ namespace eInspectionPlus.Master
                             }
                         }
                     }
-                    else if (bhlDownload.Trim().ToLower() == "bhl")
+                    else if (thumbSource.Trim().ToLower() == "bhl")
                     {
-                        List<string> getEquFileName = getBHLShare(BHLEquipmentPath, valuePairs["Company"], unitNos, BHLUrl, BHLPassword, BHLAuthentication, localThumbDefaultPath, localDefaultImage, valuePairs["TenantCode"]);
+                        List<string> getEquFileName = getBHLShare(BHLEquipmentPath, valuePairs["Company"], unitNos, BHLDomain, BHLUsername, BHLPassword, localThumbDefaultPath, localDefaultImage, valuePairs["TenantCode"]);
                         for (int i = 0; i < unitNos.Count; i++)
                         {
                             obj.EquipmentsList[i].Thumbnail = getEquFileName[i];

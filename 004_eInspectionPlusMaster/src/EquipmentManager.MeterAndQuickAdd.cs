@@ -28,8 +28,8 @@ namespace eInspectionPlus.Master
                 var repository = new LocalRepository(cs.SetContext(updateRequest.TenantCode));
                 var IsRentalContractUpdate = repository.GetAppConfigDetails("RentalContractUpdate", updateRequest.TenantCode, updateRequest.EmployeeCode);
 
-                LocalizationManager lc = new LocalizationManager();
-                string meterKey = lc.GetLocalizationForKey("Meter", updateRequest.Culture, updateRequest.TenantCode);
+                LocalizationManager localizationMgr = new LocalizationManager();
+                string meterKey = localizationMgr.GetLocalizationForKey("Meter", updateRequest.Culture, updateRequest.TenantCode);
                 if (!string.IsNullOrEmpty(updateRequest.RentalContractNo))
                 {
                     tenantHelper = new TenantHelper();
@@ -97,7 +97,7 @@ namespace eInspectionPlus.Master
                         if (string.IsNullOrEmpty(meterUpdate))
                         {
                             meterResponse.IsUpdated = false;
-                            string BDEError = meterKey + "_" + Convert.ToString(element.MeterNo) + ": " + lc.GetLocalizationForKey("lbl_BDE_response_is_null", updateRequest.Culture, updateRequest.TenantCode);
+                            string BDEError = meterKey + "_" + Convert.ToString(element.MeterNo) + ": " + localizationMgr.GetLocalizationForKey("lbl_BDE_response_is_null", updateRequest.Culture, updateRequest.TenantCode);
                             meterResponse.Message.Add(BDEError);
                         }
                         else if (meterUpdate.ToLower().Contains("<exception>") && meterUpdate.ToLower().Contains("</exception>"))
@@ -127,7 +127,7 @@ namespace eInspectionPlus.Master
                                     string ValidMessage = "";
                                     if (string.IsNullOrEmpty(QueueError))
                                     {
-                                        ValidMessage = lc.GetLocalizationForKey("SomethingWentWrong", updateRequest.Culture, updateRequest.TenantCode);
+                                        ValidMessage = localizationMgr.GetLocalizationForKey("SomethingWentWrong", updateRequest.Culture, updateRequest.TenantCode);
                                     }
                                     else
                                     {
@@ -163,20 +163,20 @@ namespace eInspectionPlus.Master
                 AddEquipmentResponse Response = new AddEquipmentResponse();
                 var repository = new LocalRepository(cs.SetContext(addEquipmentRequest.TenantCode));
                 var IsRentalContractUpdate = repository.GetAppConfigDetails("RentalContractUpdate", addEquipmentRequest.TenantCode, addEquipmentRequest.UserId);
-                LocalizationManager lc = new LocalizationManager();
-                string meterKey = lc.GetLocalizationForKey("QuickAddEquipment", addEquipmentRequest.Culture, addEquipmentRequest.TenantCode);
+                LocalizationManager localizationMgr = new LocalizationManager();
+                string meterKey = localizationMgr.GetLocalizationForKey("QuickAddEquipment", addEquipmentRequest.Culture, addEquipmentRequest.TenantCode);
                 quickAddEquipment quickAdd = new quickAddEquipment();
                 quickAddEquipmentRequest quickAddRequest = new quickAddEquipmentRequest();
                 DataArea dataArea = new DataArea();
-                QuickAddEquipment quickAdd1 = new QuickAddEquipment();
-                quickAdd1.customer = addEquipmentRequest.Customer;
-                quickAdd1.model = addEquipmentRequest.Model;
-                quickAdd1.serialNo = addEquipmentRequest.SerialNo;
-                quickAdd1.custMachine = addEquipmentRequest.CustomerMachine;
-                quickAdd1.lineOfBusiness = addEquipmentRequest.LineOfBusinessCode;
-                quickAdd1.source = "40";
-                quickAdd1.user = addEquipmentRequest.UserId;
-                dataArea.QuickAddEquipment = quickAdd1;
+                QuickAddEquipment equipmentToAdd = new QuickAddEquipment();
+                equipmentToAdd.customer = addEquipmentRequest.Customer;
+                equipmentToAdd.model = addEquipmentRequest.Model;
+                equipmentToAdd.serialNo = addEquipmentRequest.SerialNo;
+                equipmentToAdd.custMachine = addEquipmentRequest.CustomerMachine;
+                equipmentToAdd.lineOfBusiness = addEquipmentRequest.LineOfBusinessCode;
+                equipmentToAdd.source = "40";
+                equipmentToAdd.user = addEquipmentRequest.UserId;
+                dataArea.QuickAddEquipment = equipmentToAdd;
                 quickAddRequest.DataArea= dataArea;
                 quickAdd.quickAddEquipmentRequest=quickAddRequest;
                 string requestParam = ToXML(quickAdd);
@@ -190,7 +190,7 @@ namespace eInspectionPlus.Master
 
                 if (string.IsNullOrEmpty(QuickAdd))
                 {
-                    string BDEError = lc.GetLocalizationForKey("lbl_BDE_response_is_null", addEquipmentRequest.Culture, addEquipmentRequest.TenantCode);
+                    string BDEError = localizationMgr.GetLocalizationForKey("lbl_BDE_response_is_null", addEquipmentRequest.Culture, addEquipmentRequest.TenantCode);
                     Response.Message = BDEError;
                 }
                 else if (QuickAdd.ToLower().Contains("<exception>") && QuickAdd.ToLower().Contains("</exception>"))

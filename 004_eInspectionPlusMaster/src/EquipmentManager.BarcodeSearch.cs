@@ -28,7 +28,7 @@ namespace eInspectionPlus.Master
                 MstUser objMstUser = null;
                 LocalRepository objLocalRepository = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
                 List<MstApplicationConfiguration> lstAppConfigs = objLocalRepository.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
-				string searchStoragePath = lstAppConfigs.SingleOrDefault(x => x.Key == "ThumbSource").Value;
+				string thumbSource = lstAppConfigs.SingleOrDefault(x => x.Key == "ThumbSource").Value;
                 string searchPath = lstAppConfigs.SingleOrDefault(x => x.Key == "ThumbLocalUrl").Value + "/EquipmentImages/Thumbnail/";
                 string virtualPath = lstAppConfigs.SingleOrDefault(x => x.Key == "WebAPIBase").Value;
                 string defaultThumbnail = searchPath + "default.png";
@@ -36,20 +36,20 @@ namespace eInspectionPlus.Master
                 string[] files = null;
                 string[] fileNames = null;
 
-                if (searchStoragePath.Trim().ToLower() == "local")
+                if (thumbSource.Trim().ToLower() == "local")
                 {
                     files = Directory.GetFiles(searchPath);
                     fileNames = files.Select(Path.GetFileNameWithoutExtension).ToArray();
                 }
 
-                string rootPath = "";
-                string itemPath = "";
-                bool enableIndexSearch = false;
-                if (searchStoragePath.Trim().ToLower() == "idm")
+                string idmServiceUrl = "";
+                string idmTokenServiceUrl = "";
+                bool idmEnabled = false;
+                if (thumbSource.Trim().ToLower() == "idm")
                 {
-                    rootPath = lstAppConfigs.SingleOrDefault(x => x.Key == "IDMService").Value;
-                    itemPath = lstAppConfigs.SingleOrDefault(x => x.Key == "IDMTokenService").Value;
-                    enableIndexSearch = Convert.ToBoolean(lstAppConfigs.SingleOrDefault(x => x.Key == "IDMEnabled").Value);
+                    idmServiceUrl = lstAppConfigs.SingleOrDefault(x => x.Key == "IDMService").Value;
+                    idmTokenServiceUrl = lstAppConfigs.SingleOrDefault(x => x.Key == "IDMTokenService").Value;
+                    idmEnabled = Convert.ToBoolean(lstAppConfigs.SingleOrDefault(x => x.Key == "IDMEnabled").Value);
                 }
 
                 string username = "";
@@ -57,19 +57,19 @@ namespace eInspectionPlus.Master
                 string decryptedPasswd = "";
                 string sharePath = "";
                 
-                if (searchStoragePath.Trim().ToLower() == "bhl")
+                if (thumbSource.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword objGeneratePassword = new GeneratePassword();
                     username = lstAppConfigs.SingleOrDefault(x => x.Key == "BHLUsername").Value;
                     passwd = lstAppConfigs.SingleOrDefault(x => x.Key == "BHLPassword").Value;
                     decryptedPasswd = objGeneratePassword.Decrypt(lstAppConfigs.SingleOrDefault(x => x.Key == "BHLPassword").Value);
-                    string filehost = "eInspectionPlus_Search_" + valuePairs["Company"];
-                    sharePath = objLocalRepository.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", filehost);
+                    string kioskId = "eInspectionPlus_Search_" + valuePairs["Company"];
+                    sharePath = objLocalRepository.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", kioskId);
                     
                     if (string.IsNullOrEmpty(sharePath))
                     {
-                        filehost = "eInspectionPlus_Search";
-                        sharePath = objLocalRepository.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", filehost);
+                        kioskId = "eInspectionPlus_Search";
+                        sharePath = objLocalRepository.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Equipment).ToString(), "0", kioskId);
                     }
                 }
 
@@ -116,11 +116,11 @@ namespace eInspectionPlus.Master
                                     ModelDesc = reader["MODELDESC"].ToString().Trim()
                                 };
 
-                                if (searchStoragePath.Trim().ToLower() == "local")
+                                if (thumbSource.Trim().ToLower() == "local")
                                 {
-                                    equipment.Thumbnail = getThumbAPI(fileNames, files, unitNo, virtualPath, searchStoragePath);
+                                    equipment.Thumbnail = getThumbAPI(fileNames, files, unitNo, virtualPath, thumbSource);
                                 }
-                                else if(searchStoragePath.Trim().ToLower() == "none")
+                                else if(thumbSource.Trim().ToLower() == "none")
                                 {
                                     equipment.Thumbnail = "";
                                 }
@@ -139,13 +139,13 @@ namespace eInspectionPlus.Master
 
                 if (equipmentList.TotalCount > 0)
                 {
-                    if (searchStoragePath.Trim().ToLower() == "idm")
+                    if (thumbSource.Trim().ToLower() == "idm")
                     {
                         DocumentManager objDocumentManager = new DocumentManager();
                         List<DownloadUrl> lstdlUrl = null;
-                        if (enableIndexSearch)
+                        if (idmEnabled)
                         {
-                            lstdlUrl = objDocumentManager.GetThumbUrls(unitNos, itemPath, rootPath, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+                            lstdlUrl = objDocumentManager.GetThumbUrls(unitNos, idmTokenServiceUrl, idmServiceUrl, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
                         }
                         if (lstdlUrl != null && lstdlUrl.Count > 0)
                         {
@@ -170,7 +170,7 @@ namespace eInspectionPlus.Master
                             }
                         }
                     }
-                    else if (searchStoragePath.Trim().ToLower() == "bhl")
+                    else if (thumbSource.Trim().ToLower() == "bhl")
                     {
                         var imgUrlList = getBHLShare(sharePath, valuePairs["Company"], unitNos, lstAppConfigs.SingleOrDefault(x => x.Key == "BHLDomainName").Value, username, decryptedPasswd, virtualPath, defaultThumbnail, valuePairs["TenantCode"]);
                         for (int i = 0; i < unitNos.Count; i++)

@@ -87,53 +87,53 @@ namespace eInspectionPlus.Master
                 LocalRepository objLocal = new LocalRepository(cs.SetContext(valuePairs["TenantCode"].ToString()));
 
                 List<MstApplicationConfiguration> mstApplicationConfigurations = objLocal.GetAllAppConfigDetails(valuePairs["TenantCode"].ToString(), valuePairs["EmployeeCode"].ToString());
-                var cloudName = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "ThumbSource").Value;
+                var thumbSource = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "ThumbSource").Value;
                 var localimagepath = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "ThumbLocalUrl").Value;
                 var imageLink = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "WebAPIBase").Value;
-                var defaultThumbnail = localimagepath + "/EquipmentImages/Thumbnail/";
-                var DefaultImage = defaultThumbnail + "default.png";
+                var thumbnailFolder = localimagepath + "/EquipmentImages/Thumbnail/";
+                var DefaultImage = thumbnailFolder + "default.png";
             
 
                 string[] files = null;
                 string[] unitnoimages = null;
 
-                if (cloudName.Trim().ToLower() == "local")
+                if (thumbSource.Trim().ToLower() == "local")
                 {
-                    files = System.IO.Directory.GetFiles(defaultThumbnail);
+                    files = System.IO.Directory.GetFiles(thumbnailFolder);
                     unitnoimages = files.Select(m => Path.GetFileName(m).Split('.')[0]).ToArray();
                 }
 
                 string idmApiURL = "";
-                string subscriptionKey = "";
+                string idmTokenServiceUrl = "";
                 bool enableIDM = false;
 
-                if (cloudName.Trim().ToLower() == "idm")
+                if (thumbSource.Trim().ToLower() == "idm")
                 {
                     idmApiURL = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMService").Value;
-                    subscriptionKey = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMTokenService").Value;
+                    idmTokenServiceUrl = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMTokenService").Value;
                     enableIDM = Convert.ToBoolean(mstApplicationConfigurations.SingleOrDefault(m => m.Key == "IDMEnabled").Value);
                 }
 
-                var TenantValue = "";
-                var CompanyCode = "";
-                var BHLKey = "";
+                var bhlDomain = "";
+                var bhlUsername = "";
+                var bhlPassword = "";
                 var BHLPath = "";
                 
 
 
-                if (cloudName.Trim().ToLower() == "bhl")
+                if (thumbSource.Trim().ToLower() == "bhl")
                 {
                     GeneratePassword decrypt = new GeneratePassword();
 
-                    TenantValue = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLDomainName").Value;
-                    CompanyCode = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLUsername").Value;
-                    BHLKey = decrypt.Decrypt(mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLPassword").Value);
-                    var Search = "eInspectionPlus_Search_" + valuePairs["Company"];
-                    BHLPath = objLocal.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Search).ToString(), "0", Search);
+                    bhlDomain = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLDomainName").Value;
+                    bhlUsername = mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLUsername").Value;
+                    bhlPassword = decrypt.Decrypt(mstApplicationConfigurations.SingleOrDefault(m => m.Key == "BHLPassword").Value);
+                    var kioskId = "eInspectionPlus_Search_" + valuePairs["Company"];
+                    BHLPath = objLocal.getBHLPathByComp(valuePairs["Company"], Convert.ToInt16(AppEnums.Module.Search).ToString(), "0", kioskId);
                     if(string.IsNullOrEmpty(BHLPath))
                     {
-                        Search = "eInspectionPlus_Search";
-                        BHLPath = objLocal.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Search).ToString(), "0", Search);
+                        kioskId = "eInspectionPlus_Search";
+                        BHLPath = objLocal.getBHLPathByComp("ALL", Convert.ToInt16(AppEnums.Module.Search).ToString(), "0", kioskId);
                     }
                 }
 
@@ -189,11 +189,11 @@ namespace eInspectionPlus.Master
                                 RCStatus = dataReader["RCSTATUS"].ToString().Trim(),
                                 LineStatus=dataReader["LINESTATUS"].ToString().Trim()                                       
                             };
-                            if (cloudName.Trim().ToLower() == "local")
+                            if (thumbSource.Trim().ToLower() == "local")
                             {
-                                equipmentdetail.Thumbnail = getThumbAPI(unitnoimages, files, unitno, imageLink, cloudName);
+                                equipmentdetail.Thumbnail = getThumbAPI(unitnoimages, files, unitno, imageLink, thumbSource);
                             }
-                            else if(cloudName.Trim().ToLower() == "none")
+                            else if(thumbSource.Trim().ToLower() == "none")
                             {
                                 equipmentdetail.Thumbnail = "";
                             }
@@ -210,13 +210,13 @@ namespace eInspectionPlus.Master
                     }
                 }
 
-                if (cloudName.Trim().ToLower() == "idm" && unitNos.Count>0)
+                if (thumbSource.Trim().ToLower() == "idm" && unitNos.Count>0)
                 {
                     DocumentManager documentManager = new DocumentManager();
                     var getDownloadUrl = new List<Model.IDM.DownloadUrl>(); 
                     if (enableIDM)
                     {
-                        getDownloadUrl =  documentManager.GetThumbUrls(unitNos,subscriptionKey,idmApiURL, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
+                        getDownloadUrl =  documentManager.GetThumbUrls(unitNos,idmTokenServiceUrl,idmApiURL, valuePairs["TenantCode"].ToString(), valuePairs["Company"].ToString());
                     }
                     if(getDownloadUrl!=null && getDownloadUrl.Count > 0)
                     {
@@ -243,10 +243,10 @@ namespace eInspectionPlus.Master
                     
                 }
 
-                else if (cloudName.Trim().ToLower() == "bhl" && unitNos.Count > 0)
+                else if (thumbSource.Trim().ToLower() == "bhl" && unitNos.Count > 0)
                 {
 
-                    List<string> urlList = getBHLShare(BHLPath, valuePairs["Company"], unitNos, TenantValue, CompanyCode, BHLKey, imageLink, DefaultImage, valuePairs["TenantCode"]);
+                    List<string> urlList = getBHLShare(BHLPath, valuePairs["Company"], unitNos, bhlDomain, bhlUsername, bhlPassword, imageLink, DefaultImage, valuePairs["TenantCode"]);
                     for (int i = 0; i < unitNos.Count; i++)
                     {
                         equipmentDetailList.EquipmentDetailedList[i].Thumbnail = urlList[i];
