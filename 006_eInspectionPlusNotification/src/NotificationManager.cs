@@ -103,17 +103,17 @@ namespace eInspectionPlus.Notification
                     trnForms = _repoFormsTrans.Update(trnForms, trnForms.eInspectionId, tenantCode);
 
                     TransactionDetails transactionDetails = getTransactionObject(trnForms);
-                    List<TrnNotifSetup> ns = GetNotifSetupByFP(tenantCode, trnForms.ActivityNo, Convert.ToInt16(Common.AppEnums.Module.Equipment));
+                    List<TrnNotifSetup> allNotifSetups = GetNotifSetupByFP(tenantCode, trnForms.ActivityNo, Convert.ToInt16(Common.AppEnums.Module.Equipment));
                     List<TrnNotifSetup> notifSetup = new List<TrnNotifSetup>();
-                    if (!String.IsNullOrEmpty(trnForms.Company) && !String.IsNullOrEmpty(trnForms.ServiceCenter) && ns.Count() > 0)
+                    if (!String.IsNullOrEmpty(trnForms.Company) && !String.IsNullOrEmpty(trnForms.ServiceCenter) && allNotifSetups.Count() > 0)
                     {
-                        notifSetup = ns.Where(a => a.Company == trnForms.Company && a.ServiceCenter == trnForms.ServiceCenter).ToList();
+                        notifSetup = allNotifSetups.Where(a => a.Company == trnForms.Company && a.ServiceCenter == trnForms.ServiceCenter).ToList();
                     }
                     if (notifSetup == null || notifSetup.Count() < 1)
                     {
-                        if (ns.Count() > 0)
+                        if (allNotifSetups.Count() > 0)
                         {
-                            notifSetup = ns.Where(a => a.Company.Trim().ToLower() == "all" && a.ServiceCenter.Trim().ToLower() == "all").ToList();
+                            notifSetup = allNotifSetups.Where(a => a.Company.Trim().ToLower() == "all" && a.ServiceCenter.Trim().ToLower() == "all").ToList();
                         }
                     }
                     MstUser mstUser = new MstUser();
@@ -1058,17 +1058,17 @@ namespace eInspectionPlus.Notification
                 var actions = localRepository.GetActions(Convert.ToInt16(Common.AppEnums.Module.Equipment));
                 int errormessagefunactionNo = actions.Where(x => x.FunctionalPointCode.Trim().ToLower() == "errormessage").Select(x => x.FunctionalPointNo).FirstOrDefault();
 
-                List<TrnNotifSetup> ns = GetNotifSetupByFP(tenantCode, errormessagefunactionNo, Convert.ToInt16(Common.AppEnums.Module.Equipment));
+                List<TrnNotifSetup> allNotifSetups = GetNotifSetupByFP(tenantCode, errormessagefunactionNo, Convert.ToInt16(Common.AppEnums.Module.Equipment));
                 List<TrnNotifSetup> notifSetup = new List<TrnNotifSetup>();
-                if (!String.IsNullOrEmpty(company) && !String.IsNullOrEmpty(serviceCenter) && ns.Count() > 0)
+                if (!String.IsNullOrEmpty(company) && !String.IsNullOrEmpty(serviceCenter) && allNotifSetups.Count() > 0)
                 {
-                    notifSetup = ns.Where(a => a.Company == company && a.ServiceCenter == serviceCenter).ToList();
+                    notifSetup = allNotifSetups.Where(a => a.Company == company && a.ServiceCenter == serviceCenter).ToList();
                 }
                 if (notifSetup == null || notifSetup.Count() < 1)
                 {
-                    if (ns.Count() > 0)
+                    if (allNotifSetups.Count() > 0)
                     {
-                        notifSetup = ns.Where(a => a.Company.Trim().ToLower() == "all" && a.ServiceCenter.Trim().ToLower() == "all").ToList();
+                        notifSetup = allNotifSetups.Where(a => a.Company.Trim().ToLower() == "all" && a.ServiceCenter.Trim().ToLower() == "all").ToList();
                     }
                 }
                 if (notifSetup != null && notifSetup.Count() > 0)
@@ -1272,15 +1272,15 @@ namespace eInspectionPlus.Notification
                 LocalRepository localRepository = new LocalRepository(cs.SetContext(tenantCode));
                 string validationEmailAppKey = localRepository.GetAppConfigDetails("ValidationType", tenantCode, empCode).Value;
 
-                List<TrnNotifSetup> ns = GetNotifSetupByFP(tenantCode, activityNo, Convert.ToInt16(moduleNo));
+                List<TrnNotifSetup> allNotifSetups = GetNotifSetupByFP(tenantCode, activityNo, Convert.ToInt16(moduleNo));
                 TrnNotifSetup notifSetup = null;
-                if (!String.IsNullOrEmpty(company) && !String.IsNullOrEmpty(serviceCenter) && ns.Count() > 0)
+                if (!String.IsNullOrEmpty(company) && !String.IsNullOrEmpty(serviceCenter) && allNotifSetups.Count() > 0)
                 {
-                    notifSetup = ns.Where(a => a.Company == company && a.ServiceCenter == serviceCenter).FirstOrDefault();
+                    notifSetup = allNotifSetups.Where(a => a.Company == company && a.ServiceCenter == serviceCenter).FirstOrDefault();
                 }
-                if (notifSetup == null && ns.Count() > 0)
+                if (notifSetup == null && allNotifSetups.Count() > 0)
                 {
-                    notifSetup = ns.Where(a => a.Company.Trim().ToLower() == "all" && a.ServiceCenter.Trim().ToLower() == "all").FirstOrDefault();
+                    notifSetup = allNotifSetups.Where(a => a.Company.Trim().ToLower() == "all" && a.ServiceCenter.Trim().ToLower() == "all").FirstOrDefault();
                 }
                 List<TrnNotifSetupAdvanced> notifAdvSetup = null;
                 if (notifSetup != null)
@@ -1709,7 +1709,7 @@ namespace eInspectionPlus.Notification
             postData = response.GetResponseStream();
             using (StreamReader reader = new StreamReader(postData))
             {
-                string r = reader.ReadToEnd();
+                string responseText = reader.ReadToEnd();
                 string status = ((HttpWebResponse)response).StatusCode.ToString();
                 reader.Close();
                 postData.Close();
@@ -1851,11 +1851,11 @@ namespace eInspectionPlus.Notification
                 int mutableContent = 0;
                 string un = unitNo;
                 #region Get defaultPayloadValue
-                dynamic te = Newtonsoft.Json.JsonConvert.DeserializeObject<object>(defaultPayload);
+                dynamic parsedTemplate = Newtonsoft.Json.JsonConvert.DeserializeObject<object>(defaultPayload);
                 dynamic apsValues = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(defaultPayload, new ExpandoObjectConverter());
 
 
-                if (te != null)
+                if (parsedTemplate != null)
                 {
                     int typeName = 1;
 
