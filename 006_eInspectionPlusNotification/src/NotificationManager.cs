@@ -1603,7 +1603,7 @@ namespace eInspectionPlus.Notification
 
 
 
-        public void SendAndroidPushNotification_olc(string unitNo, string body, string title, string url, List<MstApplicationConfiguration> mstAppConfig, string mobileDeviceToken, string transactioId)
+        public void SendAndroidPushNotification_old(string unitNo, string body, string title, string url, List<MstApplicationConfiguration> mstAppConfig, string mobileDeviceToken, string transactioId)
         {
             body = body.Replace("&quot;", "\"");
             body = body.Replace("amp;", "");
