@@ -1232,7 +1232,7 @@ namespace eInspectionPlus.Notification
         {
             try
             {
-                TransactionDetails det = new TransactionDetails
+                return new TransactionDetails
                 {
                     ActivityNo = trans.ActivityNo,
                     ActivityTypeId = trans.ActivityTypeId,
@@ -1256,7 +1256,6 @@ namespace eInspectionPlus.Notification
                     Purpose = trans.Purpose,
                     UnitNo = trans.UnitNo
                 };
-                return det;
             }
             catch (Exception ex)
             {
@@ -1824,10 +1823,8 @@ namespace eInspectionPlus.Notification
             httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
             httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
 
-            var jsonPayload = AndroidPushPayload;
-
             // Prepare the json content
-            var stringContent = new StringContent(jsonPayload, Encoding.UTF8, "application/json");
+            var stringContent = new StringContent(AndroidPushPayload, Encoding.UTF8, "application/json");
             stringContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
             
 
@@ -1849,7 +1846,6 @@ namespace eInspectionPlus.Notification
                 int ACT = 0;
                 int contentAvailable = 0;
                 int mutableContent = 0;
-                string un = unitNo;
                 #region Get defaultPayloadValue
                 dynamic parsedTemplate = Newtonsoft.Json.JsonConvert.DeserializeObject<object>(defaultPayload);
                 dynamic apsValues = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(defaultPayload, new ExpandoObjectConverter());
@@ -1885,7 +1881,7 @@ namespace eInspectionPlus.Notification
                     catch (Exception ex) { }
 
 
-                    JObject payload1 = new JObject
+                    payload = new JObject
                     {
                         ["aps"] = new JObject
                         {
@@ -1903,11 +1899,10 @@ namespace eInspectionPlus.Notification
 
                         },
                         ["TYPE"] = typeName,
-                        ["UN"] = un,
+                        ["UN"] = unitNo,
                         ["ACT"] = ACT
 
                     };
-                    payload = payload1;
                 }
                 #endregion
 
