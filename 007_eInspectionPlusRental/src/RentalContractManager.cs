@@ -50,8 +50,8 @@ namespace eInspectionPlus.Rental
                 {
                     List<RentalSales> rentalSalesList = null;
                     var url = localRepository.getBDEUrl(company, "RentalOrderHistory", tenantCode).URL;
-                    var BDERonManager = new BDEManager();
-                    GetRentalSalesOrderResponse rentalOrderHistory = BDERonManager.GetRentalOrderHistory(company, url,
+                    var bdeManager = new BDEManager();
+                    GetRentalSalesOrderResponse rentalOrderHistory = bdeManager.GetRentalOrderHistory(company, url,
                         rentalInfo.RentalContractNo, rentalInfo.CustomerCode);
 
                     if (rentalOrderHistory != null && rentalOrderHistory.ESAOrderHistory != null &&
@@ -117,7 +117,7 @@ namespace eInspectionPlus.Rental
 
                     var returnedUnits = 0;
                     url = localRepository.getBDEUrl(company, "RentalContractLines", tenantCode).URL;
-                    var rentalOrderLines = BDERonManager.GetRentalContractLines(company, url,
+                    var rentalOrderLines = bdeManager.GetRentalContractLines(company, url,
                         rentalInfo.RentalContractNo, rentalInfo.SetNo);
 
                     if (rentalOrderLines != null && rentalOrderLines.rentalContractLineField != null &&
@@ -264,8 +264,8 @@ namespace eInspectionPlus.Rental
                 {
                     
                     var url_Trans = localRepository.getBDEUrl(company, "EquipmentTransaction", tenantCode).URL;
-                    var BDERonManager_Trans = new BDEManager();
-                    getEquipmentTransactionDetailsResponse unitInfo = BDERonManager_Trans.GetEquipmentTransactionDetails(company, url_Trans, unitNo);
+                    var bdeManager = new BDEManager();
+                    getEquipmentTransactionDetailsResponse unitInfo = bdeManager.GetEquipmentTransactionDetails(company, url_Trans, unitNo);
                     if (unitInfo != null && unitInfo.INSPEquipmentTransaction != null &&
                         unitInfo.INSPEquipmentTransaction.Count > 0)
                         customerCode = unitInfo.INSPEquipmentTransaction[0].Customer;
