@@ -358,20 +358,20 @@ namespace eInspectionPlus.Rental
         {
             try
             {
-                var x = "";
+                var result = "";
                 if (address.Contains(",,"))
                 {
-                    x = address.Replace(",,", ",");
-                    x = SetAddress(x);
+                    result = address.Replace(",,", ",");
+                    result = SetAddress(result);
                 }
                 else
                 {
                     address = address.TrimStart(',');
                     address = address.TrimEnd(',');
-                    x = address;
+                    result = address;
                 }
 
-                return x;
+                return result;
             }
             catch (Exception ex)
             {
@@ -459,9 +459,9 @@ namespace eInspectionPlus.Rental
             {
                 var localRepository = new LocalRepository(cs.SetContext(tenantCode));
 
-                var clsTransAppConfig = localRepository.GetAppConfigDetails("RentalContractUpdate", tenantCode, empCode);
+                var rentalContractUpdateConfig = localRepository.GetAppConfigDetails("RentalContractUpdate", tenantCode, empCode);
                 
-                if (!string.IsNullOrEmpty(prevRentalOffice) && Convert.ToBoolean(clsTransAppConfig.Value))
+                if (!string.IsNullOrEmpty(prevRentalOffice) && Convert.ToBoolean(rentalContractUpdateConfig.Value))
                 {
                     //Get tenant DB connection string
                     tenantHelper = new TenantHelper();
@@ -818,11 +818,11 @@ namespace eInspectionPlus.Rental
                                         .Where(x => x.ResourceKey ==
                                                     "lbl_System_was_unable_to_update_Rental_Contract_status_due_to_reasons")
                                         .Select(x => x.ResourceValue).FirstOrDefault();
-                                    var deONoMessage = localization
+                                    var notAtDeliveryOfficeMessage = localization
                                         .Where(x => x.ResourceKey == "lbl_Units_are_not_located_at_the_Delivery_Office")
                                         .Select(x => x.ResourceValue).FirstOrDefault();
-                                    rentalInfo.Message = message + ": \n " + deONoMessage;
-                                    errorMsgForNotification = deONoMessage;
+                                    rentalInfo.Message = message + ": \n " + notAtDeliveryOfficeMessage;
+                                    errorMsgForNotification = notAtDeliveryOfficeMessage;
                                 }
                                 else
                                 {
