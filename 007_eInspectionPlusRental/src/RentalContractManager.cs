@@ -87,7 +87,7 @@ namespace eInspectionPlus.Rental
                             if (customerEquip != null)
 
                                 foreach (var custEquip in customerEquip)
-                                    if (custEquip.UnitNo.ToString().Trim() == unitNo.ToString().Trim())
+                                    if (custEquip.UnitNo.Trim() == unitNo.Trim())
                                         rental.CustomerName = custEquip.CustomerName.ToString();
                         }
                         else
@@ -191,26 +191,26 @@ namespace eInspectionPlus.Rental
                                     customerEquip = GetEquipmentConfiguration(line_.StockNo, company, tenantCode, username, allAppConfigs, allLocalizations, EnableRRAct, DisableRRAct, rentalInfo.CustomerCode);
                                     if (customerEquip != null)
                                         foreach (var custEquip in customerEquip)
-                                            if (custEquip.UnitNo.ToString().Trim() == line_.StockNo.ToString().Trim())
+                                            if (custEquip.UnitNo.Trim() == line_.StockNo.Trim())
                                             {
-                                                line_.BarcodeNo = custEquip.BarcodeNo == null ? "" : custEquip.BarcodeNo.ToString();
-                                                line_.ProductCategory = custEquip.ProductCategory == null ? "" : custEquip.ProductCategory.ToString();
-                                                line_.ProductCategoryDesc = custEquip.ProductCategoryDesc == null ? "" : custEquip.ProductCategoryDesc.ToString();
-                                                line_.ManufacturerDesc = custEquip.ManufacturerDesc == null ? "" : custEquip.ManufacturerDesc.ToString();
-                                                line_.Manufacturer = custEquip.Manufacturer == null ? "" : custEquip.Manufacturer.ToString();
-                                                line_.PhysicalStatus = custEquip.PhysicalStatus == null ? "" : (char.ToUpper(custEquip.PhysicalStatus.ToString().Trim()[0]) + custEquip.PhysicalStatus.ToString().Trim().Substring(1));
-                                                line_.ConfigurationCode = custEquip.ConfigurationCode == null ? "" : custEquip.ConfigurationCode.ToString();
-                                                line_.EquipmentDesc = custEquip.EquipmentDesc == null ? "" : custEquip.EquipmentDesc.ToString();
-                                                line_.RentReady = custEquip.RentReady == null ? "" : custEquip.RentReady.ToString();
-                                                line_.RFIDTagNumber = custEquip.RFIDTagNumber == null ? "" : custEquip.RFIDTagNumber.ToString();
-                                                line_.MeterReading = custEquip.MeterReading == null ? "" : custEquip.MeterReading.ToString();
-                                                line_.Company = custEquip.Company == null ? "" : custEquip.Company.ToString();
-                                                line_.ParentUnit = custEquip.ParentUnit == null ? "" : custEquip.ParentUnit.ToString();
-                                                line_.CustomerAddress = custEquip.CustomerAddress == null ? "" : custEquip.CustomerAddress.ToString();
-                                                line_.CustomerPhone = custEquip.CustomerPhone == null ? "" : custEquip.CustomerPhone.ToString();
-                                                line_.IsTradeInUnit = custEquip.IsTradeInUnit == null ? "2" : custEquip.IsTradeInUnit.ToString();
+                                                line_.BarcodeNo = custEquip.BarcodeNo == null ? "" : custEquip.BarcodeNo;
+                                                line_.ProductCategory = custEquip.ProductCategory == null ? "" : custEquip.ProductCategory;
+                                                line_.ProductCategoryDesc = custEquip.ProductCategoryDesc == null ? "" : custEquip.ProductCategoryDesc;
+                                                line_.ManufacturerDesc = custEquip.ManufacturerDesc == null ? "" : custEquip.ManufacturerDesc;
+                                                line_.Manufacturer = custEquip.Manufacturer == null ? "" : custEquip.Manufacturer;
+                                                line_.PhysicalStatus = custEquip.PhysicalStatus == null ? "" : (char.ToUpper(custEquip.PhysicalStatus.Trim()[0]) + custEquip.PhysicalStatus.Trim().Substring(1));
+                                                line_.ConfigurationCode = custEquip.ConfigurationCode == null ? "" : custEquip.ConfigurationCode;
+                                                line_.EquipmentDesc = custEquip.EquipmentDesc == null ? "" : custEquip.EquipmentDesc;
+                                                line_.RentReady = custEquip.RentReady == null ? "" : custEquip.RentReady;
+                                                line_.RFIDTagNumber = custEquip.RFIDTagNumber == null ? "" : custEquip.RFIDTagNumber;
+                                                line_.MeterReading = custEquip.MeterReading == null ? "" : custEquip.MeterReading;
+                                                line_.Company = custEquip.Company == null ? "" : custEquip.Company;
+                                                line_.ParentUnit = custEquip.ParentUnit == null ? "" : custEquip.ParentUnit;
+                                                line_.CustomerAddress = custEquip.CustomerAddress == null ? "" : custEquip.CustomerAddress;
+                                                line_.CustomerPhone = custEquip.CustomerPhone == null ? "" : custEquip.CustomerPhone;
+                                                line_.IsTradeInUnit = custEquip.IsTradeInUnit == null ? "2" : custEquip.IsTradeInUnit;
                                                 if(line_.IsTradeInUnit.ToLower() == "1")
-                                                    line_.OldUnitNo = custEquip.OldUnitNo == null ? "" : custEquip.OldUnitNo.ToString();
+                                                    line_.OldUnitNo = custEquip.OldUnitNo == null ? "" : custEquip.OldUnitNo;
                                                 else
                                                     line_.OldUnitNo = "";
                                                 line_.ProductLine = custEquip.ProductLine;
@@ -653,7 +653,7 @@ namespace eInspectionPlus.Rental
                 if (!string.IsNullOrEmpty(answer))
                 {
                     if (!string.IsNullOrEmpty(rentalInfo.QuestionAnswerStack))
-                        rentalInfo.QuestionAnswerStack = rentalInfo.QuestionAnswerStack.ToString() + "|" +
+                        rentalInfo.QuestionAnswerStack = rentalInfo.QuestionAnswerStack + "|" +
                                                          questionCode + "-" + answer;
                     else
                         rentalInfo.QuestionAnswerStack = questionCode + "-" + answer;
@@ -760,7 +760,7 @@ namespace eInspectionPlus.Rental
                             .Replace("<%UnitNo%>", rentalQuestionAnswer.UnitNo);
                     }
                     //  if units rental status is same as activity, skip the FSR call
-                    else if (rentalQuestionAnswer.Activity != null && (status == rentalQuestionAnswer.Activity.ToString()))
+                    else if (rentalQuestionAnswer.Activity != null && (status == rentalQuestionAnswer.Activity))
                     {
                         rentalInfo.IsStatusUpdated = true;
                         rentalInfo.RentalStatus = rentalStatus;
