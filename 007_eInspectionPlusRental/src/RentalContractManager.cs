@@ -597,8 +597,7 @@ namespace eInspectionPlus.Rental
             try
             {
                 var xmlSerializer = new XmlSerializer(oObject.GetType());
-                oObject = xmlSerializer.Deserialize(new StringReader(XMLString));
-                return oObject;
+                return xmlSerializer.Deserialize(new StringReader(XMLString));
             }
             catch (Exception ex)
             {
