@@ -174,9 +174,8 @@ namespace eInspectionPlus.Service
 
                 LocalizationManager localizationMgr = new LocalizationManager();
 
-                var newWOMsg = localizationMgr.GetLocalizationForKey("NewWorkOrderMsg"
+                functionList.ConfirmMessage = localizationMgr.GetLocalizationForKey("NewWorkOrderMsg"
                     , culture, tenantCode);
-                functionList.ConfirmMessage = newWOMsg;
 
                 if (trnFormsTrans != null && !String.IsNullOrEmpty(trnFormsTrans.ServiceOrderNo))
                 {
@@ -253,11 +252,9 @@ namespace eInspectionPlus.Service
             {
 
                 LocalRepository localRepository = new LocalRepository(cs.SetContext(tenantCode));
-                TrnServiceOrderHistory serviceOrderHistory = localRepository
+                return localRepository
                     .CheckServiceOrderHistory(transactionId, company, unitNo
                     , Convert.ToInt32(activityNo));
-
-                return serviceOrderHistory;
             }
             catch (Exception)
             {
