@@ -41,12 +41,12 @@ namespace eInspectionPlus.Transaction
             {
                 LocalRepository _repo = new LocalRepository(cs.SetContext(tenantCode));
 
-                TrnFormsTransaction ft = _repo.GetFormsTransaction(transactionId);
+                TrnFormsTransaction existingTrans = _repo.GetFormsTransaction(transactionId);
                 TrnFormsTransaction frmTrans;
-                if (ft != null)
+                if (existingTrans != null)
                 {
                     frmTrans = new TrnFormsTransaction();
-                    frmTrans = ft;
+                    frmTrans = existingTrans;
                     frmTrans.Company = company;
                     frmTrans.ServiceCenter = serviceCenter;
                     frmTrans.IsSubmited = false;
@@ -63,7 +63,7 @@ namespace eInspectionPlus.Transaction
                     frmTrans.ModifiedBy = createdBy;
                     frmTrans.ModifiedOn = DateTime.UtcNow;
                     frmTrans.Purpose = purpose;
-                    frmTrans = _repoFormsTrans.Update(frmTrans, ft.eInspectionId,tenantCode);
+                    frmTrans = _repoFormsTrans.Update(frmTrans, existingTrans.eInspectionId,tenantCode);
                 }
                 else
                 {
@@ -241,7 +241,7 @@ namespace eInspectionPlus.Transaction
                             if (!Convert.ToBoolean(dr["TransactionExist"]))
                             {
                                 inspectionQueue inspRequestData = new inspectionQueue();
-                                CreateInspDetailRequest obj = new CreateInspDetailRequest
+                                CreateInspDetailRequest createRequest = new CreateInspDetailRequest
                                 {
                                     inspectionQueue = inspRequestData
                                 };
@@ -269,7 +269,7 @@ namespace eInspectionPlus.Transaction
                                 inspRequestData.transferOrder = "";
                                 inspRequestData.transferOrderSet = 0;
                                 inspRequestData.transferOrderProcessed = 2;
-                                objEQueue.createInspDetailRequest = obj;
+                                objEQueue.createInspDetailRequest = createRequest;
                                 string apiRequest = JsonConvert.SerializeObject(objEQueue);
                                 string url = _repo.getBDEUrl(company, "CreateInspDetail", tenantCode).URL;
                                 if (!string.IsNullOrEmpty(url) && !url.ToLower().Contains("&company=" + company))
@@ -365,11 +365,11 @@ namespace eInspectionPlus.Transaction
 
                     };
 
-                    using (DbDataReader dr1 = dbHelper.GetDataReader(DBProperty.UpdateActivityInERP, UpdateListParameters, CommandType.StoredProcedure))
+                    using (DbDataReader updateReader = dbHelper.GetDataReader(DBProperty.UpdateActivityInERP, UpdateListParameters, CommandType.StoredProcedure))
                     {
-                        if (dr1 is not null)
+                        if (updateReader is not null)
                         {
-                            _ = dr1.RecordsAffected;
+                            _ = updateReader.RecordsAffected;
                         }
                     }
 
