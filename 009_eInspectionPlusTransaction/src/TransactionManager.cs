@@ -249,7 +249,7 @@ namespace eInspectionPlus.Transaction
                                 inspRequestData.unitNumber = (unitNo != null && unitNo != "")  ? unitNo : "NON-STOCK";
                                 inspRequestData.sequence = Convert.ToInt32(dr["Sequence"]);
                                 inspRequestData.dateTime = DateTime.UtcNow;
-                                inspRequestData.type = Convert.ToInt32(activityId);
+                                inspRequestData.type = activityId;
                                 inspRequestData.employee = empNo;
                                 inspRequestData.transactionNumber = transactionID;
                                 inspRequestData.currentOffice = Convert.ToString(dr["ErpCurrentOffice"]);
@@ -280,8 +280,7 @@ namespace eInspectionPlus.Transaction
                                 if (string.IsNullOrEmpty(submitResponse))
                                 {
                                     res.Result = false;
-                                    var BDECall = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + loc.GetLocalizationForKey("lbl_BDE_response_is_null", Culture, tenantCode);
-                                    res.Message = BDECall;
+                                    res.Message = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + loc.GetLocalizationForKey("lbl_BDE_response_is_null", Culture, tenantCode);
                                 }
                                 else if (submitResponse.ToLower().Contains("<exception>") && submitResponse.ToLower().Contains("</exception>"))
                                 {
@@ -333,12 +332,9 @@ namespace eInspectionPlus.Transaction
                             // Transaction exists already
                             else
                             {
-                                var BDEServiceData = "";
-
                                 res.Result = true;
 
-                                BDEServiceData = loc.GetLocalizationForKey("RecordAlreadyExist", Culture, tenantCode);
-                                res.Message = BDEServiceData;
+                                res.Message = loc.GetLocalizationForKey("RecordAlreadyExist", Culture, tenantCode);
 
                             }
 
