@@ -262,7 +262,7 @@ namespace eInspectionPlus.Transaction
                                 inspRequestData.cycleOrderProcessed = 2;
                                 inspRequestData.message = "";
                                 inspRequestData.serialNumber = serialNo;
-                                inspRequestData.origin = Convert.ToInt32((rentalContractNo!=null && rentalContractNo!="" && rentalContractNo!="0")? "3" : "6");
+                                inspRequestData.origin = (rentalContractNo!=null && rentalContractNo!="" && rentalContractNo!="0")? (int)AppEnums.Inspection_Origin.RENTAL : (int)AppEnums.Inspection_Origin.SERVICE;
                                 inspRequestData.orderNumber =rentalContractNo;
                                 inspRequestData.orderPosition = Convert.ToInt32((rentalPosNo == null || rentalPosNo == "") ? 0: rentalPosNo);
                                 inspRequestData.orderSequence = 0;
