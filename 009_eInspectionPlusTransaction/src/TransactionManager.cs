@@ -285,16 +285,16 @@ namespace eInspectionPlus.Transaction
                                 else if (submitResponse.ToLower().Contains("<exception>") && submitResponse.ToLower().Contains("</exception>"))
                                 {
                                     res.Result = false;
-                                    var BDECall = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + submitResponse.Replace("<exception>", "").Replace("</exception>", "").Replace("<Exception>", "").Replace("</Exception>", "");
-                                    BDECall = BDECall.Trim().ToLower().Contains("internal server error") ? "GenericBDEerror" : BDECall;
-                                    res.Message = BDECall;
+                                    var bdeMessage = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + submitResponse.Replace("<exception>", "").Replace("</exception>", "").Replace("<Exception>", "").Replace("</Exception>", "");
+                                    bdeMessage = bdeMessage.Trim().ToLower().Contains("internal server error") ? "GenericBDEerror" : bdeMessage;
+                                    res.Message = bdeMessage;
                                 }
                                 else if (submitResponse.ToLower().Contains("<error>") && submitResponse.ToLower().Contains("</error>"))
                                 {
                                     res.Result = false;
-                                    var BDECall = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + submitResponse.Replace("<error>", "").Replace("</error>", "").Replace("<Error>", "").Replace("</Error>", "");
-                                    BDECall = BDECall.Trim().ToLower().Contains("internal server error") ? "GenericBDEerror" : BDECall;
-                                    res.Message = BDECall;
+                                    var bdeMessage = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + submitResponse.Replace("<error>", "").Replace("</error>", "").Replace("<Error>", "").Replace("</Error>", "");
+                                    bdeMessage = bdeMessage.Trim().ToLower().Contains("internal server error") ? "GenericBDEerror" : bdeMessage;
+                                    res.Message = bdeMessage;
 
                                 }
 
@@ -307,17 +307,17 @@ namespace eInspectionPlus.Transaction
                                         {
                                             res.Result = false;
                                             var error = objResponse.createInspDetailResponse.inspectionQueue.error;
-                                            var BDECall = "";
+                                            var bdeMessage = "";
                                             if (string.IsNullOrEmpty(error))
                                             {
-                                                BDECall = loc.GetLocalizationForKey("SomethingWentWrong", Culture, tenantCode);
+                                                bdeMessage = loc.GetLocalizationForKey("SomethingWentWrong", Culture, tenantCode);
                                             }
                                             else
                                             {
-                                                BDECall = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + error;
+                                                bdeMessage = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + error;
                                                 res.Result = false;
                                             }
-                                            res.Message = BDECall;
+                                            res.Message = bdeMessage;
                                         }
 
 
