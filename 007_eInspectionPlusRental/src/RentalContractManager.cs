@@ -50,8 +50,8 @@ namespace eInspectionPlus.Rental
                 {
                     List<RentalSales> rentalSalesList = null;
                     var url = localRepository.getBDEUrl(company, "RentalOrderHistory", tenantCode).URL;
-                    var BDERonManager = new BDEManager();
-                    GetRentalSalesOrderResponse rentalOrderHistory = BDERonManager.GetRentalOrderHistory(company, url,
+                    var bdeManager = new BDEManager();
+                    GetRentalSalesOrderResponse rentalOrderHistory = bdeManager.GetRentalOrderHistory(company, url,
                         rentalInfo.RentalContractNo, rentalInfo.CustomerCode);
 
                     if (rentalOrderHistory != null && rentalOrderHistory.ESAOrderHistory != null &&
@@ -87,7 +87,7 @@ namespace eInspectionPlus.Rental
                             if (customerEquip != null)
 
                                 foreach (var custEquip in customerEquip)
-                                    if (custEquip.UnitNo.ToString().Trim() == unitNo.ToString().Trim())
+                                    if (custEquip.UnitNo.Trim() == unitNo.Trim())
                                         rental.CustomerName = custEquip.CustomerName.ToString();
                         }
                         else
@@ -117,7 +117,7 @@ namespace eInspectionPlus.Rental
 
                     var returnedUnits = 0;
                     url = localRepository.getBDEUrl(company, "RentalContractLines", tenantCode).URL;
-                    var rentalOrderLines = BDERonManager.GetRentalContractLines(company, url,
+                    var rentalOrderLines = bdeManager.GetRentalContractLines(company, url,
                         rentalInfo.RentalContractNo, rentalInfo.SetNo);
 
                     if (rentalOrderLines != null && rentalOrderLines.rentalContractLineField != null &&
@@ -191,26 +191,26 @@ namespace eInspectionPlus.Rental
                                     customerEquip = GetEquipmentConfiguration(line_.StockNo, company, tenantCode, username, allAppConfigs, allLocalizations, EnableRRAct, DisableRRAct, rentalInfo.CustomerCode);
                                     if (customerEquip != null)
                                         foreach (var custEquip in customerEquip)
-                                            if (custEquip.UnitNo.ToString().Trim() == line_.StockNo.ToString().Trim())
+                                            if (custEquip.UnitNo.Trim() == line_.StockNo.Trim())
                                             {
-                                                line_.BarcodeNo = custEquip.BarcodeNo == null ? "" : custEquip.BarcodeNo.ToString();
-                                                line_.ProductCategory = custEquip.ProductCategory == null ? "" : custEquip.ProductCategory.ToString();
-                                                line_.ProductCategoryDesc = custEquip.ProductCategoryDesc == null ? "" : custEquip.ProductCategoryDesc.ToString();
-                                                line_.ManufacturerDesc = custEquip.ManufacturerDesc == null ? "" : custEquip.ManufacturerDesc.ToString();
-                                                line_.Manufacturer = custEquip.Manufacturer == null ? "" : custEquip.Manufacturer.ToString();
-                                                line_.PhysicalStatus = custEquip.PhysicalStatus == null ? "" : (char.ToUpper(custEquip.PhysicalStatus.ToString().Trim()[0]) + custEquip.PhysicalStatus.ToString().Trim().Substring(1));
-                                                line_.ConfigurationCode = custEquip.ConfigurationCode == null ? "" : custEquip.ConfigurationCode.ToString();
-                                                line_.EquipmentDesc = custEquip.EquipmentDesc == null ? "" : custEquip.EquipmentDesc.ToString();
-                                                line_.RentReady = custEquip.RentReady == null ? "" : custEquip.RentReady.ToString();
-                                                line_.RFIDTagNumber = custEquip.RFIDTagNumber == null ? "" : custEquip.RFIDTagNumber.ToString();
-                                                line_.MeterReading = custEquip.MeterReading == null ? "" : custEquip.MeterReading.ToString();
-                                                line_.Company = custEquip.Company == null ? "" : custEquip.Company.ToString();
-                                                line_.ParentUnit = custEquip.ParentUnit == null ? "" : custEquip.ParentUnit.ToString();
-                                                line_.CustomerAddress = custEquip.CustomerAddress == null ? "" : custEquip.CustomerAddress.ToString();
-                                                line_.CustomerPhone = custEquip.CustomerPhone == null ? "" : custEquip.CustomerPhone.ToString();
-                                                line_.IsTradeInUnit = custEquip.IsTradeInUnit == null ? "2" : custEquip.IsTradeInUnit.ToString();
+                                                line_.BarcodeNo = custEquip.BarcodeNo == null ? "" : custEquip.BarcodeNo;
+                                                line_.ProductCategory = custEquip.ProductCategory == null ? "" : custEquip.ProductCategory;
+                                                line_.ProductCategoryDesc = custEquip.ProductCategoryDesc == null ? "" : custEquip.ProductCategoryDesc;
+                                                line_.ManufacturerDesc = custEquip.ManufacturerDesc == null ? "" : custEquip.ManufacturerDesc;
+                                                line_.Manufacturer = custEquip.Manufacturer == null ? "" : custEquip.Manufacturer;
+                                                line_.PhysicalStatus = custEquip.PhysicalStatus == null ? "" : (char.ToUpper(custEquip.PhysicalStatus.Trim()[0]) + custEquip.PhysicalStatus.Trim().Substring(1));
+                                                line_.ConfigurationCode = custEquip.ConfigurationCode == null ? "" : custEquip.ConfigurationCode;
+                                                line_.EquipmentDesc = custEquip.EquipmentDesc == null ? "" : custEquip.EquipmentDesc;
+                                                line_.RentReady = custEquip.RentReady == null ? "" : custEquip.RentReady;
+                                                line_.RFIDTagNumber = custEquip.RFIDTagNumber == null ? "" : custEquip.RFIDTagNumber;
+                                                line_.MeterReading = custEquip.MeterReading == null ? "" : custEquip.MeterReading;
+                                                line_.Company = custEquip.Company == null ? "" : custEquip.Company;
+                                                line_.ParentUnit = custEquip.ParentUnit == null ? "" : custEquip.ParentUnit;
+                                                line_.CustomerAddress = custEquip.CustomerAddress == null ? "" : custEquip.CustomerAddress;
+                                                line_.CustomerPhone = custEquip.CustomerPhone == null ? "" : custEquip.CustomerPhone;
+                                                line_.IsTradeInUnit = custEquip.IsTradeInUnit == null ? "2" : custEquip.IsTradeInUnit;
                                                 if(line_.IsTradeInUnit.ToLower() == "1")
-                                                    line_.OldUnitNo = custEquip.OldUnitNo == null ? "" : custEquip.OldUnitNo.ToString();
+                                                    line_.OldUnitNo = custEquip.OldUnitNo == null ? "" : custEquip.OldUnitNo;
                                                 else
                                                     line_.OldUnitNo = "";
                                                 line_.ProductLine = custEquip.ProductLine;
@@ -264,8 +264,8 @@ namespace eInspectionPlus.Rental
                 {
                     
                     var url_Trans = localRepository.getBDEUrl(company, "EquipmentTransaction", tenantCode).URL;
-                    var BDERonManager_Trans = new BDEManager();
-                    getEquipmentTransactionDetailsResponse unitInfo = BDERonManager_Trans.GetEquipmentTransactionDetails(company, url_Trans, unitNo);
+                    var bdeManager = new BDEManager();
+                    getEquipmentTransactionDetailsResponse unitInfo = bdeManager.GetEquipmentTransactionDetails(company, url_Trans, unitNo);
                     if (unitInfo != null && unitInfo.INSPEquipmentTransaction != null &&
                         unitInfo.INSPEquipmentTransaction.Count > 0)
                         customerCode = unitInfo.INSPEquipmentTransaction[0].Customer;
@@ -358,20 +358,20 @@ namespace eInspectionPlus.Rental
         {
             try
             {
-                var x = "";
+                var result = "";
                 if (address.Contains(",,"))
                 {
-                    x = address.Replace(",,", ",");
-                    x = SetAddress(x);
+                    result = address.Replace(",,", ",");
+                    result = SetAddress(result);
                 }
                 else
                 {
                     address = address.TrimStart(',');
                     address = address.TrimEnd(',');
-                    x = address;
+                    result = address;
                 }
 
-                return x;
+                return result;
             }
             catch (Exception ex)
             {
@@ -459,9 +459,9 @@ namespace eInspectionPlus.Rental
             {
                 var localRepository = new LocalRepository(cs.SetContext(tenantCode));
 
-                var clsTransAppConfig = localRepository.GetAppConfigDetails("RentalContractUpdate", tenantCode, empCode);
+                var rentalContractUpdateConfig = localRepository.GetAppConfigDetails("RentalContractUpdate", tenantCode, empCode);
                 
-                if (!string.IsNullOrEmpty(prevRentalOffice) && Convert.ToBoolean(clsTransAppConfig.Value))
+                if (!string.IsNullOrEmpty(prevRentalOffice) && Convert.ToBoolean(rentalContractUpdateConfig.Value))
                 {
                     //Get tenant DB connection string
                     tenantHelper = new TenantHelper();
@@ -597,8 +597,7 @@ namespace eInspectionPlus.Rental
             try
             {
                 var xmlSerializer = new XmlSerializer(oObject.GetType());
-                oObject = xmlSerializer.Deserialize(new StringReader(XMLString));
-                return oObject;
+                return xmlSerializer.Deserialize(new StringReader(XMLString));
             }
             catch (Exception ex)
             {
@@ -653,7 +652,7 @@ namespace eInspectionPlus.Rental
                 if (!string.IsNullOrEmpty(answer))
                 {
                     if (!string.IsNullOrEmpty(rentalInfo.QuestionAnswerStack))
-                        rentalInfo.QuestionAnswerStack = rentalInfo.QuestionAnswerStack.ToString() + "|" +
+                        rentalInfo.QuestionAnswerStack = rentalInfo.QuestionAnswerStack + "|" +
                                                          questionCode + "-" + answer;
                     else
                         rentalInfo.QuestionAnswerStack = questionCode + "-" + answer;
@@ -760,7 +759,7 @@ namespace eInspectionPlus.Rental
                             .Replace("<%UnitNo%>", rentalQuestionAnswer.UnitNo);
                     }
                     //  if units rental status is same as activity, skip the FSR call
-                    else if (rentalQuestionAnswer.Activity != null && (status == rentalQuestionAnswer.Activity.ToString()))
+                    else if (rentalQuestionAnswer.Activity != null && (status == rentalQuestionAnswer.Activity))
                     {
                         rentalInfo.IsStatusUpdated = true;
                         rentalInfo.RentalStatus = rentalStatus;
@@ -818,11 +817,11 @@ namespace eInspectionPlus.Rental
                                         .Where(x => x.ResourceKey ==
                                                     "lbl_System_was_unable_to_update_Rental_Contract_status_due_to_reasons")
                                         .Select(x => x.ResourceValue).FirstOrDefault();
-                                    var deONoMessage = localization
+                                    var notAtDeliveryOfficeMessage = localization
                                         .Where(x => x.ResourceKey == "lbl_Units_are_not_located_at_the_Delivery_Office")
                                         .Select(x => x.ResourceValue).FirstOrDefault();
-                                    rentalInfo.Message = message + ": \n " + deONoMessage;
-                                    errorMsgForNotification = deONoMessage;
+                                    rentalInfo.Message = message + ": \n " + notAtDeliveryOfficeMessage;
+                                    errorMsgForNotification = notAtDeliveryOfficeMessage;
                                 }
                                 else
                                 {

@@ -41,12 +41,12 @@ namespace eInspectionPlus.Transaction
             {
                 LocalRepository _repo = new LocalRepository(cs.SetContext(tenantCode));
 
-                TrnFormsTransaction ft = _repo.GetFormsTransaction(transactionId);
+                TrnFormsTransaction existingTrans = _repo.GetFormsTransaction(transactionId);
                 TrnFormsTransaction frmTrans;
-                if (ft != null)
+                if (existingTrans != null)
                 {
                     frmTrans = new TrnFormsTransaction();
-                    frmTrans = ft;
+                    frmTrans = existingTrans;
                     frmTrans.Company = company;
                     frmTrans.ServiceCenter = serviceCenter;
                     frmTrans.IsSubmited = false;
@@ -63,7 +63,7 @@ namespace eInspectionPlus.Transaction
                     frmTrans.ModifiedBy = createdBy;
                     frmTrans.ModifiedOn = DateTime.UtcNow;
                     frmTrans.Purpose = purpose;
-                    frmTrans = _repoFormsTrans.Update(frmTrans, ft.eInspectionId,tenantCode);
+                    frmTrans = _repoFormsTrans.Update(frmTrans, existingTrans.eInspectionId,tenantCode);
                 }
                 else
                 {
@@ -241,7 +241,7 @@ namespace eInspectionPlus.Transaction
                             if (!Convert.ToBoolean(dr["TransactionExist"]))
                             {
                                 inspectionQueue inspRequestData = new inspectionQueue();
-                                CreateInspDetailRequest obj = new CreateInspDetailRequest
+                                CreateInspDetailRequest createRequest = new CreateInspDetailRequest
                                 {
                                     inspectionQueue = inspRequestData
                                 };
@@ -249,7 +249,7 @@ namespace eInspectionPlus.Transaction
                                 inspRequestData.unitNumber = (unitNo != null && unitNo != "")  ? unitNo : "NON-STOCK";
                                 inspRequestData.sequence = Convert.ToInt32(dr["Sequence"]);
                                 inspRequestData.dateTime = DateTime.UtcNow;
-                                inspRequestData.type = Convert.ToInt32(activityId);
+                                inspRequestData.type = activityId;
                                 inspRequestData.employee = empNo;
                                 inspRequestData.transactionNumber = transactionID;
                                 inspRequestData.currentOffice = Convert.ToString(dr["ErpCurrentOffice"]);
@@ -262,14 +262,14 @@ namespace eInspectionPlus.Transaction
                                 inspRequestData.cycleOrderProcessed = 2;
                                 inspRequestData.message = "";
                                 inspRequestData.serialNumber = serialNo;
-                                inspRequestData.origin = Convert.ToInt32((rentalContractNo!=null && rentalContractNo!="" && rentalContractNo!="0")? "3" : "6");
+                                inspRequestData.origin = (rentalContractNo!=null && rentalContractNo!="" && rentalContractNo!="0")? (int)AppEnums.Inspection_Origin.RENTAL : (int)AppEnums.Inspection_Origin.SERVICE;
                                 inspRequestData.orderNumber =rentalContractNo;
                                 inspRequestData.orderPosition = Convert.ToInt32((rentalPosNo == null || rentalPosNo == "") ? 0: rentalPosNo);
                                 inspRequestData.orderSequence = 0;
                                 inspRequestData.transferOrder = "";
                                 inspRequestData.transferOrderSet = 0;
                                 inspRequestData.transferOrderProcessed = 2;
-                                objEQueue.createInspDetailRequest = obj;
+                                objEQueue.createInspDetailRequest = createRequest;
                                 string apiRequest = JsonConvert.SerializeObject(objEQueue);
                                 string url = _repo.getBDEUrl(company, "CreateInspDetail", tenantCode).URL;
                                 if (!string.IsNullOrEmpty(url) && !url.ToLower().Contains("&company=" + company))
@@ -280,22 +280,21 @@ namespace eInspectionPlus.Transaction
                                 if (string.IsNullOrEmpty(submitResponse))
                                 {
                                     res.Result = false;
-                                    var BDECall = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + loc.GetLocalizationForKey("lbl_BDE_response_is_null", Culture, tenantCode);
-                                    res.Message = BDECall;
+                                    res.Message = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + loc.GetLocalizationForKey("lbl_BDE_response_is_null", Culture, tenantCode);
                                 }
                                 else if (submitResponse.ToLower().Contains("<exception>") && submitResponse.ToLower().Contains("</exception>"))
                                 {
                                     res.Result = false;
-                                    var BDECall = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + submitResponse.Replace("<exception>", "").Replace("</exception>", "").Replace("<Exception>", "").Replace("</Exception>", "");
-                                    BDECall = BDECall.Trim().ToLower().Contains("internal server error") ? "GenericBDEerror" : BDECall;
-                                    res.Message = BDECall;
+                                    var bdeMessage = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + submitResponse.Replace("<exception>", "").Replace("</exception>", "").Replace("<Exception>", "").Replace("</Exception>", "");
+                                    bdeMessage = bdeMessage.Trim().ToLower().Contains("internal server error") ? "GenericBDEerror" : bdeMessage;
+                                    res.Message = bdeMessage;
                                 }
                                 else if (submitResponse.ToLower().Contains("<error>") && submitResponse.ToLower().Contains("</error>"))
                                 {
                                     res.Result = false;
-                                    var BDECall = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + submitResponse.Replace("<error>", "").Replace("</error>", "").Replace("<Error>", "").Replace("</Error>", "");
-                                    BDECall = BDECall.Trim().ToLower().Contains("internal server error") ? "GenericBDEerror" : BDECall;
-                                    res.Message = BDECall;
+                                    var bdeMessage = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + submitResponse.Replace("<error>", "").Replace("</error>", "").Replace("<Error>", "").Replace("</Error>", "");
+                                    bdeMessage = bdeMessage.Trim().ToLower().Contains("internal server error") ? "GenericBDEerror" : bdeMessage;
+                                    res.Message = bdeMessage;
 
                                 }
 
@@ -308,17 +307,17 @@ namespace eInspectionPlus.Transaction
                                         {
                                             res.Result = false;
                                             var error = objResponse.createInspDetailResponse.inspectionQueue.error;
-                                            var BDECall = "";
+                                            var bdeMessage = "";
                                             if (string.IsNullOrEmpty(error))
                                             {
-                                                BDECall = loc.GetLocalizationForKey("SomethingWentWrong", Culture, tenantCode);
+                                                bdeMessage = loc.GetLocalizationForKey("SomethingWentWrong", Culture, tenantCode);
                                             }
                                             else
                                             {
-                                                BDECall = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + error;
+                                                bdeMessage = loc.GetLocalizationForKey("eInspectionDetails", Culture, tenantCode) + ": " + error;
                                                 res.Result = false;
                                             }
-                                            res.Message = BDECall;
+                                            res.Message = bdeMessage;
                                         }
 
 
@@ -333,12 +332,9 @@ namespace eInspectionPlus.Transaction
                             // Transaction exists already
                             else
                             {
-                                var BDEServiceData = "";
-
                                 res.Result = true;
 
-                                BDEServiceData = loc.GetLocalizationForKey("RecordAlreadyExist", Culture, tenantCode);
-                                res.Message = BDEServiceData;
+                                res.Message = loc.GetLocalizationForKey("RecordAlreadyExist", Culture, tenantCode);
 
                             }
 
@@ -365,11 +361,11 @@ namespace eInspectionPlus.Transaction
 
                     };
 
-                    using (DbDataReader dr1 = dbHelper.GetDataReader(DBProperty.UpdateActivityInERP, UpdateListParameters, CommandType.StoredProcedure))
+                    using (DbDataReader updateReader = dbHelper.GetDataReader(DBProperty.UpdateActivityInERP, UpdateListParameters, CommandType.StoredProcedure))
                     {
-                        if (dr1 is not null)
+                        if (updateReader is not null)
                         {
-                            _ = dr1.RecordsAffected;
+                            _ = updateReader.RecordsAffected;
                         }
                     }
 
