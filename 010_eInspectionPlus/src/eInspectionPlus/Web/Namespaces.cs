@@ -1,4 +1,4 @@
-// Namespaces that the parts import but that hold no types in this program.
+// Namespaces that the code imports but that hold no types in this program.
 namespace eInspectionPlus.Data.Local.Interfaces { }
 namespace eInspectionPlus.LocalDbNames { }
 namespace eInspectionPlus.Data.Master.Repositories { }
