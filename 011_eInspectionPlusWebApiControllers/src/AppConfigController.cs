@@ -19,7 +19,7 @@ namespace eInspectionPlus.WebApi.Controllers
         private readonly IDistributedCache _distributedCache;
         public AppConfigController(IOptions<DefaultSetting> defaultSetting, AppConfigManager appConfigManager, IDistributedCache distributedCache)
         {
-            var connectionstring = new DefaultConfig(defaultSetting);
+            var config = new DefaultConfig(defaultSetting);
             _appConfigManager = appConfigManager;
             _distributedCache = distributedCache;
         }

@@ -19,7 +19,7 @@ namespace eInspectionPlus.WebApi.Controllers
         private IOptions<DefaultSetting> _defaultSetting;
         public ApplicationImageController(IOptions<DefaultSetting> defaultSetting, ApplicationImageManager applicationImageManager)
         {
-            var connectionstring = new DefaultConfig(defaultSetting);
+            var config = new DefaultConfig(defaultSetting);
             _defaultSetting = defaultSetting;
             _applicationImageManager = applicationImageManager;
         }

@@ -19,7 +19,7 @@ namespace eInspectionPlus.WebApi.Controllers
 
         public CompanyServiceCenterController(IOptions<DefaultSetting> defaultSetting, ComServCentrManager compServCentrManager)
         {
-            var connectionstring = new DefaultConfig(defaultSetting);
+            var config = new DefaultConfig(defaultSetting);
             _comServCentrManager = compServCentrManager;
         }
 
