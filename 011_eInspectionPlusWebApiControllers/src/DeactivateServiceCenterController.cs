@@ -12,11 +12,11 @@ namespace eInspectionPlus.WebApi.Controllers
     [Route("api/DeactivateServiceCenter")]
     public class DeactivateServiceCenterController : Controller
     {
-        private DeactivateServiceCenterManager _Manager;
+        private DeactivateServiceCenterManager _deactivateServiceCenterManager;
 
-        public DeactivateServiceCenterController(DeactivateServiceCenterManager Manager)
+        public DeactivateServiceCenterController(DeactivateServiceCenterManager deactivateServiceCenterManager)
         {
-            _Manager = Manager;
+            _deactivateServiceCenterManager = deactivateServiceCenterManager;
         }
 
         [Authorize]
@@ -28,7 +28,7 @@ namespace eInspectionPlus.WebApi.Controllers
             {
                 try
                 {
-                    return _Manager.GetMappedEmployeeList(dictionary);
+                    return _deactivateServiceCenterManager.GetMappedEmployeeList(dictionary);
                 }
                 catch (Exception ex)
                 {
@@ -47,7 +47,7 @@ namespace eInspectionPlus.WebApi.Controllers
             {
                 try
                 {
-                    return _Manager.DeactivateServiceCenter(dictionary);
+                    return _deactivateServiceCenterManager.DeactivateServiceCenter(dictionary);
                 }
                 catch (Exception ex)
                 {
