@@ -113,12 +113,12 @@ namespace eInspectionPlus.WebApi.Controllers
         [HttpPost("Save")]
         public NotificationSetUp Save([FromBody] Dictionary<string, string> reqDictionary)
         {
-            NotificationSetUp bsm = JsonConvert.DeserializeObject<NotificationSetUp>(reqDictionary["NotificationSetUp"].ToString());
-            using (NLogger Logger = new NLogger(bsm.EmployeeCode, bsm.TenantCode, MethodBase.GetCurrentMethod(), bsm))
+            NotificationSetUp notificationSetUp = JsonConvert.DeserializeObject<NotificationSetUp>(reqDictionary["NotificationSetUp"].ToString());
+            using (NLogger Logger = new NLogger(notificationSetUp.EmployeeCode, notificationSetUp.TenantCode, MethodBase.GetCurrentMethod(), notificationSetUp))
             {
                 try
                 {
-                    return _notifSetUpManager.Save(bsm);
+                    return _notifSetUpManager.Save(notificationSetUp);
                 }
                 catch (Exception ex)
                 {
@@ -132,12 +132,12 @@ namespace eInspectionPlus.WebApi.Controllers
         [HttpPost("Update")]
         public NotificationSetUp Update([FromBody] Dictionary<string, string> reqDictionary)
         {
-            NotificationSetUp bsm = JsonConvert.DeserializeObject<NotificationSetUp>(reqDictionary["NotificationSetUp"].ToString());
-            using (NLogger Logger = new NLogger(bsm.EmployeeCode, bsm.TenantCode, MethodBase.GetCurrentMethod(), bsm))
+            NotificationSetUp notificationSetUp = JsonConvert.DeserializeObject<NotificationSetUp>(reqDictionary["NotificationSetUp"].ToString());
+            using (NLogger Logger = new NLogger(notificationSetUp.EmployeeCode, notificationSetUp.TenantCode, MethodBase.GetCurrentMethod(), notificationSetUp))
             {
                 try
                 {
-                    return _notifSetUpManager.Update(bsm);
+                    return _notifSetUpManager.Update(notificationSetUp);
                 }
                     catch (Exception ex)
                 {
