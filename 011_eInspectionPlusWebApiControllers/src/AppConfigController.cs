@@ -147,7 +147,7 @@ namespace eInspectionPlus.WebApi.Controllers
             {
                 try
                 {
-                    return _appConfigManager.GetJobCode(Convert.ToString(dictionary["TenantCode"]), Convert.ToString(dictionary["Prefix"]),Convert.ToString(dictionary["CompName"]));
+                    return _appConfigManager.GetJobCode(dictionary["TenantCode"], dictionary["Prefix"],dictionary["CompName"]);
                 }
                 catch (Exception ex)
                 {

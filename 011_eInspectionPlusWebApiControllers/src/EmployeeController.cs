@@ -46,7 +46,7 @@ namespace eInspectionPlus.WebApi.Controllers
             {
                 try
                 {
-                    return _employeeManager.GetEmpCode(Convert.ToString(dictionary["TenantCode"]), Convert.ToString(dictionary["Prefix"]), Convert.ToString(dictionary["CompName"]));
+                    return _employeeManager.GetEmpCode(dictionary["TenantCode"], dictionary["Prefix"], dictionary["CompName"]);
                 }
                 catch (Exception ex)
                 {

@@ -56,7 +56,7 @@ namespace eInspectionPlus.WebApi.Controllers
             using (NLogger Logger = new NLogger(dictionary["EmployeeCode"], dictionary["TenantCode"], MethodBase.GetCurrentMethod(), dictionary))
             {
                 try {
-                    return _roleManager.Add(Convert.ToString(dictionary["TenantCode"]));
+                    return _roleManager.Add(dictionary["TenantCode"]);
                 }
                 catch (Exception ex)
                 {
@@ -93,7 +93,7 @@ namespace eInspectionPlus.WebApi.Controllers
             {
                 try
                 {
-                    return _roleManager.Edit(Convert.ToInt32(dictionary["RoleId"]), Convert.ToString(dictionary["TenantCode"]));
+                    return _roleManager.Edit(Convert.ToInt32(dictionary["RoleId"]), dictionary["TenantCode"]);
                 }
                 catch (Exception ex)
                 {
@@ -129,7 +129,7 @@ namespace eInspectionPlus.WebApi.Controllers
             {
                 try
                 {
-                    return _roleManager.Delete(Convert.ToInt32(dictionary["RoleId"]), Convert.ToString(dictionary["TenantCode"]));
+                    return _roleManager.Delete(Convert.ToInt32(dictionary["RoleId"]), dictionary["TenantCode"]);
                 }
                 catch (Exception ex)
                 {
