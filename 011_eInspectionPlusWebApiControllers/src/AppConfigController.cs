@@ -19,7 +19,7 @@ namespace eInspectionPlus.WebApi.Controllers
         private readonly IDistributedCache _distributedCache;
         public AppConfigController(IOptions<DefaultSetting> defaultSetting, AppConfigManager appConfigManager, IDistributedCache distributedCache)
         {
-            var connectionstring = new DefaultConfig(defaultSetting);
+            var config = new DefaultConfig(defaultSetting);
             _appConfigManager = appConfigManager;
             _distributedCache = distributedCache;
         }
@@ -147,7 +147,7 @@ namespace eInspectionPlus.WebApi.Controllers
             {
                 try
                 {
-                    return _appConfigManager.GetJobCode(Convert.ToString(dictionary["TenantCode"]), Convert.ToString(dictionary["Prefix"]),Convert.ToString(dictionary["CompName"]));
+                    return _appConfigManager.GetJobCode(dictionary["TenantCode"], dictionary["Prefix"],dictionary["CompName"]);
                 }
                 catch (Exception ex)
                 {
