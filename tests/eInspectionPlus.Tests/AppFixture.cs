@@ -38,7 +38,7 @@ namespace eInspectionPlus.Tests
 
         protected override void ConfigureWebHost(IWebHostBuilder builder)
         {
-            builder.UseContentRoot(Path.Combine(Root, "010_eInspectionPlus", "src", "eInspectionPlus", "Web"));
+            builder.UseContentRoot(Path.Combine(Root, "src", "eInspectionPlus", "Web"));
             // After appsettings.json, which would otherwise win over a host setting and point the tests at port 3306.
             builder.ConfigureAppConfiguration(config => config.AddInMemoryCollection(new Dictionary<string, string> { ["DefaultSetting:DefaultConnectionString"] = ConnectionString }));
         }
@@ -53,7 +53,7 @@ namespace eInspectionPlus.Tests
         /// <summary>A token signed the way UserManager.GenerateJwtToken signs it, with the JwtKey of appsettings.json.</summary>
         public static string Token(string kid = Tenant, int expireHours = 1, string signingTenant = null)
         {
-            var setting = JObject.Parse(File.ReadAllText(Path.Combine(Root, "010_eInspectionPlus", "src", "eInspectionPlus", "Web", "appsettings.json")))["DefaultSetting"];
+            var setting = JObject.Parse(File.ReadAllText(Path.Combine(Root, "src", "eInspectionPlus", "Web", "appsettings.json")))["DefaultSetting"];
             var key = new SymmetricSecurityKey(Encoding.UTF8.GetBytes((signingTenant ?? kid) + setting["JwtKey"]));
             var jwt = new JwtSecurityToken((string)setting["JwtIssuer"], (string)setting["JwtIssuer"], new[] { new Claim(ClaimTypes.NameIdentifier, "admin") },
                 DateTime.Now.AddHours(expireHours - 2), DateTime.Now.AddHours(expireHours), new SigningCredentials(key, SecurityAlgorithms.HmacSha256));

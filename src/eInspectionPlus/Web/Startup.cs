@@ -96,8 +96,8 @@ namespace eInspectionPlus.Web
             services.AddScoped<SessionTimeoutAttribute>();
             services.AddScoped<EncryptQueryStringHelper>();
             services.Configure<MyConfiguration>(Configuration.GetSection("MyConfiguration"));
-            // The admin views are compiled where they lie (the areas of 010_eInspectionPlus/src/eInspectionPlus/Web).
-            services.Configure<RazorViewEngineOptions>(options => options.AreaViewLocationFormats.Add("/010_eInspectionPlus/src/eInspectionPlus/Web/Areas/{2}/Views/{1}/{0}.cshtml"));
+            // The admin views are compiled where they lie (the areas of src/eInspectionPlus/Web).
+            services.Configure<RazorViewEngineOptions>(options => options.AreaViewLocationFormats.Add("/src/eInspectionPlus/Web/Areas/{2}/Views/{1}/{0}.cshtml"));
 
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
                 options.SerializerSettings.ContractResolver = new DefaultContractResolver());
