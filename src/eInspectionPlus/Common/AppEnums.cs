@@ -77,11 +77,11 @@ namespace eInspectionPlus.Common
             public const string ThumbSource = "ThumbSource";
             public const string ThumbLocalUrl = "ThumbLocalUrl";
             public const string IDM_URL = "IDMService";
-            public const string IDM_PARAM_VALUE = "IDMTokenService";
-            public const string BUSISNESSDOCUMENT_FETCH = "IDMEnabled";
+            public const string IDM_TOKEN_SERVICE = "IDMTokenService";
+            public const string IDM_ENABLED = "IDMEnabled";
             public const string BHL_USERNAME = "BHLUsername";
             public const string BHL_PASSWORD = "BHLPassword";
-            public const string BHL_TOKEN = "BHLDomainName";
+            public const string BHL_DOMAIN_NAME = "BHLDomainName";
         }
     }
 }

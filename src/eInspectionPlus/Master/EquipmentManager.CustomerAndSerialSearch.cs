@@ -125,8 +125,8 @@ namespace eInspectionPlus.Master
                 if (thumbSource.Trim().ToLower() == "idm")
                 {
                     idmURL = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.IDM_URL).Value;
-					idmTokenServiceUrl = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.IDM_PARAM_VALUE).Value;
-					idmEnabled = Convert.ToBoolean(appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BUSISNESSDOCUMENT_FETCH).Value);
+					idmTokenServiceUrl = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.IDM_TOKEN_SERVICE).Value;
+					idmEnabled = Convert.ToBoolean(appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.IDM_ENABLED).Value);
                 }
 
                 //get BHL Parameters
@@ -136,7 +136,7 @@ namespace eInspectionPlus.Master
                 {
                     GeneratePassword generatePassword = new GeneratePassword();
                     userName = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BHL_USERNAME).Value;
-                    bhlDomain = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BHL_TOKEN).Value;
+                    bhlDomain = appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BHL_DOMAIN_NAME).Value;
                     password = generatePassword.Decrypt(appConfigs.SingleOrDefault(x => x.Key.Trim() == AppConfig.APP_CONFIGURATION.BHL_PASSWORD).Value);
 
                     string kioskId = "eInspectionPlus_Search_" + valuePairs["Company"];                   
