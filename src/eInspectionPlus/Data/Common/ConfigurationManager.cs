@@ -1,7 +1,7 @@
 namespace eInspectionPlus.Data.Common
 {
     /// <summary>
-    /// Holder of the configuration helpers of the data layer (KeyVaultSetup).
+    /// The class KeyVaultConfigManager imports statically; it has no members, the configuration helpers (KeyVaultSetup) stand beside it.
     /// </summary>
     public static class ConfigurationManager
     {
